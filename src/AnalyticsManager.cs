@@ -32,7 +32,7 @@ public sealed class AnalyticsManager : SingletonMonoBehaviour<AnalyticsManager>
     /// Item names are logged in Korean regardless of the player's language, which keeps event
     /// labels stable across locales.
     /// </summary>
-    SupportLanguage m_logLanguage = SupportLanguage.Korean;
+    SupportLanguage m_logLanguage = SupportLanguage.kr;
 
     #region MonoBehaviour
     private void Awake()
@@ -43,7 +43,7 @@ public sealed class AnalyticsManager : SingletonMonoBehaviour<AnalyticsManager>
 
         // Only the Demo environment marks hits as testing, so that data stays separate from live
         // data.
-        if (AppSettings.Instance.GetServerEnvironment() == GameServer.ServerEnvironment.Demo) {
+        if (AppSettings.Instance.GetServerEnvironment() == GameServer.ServerEnvironment.Test) {
             GoogleAnalyticsSettings.Instance.IsTestingModeEnabled = true;
         } else {
             GoogleAnalyticsSettings.Instance.IsTestingModeEnabled = false;

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Networking;
+using NetworkSystem = UnityEngine.Networking.NetworkSystem;
 using MiniJSON;
 
 //Msg Type

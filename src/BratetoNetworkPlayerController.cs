@@ -1,4 +1,5 @@
 using UnityEngine.Networking;
+using NetworkSystem = UnityEngine.Networking.NetworkSystem;
 using MiniJSON;
 using System.Collections.Generic;
 using UnityEngine;

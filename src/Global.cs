@@ -191,4 +191,22 @@ public class Global
 		show_popup_enchant	= 0,
 		show_popup_evolution= 1,
 	}
+
+	public enum NetErrorCode { success = 1000, contest_count_error = 2016 }
+
+	public enum ReturnCode { success = 1000, no_evolution_material = 2020, unavailable_item = 2074 }
+
+	public enum ServerEventCode { success = 1000 }
+
+	public enum SceneType { Entry, Intro, Lobby, Game, PvpGame }
+
+	/// <summary>
+	/// TB_TICKET type values; type 6 (aquarium growth boost) is compared as a literal elsewhere.
+	/// </summary>
+	public enum TicketType { exp_convert = 1, ticket_key = 2, enchant = 3, bonus_material = 4 }
+
+	/// <summary>
+	/// Game modes are the top-level enum GameMode; this keeps Global.GameMode.Contest pointing at it.
+	/// </summary>
+	public static class GameMode { public const global::GameMode Contest = global::GameMode.Contest; }
 }

@@ -324,7 +324,7 @@ public class IntroRootViewController : MonoBehaviour {
 	}
 
 	private void PatchRecvCallBack(PatchManager.States curState, int total, int cur, float progress) {
-		if(curState == PatchManager.States.CheckPatch) {
+		if(curState == PatchManager.States.RecvPatchInfo) {
 			m_uiProgressPatch.fillAmount = progress;
 			m_uiProgressPatchText.text = cur.ToString() + "/" + total.ToString();
 		} else if(curState == PatchManager.States.RecvPatchFile) {

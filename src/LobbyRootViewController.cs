@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using Global;
+using static Global;
 using NorbeRia;
 using System.Collections.Generic;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Global.PvpGame;
 using System.Collections.Generic;
 using MiniJSON;
 using Brateto.Network;

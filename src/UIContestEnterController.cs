@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Collections;
 using UnityEngine;
-using Global;
+using static Global;
 
 /// <summary>
 /// Tournament entry screen: fills title, type, target fish, level range, schedule, ticket cost and

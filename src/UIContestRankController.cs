@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Collections;
 using UnityEngine;
-using Global;
+using static Global;
 
 /// <summary>
 /// Ranking screen: shows the player's own standing and the participant list, with a friend request

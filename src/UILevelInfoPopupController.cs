@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using Global;
+using static Global;
 
 public class UILevelInfoPopupController : ViewController
 {

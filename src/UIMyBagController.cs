@@ -471,7 +471,7 @@ public class UIMyBagController : ViewController
 
             // The clicked button carries its own UIMyBagDetailData. OnMyBagDetailInfoClick reads
             // it from UIButton.current when called with no argument.
-            EventDelegate.Add(uiMyBagItem.onClick, OnMyBagDetailInfoClick);
+            EventDelegate.Add(uiMyBagItem.onClick, () => OnMyBagDetailInfoClick());
             uiMyBagItem.gameObject.AddComponent<UIMyBagDetailData>();
             UIMyBagDetailData uiMyBagDetailData = uiMyBagItem.gameObject.GetComponent<UIMyBagDetailData>();
             uiMyBagDetailData.m_userItemIdx = userItemIdx;
@@ -584,7 +584,7 @@ public class UIMyBagController : ViewController
 
             }
 
-            EventDelegate.Add(uiMyBagItem.onClick, OnMyBagDetailInfoClick);
+            EventDelegate.Add(uiMyBagItem.onClick, () => OnMyBagDetailInfoClick());
             uiMyBagItem.gameObject.AddComponent<UIMyBagDetailData>();
             UIMyBagDetailData uiMyBagDetailData = uiMyBagItem.gameObject.GetComponent<UIMyBagDetailData>();
             uiMyBagDetailData.m_userItemIdx = userItemIdx;
@@ -672,7 +672,7 @@ public class UIMyBagController : ViewController
                 uiItemIcon.mainTexture = itemImg;
             }
 
-            EventDelegate.Add(uiMyBagItem.onClick, OnMyBagDetailInfoClick);
+            EventDelegate.Add(uiMyBagItem.onClick, () => OnMyBagDetailInfoClick());
             uiMyBagItem.gameObject.AddComponent<UIMyBagDetailData>();
             UIMyBagDetailData uiMyBagDetailData = uiMyBagItem.gameObject.GetComponent<UIMyBagDetailData>();
             uiMyBagDetailData.m_userItemIdx = userItemIdx;
@@ -745,7 +745,7 @@ public class UIMyBagController : ViewController
                 uiItemIcon.mainTexture = itemImg;
             }
 
-            EventDelegate.Add(uiMyBagItem.onClick, OnMyBagDetailInfoClick);
+            EventDelegate.Add(uiMyBagItem.onClick, () => OnMyBagDetailInfoClick());
             uiMyBagItem.gameObject.AddComponent<UIMyBagDetailData>();
             UIMyBagDetailData uiMyBagDetailData = uiMyBagItem.gameObject.GetComponent<UIMyBagDetailData>();
             uiMyBagDetailData.m_userItemIdx = userItemIdx;
@@ -822,7 +822,7 @@ public class UIMyBagController : ViewController
                 uiItemIcon.mainTexture = itemImg;
             }
 
-            EventDelegate.Add(uiMyBagItem.onClick, OnMyBagDetailInfoClick);
+            EventDelegate.Add(uiMyBagItem.onClick, () => OnMyBagDetailInfoClick());
             uiMyBagItem.gameObject.AddComponent<UIMyBagDetailData>();
             UIMyBagDetailData uiMyBagDetailData = uiMyBagItem.gameObject.GetComponent<UIMyBagDetailData>();
             uiMyBagDetailData.m_userItemIdx = userItemIdx;
@@ -908,7 +908,7 @@ public class UIMyBagController : ViewController
                 uiItemIcon.mainTexture = itemImg;
             }
 
-            EventDelegate.Add(uiMyBagItem.onClick, OnMyBagDetailInfoClick);
+            EventDelegate.Add(uiMyBagItem.onClick, () => OnMyBagDetailInfoClick());
             uiMyBagItem.gameObject.AddComponent<UIMyBagDetailData>();
             UIMyBagDetailData uiMyBagDetailData = uiMyBagItem.gameObject.GetComponent<UIMyBagDetailData>();
             uiMyBagDetailData.m_userItemIdx = userItemIdx;
@@ -994,7 +994,7 @@ public class UIMyBagController : ViewController
                 uiItemIcon.mainTexture = itemImg;
             }
 
-            EventDelegate.Add(uiMyBagItem.onClick, OnMyBagDetailInfoClick);
+            EventDelegate.Add(uiMyBagItem.onClick, () => OnMyBagDetailInfoClick());
             uiMyBagItem.gameObject.AddComponent<UIMyBagDetailData>();
             UIMyBagDetailData uiMyBagDetailData = uiMyBagItem.gameObject.GetComponent<UIMyBagDetailData>();
             uiMyBagDetailData.m_userItemIdx = userItemIdx;

@@ -1,0 +1,58 @@
+// Stand-in for the game's server: the lobby and its event packages (game-server stand-in; see README).
+using System;
+using System.Collections.Generic;
+
+namespace GameServerStandIn {
+	/// <summary>lobby, event_package.</summary>
+	public static class LobbyHandlers {
+		/// <summary>
+		/// Packet.Lobby: the player's whole state as AppController.RecvLobby reads it (game, hook
+		/// charge, server time, aquarium space, mailbox and message counts, grown fish, item count,
+		/// equipped tools, new fish-book entries, owned packages, equipped boosters).
+		/// </summary>
+		[Call("lobby")]
+		public static Reply Lobby(CallContext c) {
+			var player = c.Player;
+			Rules.ChargeHooks(player, c.Now);
+
+			var game = new Dictionary<string, object>();
+			game["level"] = player.Level;
+			game["exp"] = player.Exp;
+			game["max_exp"] = Rules.MaxExp(c.Tables, player.Level);
+			game["hook"] = player.Hook;
+			game["max_hook"] = Rules.MaxHook;
+			game["gold"] = player.Gold;
+			game["cash"] = player.Cash;
+			game["bag_size"] = player.BagSize;
+			game["vip_level"] = player.VipLevel;
+			game["vip_exp"] = player.VipExp;
+			game["vip_max_exp"] = Rules.VipMaxExp(c.Tables, player.VipLevel);
+			game["auto_count"] = player.AutoCount;
+			game["retry_count"] = player.RetryCount;
+			game["diff_time"] = Rules.HookDiffTime(player, c.Now);
+
+			var reply = Reply.Ok();
+			reply["game"] = game;
+			reply["hook_charge_time"] = Rules.HookChargeSeconds;
+			reply["server_time"] = Rules.FormatDate(c.Now);
+			reply["aquarium_space"] = player.AquariumSpace();
+			reply["gift_count"] = Shapes.GiftCount(player, c.Now);
+			reply["message_count"] = Shapes.MessageCount(player);
+			reply["max_fish"] = Shapes.GrownFishCount(player, c.Now);
+			reply["user_item_count"] = (long)player.Items.Count;
+			reply["equipped"] = Shapes.Equipped(player);
+			reply["fishBook"] = new List<object>(player.FishBookNew.ConvertAll(x => (object)x));
+			reply["packages"] = new List<object>(player.Packages.ConvertAll(x => (object)x));
+			reply["boosters"] = Shapes.Boosters(player);
+			return reply;
+		}
+
+		/// <summary>Packet.EventPackage: the packages on offer (Rules.EventPackages).</summary>
+		[Call("event_package")]
+		public static Reply EventPackage(CallContext c) {
+			var reply = Reply.Ok();
+			reply["packages"] = Rules.EventPackages(c.Tables, c.Player, c.Now);
+			return reply;
+		}
+	}
+}

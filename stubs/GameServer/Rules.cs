@@ -1,0 +1,118 @@
+// Stand-in for the game's server: the game rules it applies (game-server stand-in; see README).
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+
+namespace GameServerStandIn {
+	/// <summary>
+	/// Rules and numbers of the server's own (the client does not know them), and those it takes
+	/// from the tables.
+	/// </summary>
+	public static class Rules {
+		public const long StartGold = 5000;
+		public const long StartCash = 50;
+		public const long StartBagSize = 30;
+		public const long StartFishBaitCount = 50;
+		public const long StartGroundBaitCount = 10;
+		public const long MaxHook = 30;
+		/// <summary>Seconds to charge one hook (the client's ScheduleManager default is also 900).</summary>
+		public const long HookChargeSeconds = 900;
+		/// <summary>The start package (TB_STORE idx 101) is offered this many days from sign-up, as the client counts it.</summary>
+		public const long StartPackageIdx = 101;
+		public const long StartPackageDays = 5;
+		/// <summary>Other event packages are offered this many days from sign-up, until bought.</summary>
+		public const long EventPackageDays = 7;
+		/// <summary>The format of server_time and other dates sent to the client.</summary>
+		public const string DateFormat = "yyyy-MM-dd HH:mm:ss";
+
+		public static string FormatDate(DateTime time) {
+			return time.ToString(DateFormat, CultureInfo.InvariantCulture);
+		}
+
+		/// <summary>Experience needed for the next level (TB_GAME_LEVEL need_exp of lv = level), 0 if none.</summary>
+		public static long MaxExp(GameTables tables, long level) {
+			var row = tables.Find("TB_GAME_LEVEL", "lv", level);
+			return row != null ? row.GetLong("need_exp") : 0;
+		}
+
+		/// <summary>VIP points needed for the next VIP level (TB_VIP need_exp of lv = vipLevel), 0 if none.</summary>
+		public static long VipMaxExp(GameTables tables, long vipLevel) {
+			var row = tables.Find("TB_VIP", "lv", vipLevel);
+			return row != null ? row.GetLong("need_exp") : 0;
+		}
+
+		/// <summary>A new player's level: the lowest lv of TB_GAME_LEVEL (1 without the table).</summary>
+		public static long StartLevel(GameTables tables) {
+			return LowestLv(tables, "TB_GAME_LEVEL", 1);
+		}
+
+		/// <summary>A new player's VIP level: the lowest lv of TB_VIP (0 without the table).</summary>
+		public static long StartVipLevel(GameTables tables) {
+			return LowestLv(tables, "TB_VIP", 0);
+		}
+
+		/// <summary>Auto casts a VIP level gets (TB_VIP auto_count).</summary>
+		public static long MaxAutoCount(GameTables tables, long vipLevel) {
+			var row = tables.Find("TB_VIP", "lv", vipLevel);
+			return row != null ? row.GetLong("auto_count") : 0;
+		}
+
+		/// <summary>Retries a VIP level gets (TB_VIP retry_count).</summary>
+		public static long MaxRetryCount(GameTables tables, long vipLevel) {
+			var row = tables.Find("TB_VIP", "lv", vipLevel);
+			return row != null ? row.GetLong("retry_count") : 0;
+		}
+
+		/// <summary>Brings the player's hooks up to now.</summary>
+		public static void ChargeHooks(Player player, DateTime now) {
+			GameState.ChargeHooks(player, MaxHook, HookChargeSeconds, now);
+		}
+
+		/// <summary>Seconds of the running hook charge period (0 at the cap).</summary>
+		public static long HookDiffTime(Player player, DateTime now) {
+			if (player.Hook >= MaxHook) {
+				return 0;
+			}
+			return Math.Max(0, (long)(now - player.HookChargedAt).TotalSeconds);
+		}
+
+		/// <summary>
+		/// The event packages on offer to the player: TB_STORE rows with a package_idx the player does
+		/// not own, while their offer (counted from sign-up) runs. Each: idx (TB_STORE), package_idx,
+		/// diff_time (seconds left).
+		/// </summary>
+		public static List<object> EventPackages(GameTables tables, Player player, DateTime now) {
+			var packages = new List<object>();
+			foreach (var row in tables.Rows("TB_STORE")) {
+				var packageIdx = row.GetLong("package_idx");
+				if (packageIdx <= 0 || player.Packages.Contains(packageIdx)) {
+					continue;
+				}
+				var idx = row.GetLong("idx");
+				var days = idx == StartPackageIdx ? StartPackageDays : EventPackageDays;
+				var left = (long)(player.Created.AddDays(days) - now).TotalSeconds;
+				if (left <= 0) {
+					continue;
+				}
+				var entry = new Dictionary<string, object>();
+				entry["idx"] = idx;
+				entry["package_idx"] = packageIdx;
+				entry["diff_time"] = left;
+				packages.Add(entry);
+			}
+			return packages;
+		}
+
+		private static long LowestLv(GameTables tables, string table, long fallback) {
+			var rows = tables.Rows(table);
+			if (rows.Count == 0) {
+				return fallback;
+			}
+			var lowest = long.MaxValue;
+			foreach (var row in rows) {
+				lowest = Math.Min(lowest, row.GetLong("lv"));
+			}
+			return lowest;
+		}
+	}
+}

@@ -1,0 +1,341 @@
+// Stand-in for the game's server: the players it keeps in memory (game-server stand-in; see README).
+using System;
+using System.Collections.Generic;
+
+namespace GameServerStandIn {
+	/// <summary>One owned item: a tool, bait, booster, ticket ... (item_type as the client names it).</summary>
+	public class UserItem {
+		public long UserItemIdx { get; set; }
+		/// <summary>rod, reel, fish_line, fish_bait, ground_bait, boost, ticket ...</summary>
+		public string ItemType { get; set; }
+		/// <summary>Row idx in the item type's table (a rod or reel points at its *_ENCHANT row).</summary>
+		public long ItemIdx { get; set; }
+		/// <summary>Count, or the remaining durability of a rod or reel.</summary>
+		public long ItemCount { get; set; }
+		public bool Equipped { get; set; }
+	}
+
+	public class UserAquarium {
+		public long Idx { get; set; }
+		/// <summary>TB_AQUARIUM idx.</summary>
+		public long AquariumIdx { get; set; }
+		public long Scale { get; set; }
+		public bool IsMain { get; set; }
+	}
+
+	public class UserFish {
+		public long UserFishIdx { get; set; }
+		public long UserAquariumIdx { get; set; }
+		public long FishGradeIdx { get; set; }
+		public long FishIdx { get; set; }
+		public long Grade { get; set; }
+		public long Size { get; set; }
+		public long MapIdx { get; set; }
+		/// <summary>Space it takes in its aquarium.</summary>
+		public long Scale { get; set; }
+		/// <summary>When it is fully grown (can be sold at full price).</summary>
+		public DateTime GrownAt { get; set; }
+	}
+
+	/// <summary>A mailbox gift.</summary>
+	public class Gift {
+		public long Idx { get; set; }
+		public string SenderName { get; set; }
+		/// <summary>"type|arg", e.g. "level_up_reward|5".</summary>
+		public string Title { get; set; }
+		public string ItemType { get; set; }
+		public long ItemIdx { get; set; }
+		public long ItemCount { get; set; }
+		public DateTime Expires { get; set; }
+	}
+
+	/// <summary>A message (friend request).</summary>
+	public class Message {
+		public long MessageIdx { get; set; }
+		public long SenderIdx { get; set; }
+		public string Title { get; set; }
+		public string Text { get; set; }
+		public bool Read { get; set; }
+		public DateTime Sent { get; set; }
+	}
+
+	/// <summary>The player's entry in one contest group.</summary>
+	public class ContestEntry {
+		public long ContestGroupIdx { get; set; }
+		public long BestSize { get; set; }
+		public long Count { get; set; }
+	}
+
+	public class Player {
+		public long Uidx { get; set; }
+		/// <summary>The devices that sign in as this player (a device belongs to one player at a time).</summary>
+		public List<string> Devices { get; } = new List<string>();
+		/// <summary>Linked sign-in ids by platform: "f" Facebook, "g" Google, "a" Game Center.</summary>
+		public Dictionary<string, string> Platforms { get; } = new Dictionary<string, string>();
+		public string PfName { get; set; } = string.Empty;
+		public string PfImg { get; set; } = string.Empty;
+		public DateTime Created { get; set; }
+		public DateTime LastLogin { get; set; }
+
+		public long Level { get; set; } = 1;
+		/// <summary>Experience inside the current level.</summary>
+		public long Exp { get; set; }
+		public long VipLevel { get; set; }
+		/// <summary>VIP points inside the current VIP level.</summary>
+		public long VipExp { get; set; }
+		public long Gold { get; set; }
+		public long Cash { get; set; }
+		/// <summary>Hooks as of HookChargedAt; see GameState.ChargeHooks.</summary>
+		public long Hook { get; set; }
+		/// <summary>Start of the running hook charge period.</summary>
+		public DateTime HookChargedAt { get; set; }
+		public long BagSize { get; set; }
+		public long AutoCount { get; set; }
+		public long RetryCount { get; set; }
+		public long TutorialStep { get; set; }
+
+		public List<UserItem> Items { get; } = new List<UserItem>();
+		public List<UserAquarium> Aquariums { get; } = new List<UserAquarium>();
+		public List<UserFish> Fishes { get; } = new List<UserFish>();
+		public List<Gift> Gifts { get; } = new List<Gift>();
+		public List<Message> Messages { get; } = new List<Message>();
+		public List<long> Friends { get; } = new List<long>();
+		public Dictionary<long, ContestEntry> Contests { get; } = new Dictionary<long, ContestEntry>();
+		/// <summary>Owned package_idx values (TB_STORE package_idx) bought once.</summary>
+		public List<long> Packages { get; } = new List<long>();
+		/// <summary>Fish idx caught for the first time and not yet seen in the fish book.</summary>
+		public List<long> FishBookNew { get; } = new List<long>();
+		/// <summary>Attendance days claimed so far, and when the last one was claimed.</summary>
+		public long AttendanceCount { get; set; }
+		public DateTime? AttendanceClaimed { get; set; }
+
+		public UserItem GetItem(long userItemIdx) {
+			return Items.Find(x => x.UserItemIdx == userItemIdx);
+		}
+
+		/// <summary>The equipped item of a type (rod, reel, fish_line, fish_bait, ground_bait), or null.</summary>
+		public UserItem GetEquipped(string itemType) {
+			return Items.Find(x => x.Equipped && x.ItemType == itemType);
+		}
+
+		public List<UserItem> EquippedBoosters() {
+			return Items.FindAll(x => x.Equipped && x.ItemType == ItemTypes.Boost);
+		}
+
+		/// <summary>Space the aquarium's fish take.</summary>
+		public long CurScale(UserAquarium aquarium) {
+			long sum = 0;
+			foreach (var fish in Fishes) {
+				if (fish.UserAquariumIdx == aquarium.Idx) {
+					sum += fish.Scale;
+				}
+			}
+			return sum;
+		}
+
+		/// <summary>Free aquarium space over all aquariums.</summary>
+		public long AquariumSpace() {
+			long space = 0;
+			foreach (var aquarium in Aquariums) {
+				space += aquarium.Scale - CurScale(aquarium);
+			}
+			return space;
+		}
+	}
+
+	public static class ItemTypes {
+		public const string Rod = "rod";
+		public const string Reel = "reel";
+		public const string FishLine = "fish_line";
+		public const string FishBait = "fish_bait";
+		public const string GroundBait = "ground_bait";
+		public const string Boost = "boost";
+		public const string Ticket = "ticket";
+		/// <summary>The five tool slots, in the order the lobby lists them.</summary>
+		public static readonly string[] Tools = { Rod, Reel, FishLine, FishBait, GroundBait };
+	}
+
+	/// <summary>
+	/// Every player, the device and sign-in links, sessions and the id counters. Not thread-safe:
+	/// the server works on it under lock (this); a test reading it while the server runs should
+	/// take the same lock (StandInServer.WithState does).
+	/// </summary>
+	public class GameState {
+		private long m_nextUidx = 1000;
+		private long m_nextUserItemIdx = 1;
+		private long m_nextAquariumIdx = 1;
+		private long m_nextFishIdx = 1;
+		private long m_nextGiftIdx = 1;
+		private long m_nextMessageIdx = 1;
+
+		private class Session {
+			public long m_uidx;
+			public DateTime m_lastUse;
+		}
+
+		private readonly Dictionary<string, Session> m_sessions = new Dictionary<string, Session>();
+
+		public Dictionary<long, Player> Players { get; } = new Dictionary<long, Player>();
+		/// <summary>How long an unused admit_code stays valid.</summary>
+		public TimeSpan SessionLifetime { get; set; } = TimeSpan.FromHours(12);
+
+		public Player Get(long uidx) {
+			Player player;
+			return Players.TryGetValue(uidx, out player) ? player : null;
+		}
+
+		public Player FindByDevice(string deviceId) {
+			if (string.IsNullOrEmpty(deviceId)) {
+				return null;
+			}
+			foreach (var player in Players.Values) {
+				if (player.Devices.Contains(deviceId)) {
+					return player;
+				}
+			}
+			return null;
+		}
+
+		public Player FindByPlatform(string platform, string pfId) {
+			if (string.IsNullOrEmpty(platform) || string.IsNullOrEmpty(pfId)) {
+				return null;
+			}
+			foreach (var player in Players.Values) {
+				string id;
+				if (player.Platforms.TryGetValue(platform, out id) && id == pfId) {
+					return player;
+				}
+			}
+			return null;
+		}
+
+		/// <summary>Makes the device sign in as this player from now on.</summary>
+		public void MoveDevice(string deviceId, Player player) {
+			foreach (var other in Players.Values) {
+				other.Devices.Remove(deviceId);
+			}
+			player.Devices.Add(deviceId);
+		}
+
+		/// <summary>Links a sign-in id to the player, taking it from any other player.</summary>
+		public void Link(Player player, string platform, string pfId) {
+			foreach (var other in Players.Values) {
+				string id;
+				if (other != player && other.Platforms.TryGetValue(platform, out id) && id == pfId) {
+					other.Platforms.Remove(platform);
+				}
+			}
+			player.Platforms[platform] = pfId;
+		}
+
+		public Player NewPlayer(DateTime now) {
+			var player = new Player();
+			player.Uidx = ++m_nextUidx;
+			player.Created = now;
+			player.HookChargedAt = now;
+			Players.Add(player.Uidx, player);
+			return player;
+		}
+
+		public UserItem AddItem(Player player, string itemType, long itemIdx, long itemCount, bool equipped) {
+			var item = new UserItem();
+			item.UserItemIdx = m_nextUserItemIdx++;
+			item.ItemType = itemType;
+			item.ItemIdx = itemIdx;
+			item.ItemCount = itemCount;
+			item.Equipped = equipped;
+			player.Items.Add(item);
+			return item;
+		}
+
+		public UserAquarium AddAquarium(Player player, long aquariumIdx, long scale) {
+			var aquarium = new UserAquarium();
+			aquarium.Idx = m_nextAquariumIdx++;
+			aquarium.AquariumIdx = aquariumIdx;
+			aquarium.Scale = scale;
+			aquarium.IsMain = player.Aquariums.Count == 0;
+			player.Aquariums.Add(aquarium);
+			return aquarium;
+		}
+
+		public UserFish AddFish(Player player, UserFish fish) {
+			fish.UserFishIdx = m_nextFishIdx++;
+			player.Fishes.Add(fish);
+			return fish;
+		}
+
+		public Gift AddGift(Player player, Gift gift) {
+			gift.Idx = m_nextGiftIdx++;
+			player.Gifts.Add(gift);
+			return gift;
+		}
+
+		public Message AddMessage(Player player, Message message) {
+			message.MessageIdx = m_nextMessageIdx++;
+			player.Messages.Add(message);
+			return message;
+		}
+
+		/// <summary>Starts a session for the player; the player's earlier admit_code stops working.</summary>
+		public string OpenSession(Player player, DateTime now) {
+			var stale = new List<string>();
+			foreach (var pair in m_sessions) {
+				if (pair.Value.m_uidx == player.Uidx) {
+					stale.Add(pair.Key);
+				}
+			}
+			foreach (var key in stale) {
+				m_sessions.Remove(key);
+			}
+			var admitCode = Guid.NewGuid().ToString("N");
+			var session = new Session();
+			session.m_uidx = player.Uidx;
+			session.m_lastUse = now;
+			m_sessions.Add(admitCode, session);
+			return admitCode;
+		}
+
+		/// <summary>
+		/// The player of a live session whose uidx matches, or null (unknown, expired or another
+		/// player's admit_code). Using a session keeps it alive.
+		/// </summary>
+		public Player CheckSession(long uidx, string admitCode, DateTime now) {
+			Session session;
+			if (admitCode == null || !m_sessions.TryGetValue(admitCode, out session) || session.m_uidx != uidx) {
+				return null;
+			}
+			if (now - session.m_lastUse > SessionLifetime) {
+				m_sessions.Remove(admitCode);
+				return null;
+			}
+			session.m_lastUse = now;
+			return Get(uidx);
+		}
+
+		/// <summary>Ends every session (each client's next call answers 20001 and it logs in again).</summary>
+		public void ExpireSessions() {
+			m_sessions.Clear();
+		}
+
+		/// <summary>
+		/// Adds the hooks charged since HookChargedAt, one per interval up to maxHook. At the cap the
+		/// period restarts at now.
+		/// </summary>
+		public static void ChargeHooks(Player player, long maxHook, long intervalSeconds, DateTime now) {
+			if (player.Hook >= maxHook || intervalSeconds <= 0) {
+				player.HookChargedAt = now;
+				return;
+			}
+			var periods = (long)((now - player.HookChargedAt).TotalSeconds / intervalSeconds);
+			if (periods <= 0) {
+				return;
+			}
+			player.Hook = Math.Min(maxHook, player.Hook + periods);
+			if (player.Hook >= maxHook) {
+				player.HookChargedAt = now;
+			} else {
+				player.HookChargedAt = player.HookChargedAt.AddSeconds(periods * intervalSeconds);
+			}
+		}
+	}
+}

@@ -1,0 +1,116 @@
+// Stand-in for the Google Play Games plug-in (sign-in stand-in: signed out at start; Authenticate signs in a stand-in player of this device, remembered on the device; see README).
+using System;
+using UnityEngine;
+using UnityEngine.SocialPlatforms;
+using GooglePlayGames.BasicApi;
+using PluginStandIns;
+
+namespace GooglePlayGames {
+	/// <summary>Play Games as Unity's social platform: Activate makes it Social.Active.</summary>
+	public class PlayGamesPlatform : ISocialPlatform {
+		internal sealed class State {
+			public PlayGamesPlatform m_instance;
+			public bool m_signedIn;
+		}
+
+		private readonly PlayGamesLocalUser m_localUser = new PlayGamesLocalUser();
+
+		private PlayGamesPlatform() {
+		}
+
+		internal static State Current {
+			get { return PluginSession.State<State>(); }
+		}
+
+		public ILocalUser localUser {
+			get { return m_localUser; }
+		}
+
+		public static PlayGamesPlatform InitializeInstance(PlayGamesClientConfiguration configuration) {
+			State state = Current;
+			if (state.m_instance == null) {
+				state.m_instance = new PlayGamesPlatform();
+			}
+			PluginSession.Log("GooglePlayGames: InitializeInstance()");
+			return state.m_instance;
+		}
+
+		/// <summary>Makes Play Games the platform behind Unity's Social API.</summary>
+		public static PlayGamesPlatform Activate() {
+			State state = Current;
+			if (state.m_instance == null) {
+				state.m_instance = new PlayGamesPlatform();
+			}
+			Social.Active = state.m_instance;
+			PluginSession.Log("GooglePlayGames: Activate()");
+			return state.m_instance;
+		}
+	}
+
+	/// <summary>A Play Games player.</summary>
+	public class PlayGamesUserProfile : IUserProfile {
+		internal PlayGamesUserProfile() {
+		}
+
+		public virtual string id {
+			get { return string.Empty; }
+		}
+
+		public virtual string userName {
+			get { return string.Empty; }
+		}
+
+		/// <summary>The player's picture; "" when the player has none (as the stand-in player).</summary>
+		public virtual string AvatarURL {
+			get { return string.Empty; }
+		}
+	}
+
+	/// <summary>
+	/// The signed-in player. Signed out at the start of each run until Authenticate succeeds; the
+	/// player (id from the device id) is kept in PlayerPrefs, so a later sign-in gives the same player.
+	/// </summary>
+	public class PlayGamesLocalUser : PlayGamesUserProfile, ILocalUser {
+		private const string PREFS_PLAYER_ID = "googleplaygames_standin_player_id";
+
+		internal PlayGamesLocalUser() {
+		}
+
+		public bool authenticated {
+			get { return PlayGamesPlatform.Current.m_signedIn; }
+		}
+
+		public bool underage {
+			get { return false; }
+		}
+
+		/// <summary>"" while signed out.</summary>
+		public override string id {
+			get { return authenticated ? PlayerPrefs.GetString(PREFS_PLAYER_ID, string.Empty) : string.Empty; }
+		}
+
+		/// <summary>"" while signed out.</summary>
+		public override string userName {
+			get {
+				string playerId = id;
+				return playerId.Length == 0 ? string.Empty : "Player " + playerId.Substring(2, 6).ToUpperInvariant();
+			}
+		}
+
+		/// <summary>Signs in the device's stand-in player on a later frame, then calls back with true.</summary>
+		public void Authenticate(Action<bool> callback) {
+			PluginSession.Log("GooglePlayGames: Authenticate()");
+			PluginSession.Later(() => {
+				if (string.IsNullOrEmpty(PlayerPrefs.GetString(PREFS_PLAYER_ID, string.Empty))) {
+					PlayerPrefs.SetString(PREFS_PLAYER_ID, "g_" + PluginSession.DeviceHash("googleplaygames-player", 16));
+					PlayerPrefs.Save();
+				}
+				PlayGamesPlatform.Current.m_signedIn = true;
+				PluginSession.Log("GooglePlayGames: signed in as " + id);
+				if (callback != null) {
+					callback(true);
+				}
+			});
+		}
+	}
+}

@@ -1,0 +1,45 @@
+// Stand-in for NGUI's NGUITools helpers (plug-in stand-in; see README).
+using UnityEngine;
+
+public static class NGUITools {
+	// A copy of prefab (Object.Instantiate, so it wakes up) put under parent with zero local position
+	// and rotation, unit scale and the parent's layer.
+	public static GameObject AddChild(GameObject parent, GameObject prefab) {
+		GameObject go = Object.Instantiate(prefab) as GameObject;
+		if (go != null && parent != null) {
+			Attach(parent, go);
+		}
+		return go;
+	}
+
+	// A new empty child of parent.
+	public static GameObject AddChild(GameObject parent) {
+		GameObject go = new GameObject("GameObject");
+		if (parent != null) {
+			Attach(parent, go);
+		}
+		return go;
+	}
+
+	public static void SetActive(GameObject go, bool state) {
+		if (go != null) {
+			go.SetActive(state);
+		}
+	}
+
+	// Destroys at once (as NGUI does in the editor, where the game was made and tried).
+	public static void DestroyImmediate(Object obj) {
+		if (obj != null) {
+			Object.DestroyImmediate(obj);
+		}
+	}
+
+	static void Attach(GameObject parent, GameObject go) {
+		Transform t = go.transform;
+		t.parent = parent.transform;
+		t.localPosition = Vector3.zero;
+		t.localRotation = Quaternion.identity;
+		t.localScale = Vector3.one;
+		go.layer = parent.layer;
+	}
+}

@@ -1,0 +1,13 @@
+// Stand-in for Unity's script attributes SerializeField and HideInInspector (engine stand-in; see README).
+// [Serializable]/[NonSerialized] are System's, as in Unity.
+using System;
+
+namespace UnityEngine {
+	[AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
+	public sealed class SerializeField : Attribute {
+	}
+
+	[AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
+	public sealed class HideInInspector : Attribute {
+	}
+}

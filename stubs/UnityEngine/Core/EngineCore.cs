@@ -1,0 +1,992 @@
+// Engine stand-in internals (no public Unity counterpart): the world of live objects, the player loop,
+// messages, coroutines, Invoke, Destroy and Instantiate (engine stand-in; see README).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine {
+	internal static class EngineCore {
+		internal enum Phase {
+			Idle,
+			Start,
+			Update,
+			Coroutines,
+			LateUpdate,
+			EndOfFrame,
+			Destroy,
+			SceneLoad
+		}
+
+		struct InvokeEntry {
+			public MonoBehaviour m_owner;
+			public string m_method;
+			public float m_time;
+			public float m_repeat;
+		}
+
+		struct TimedDestroy {
+			public Object m_obj;
+			public float m_time;
+		}
+
+		// Every live GameObject (roots and children), in the order they came into the world.
+		static readonly List<GameObject> s_objects = new List<GameObject>();
+		static readonly List<MonoBehaviour> s_behaviours = new List<MonoBehaviour>();
+		static readonly List<MonoBehaviour> s_pendingStart = new List<MonoBehaviour>();
+		static readonly List<Coroutine> s_coroutines = new List<Coroutine>();
+		static readonly List<InvokeEntry> s_invokes = new List<InvokeEntry>();
+		static readonly List<Object> s_destroyQueue = new List<Object>();
+		static readonly List<TimedDestroy> s_timedDestroy = new List<TimedDestroy>();
+		static readonly List<Action> s_nextFrame = new List<Action>();
+		static readonly Dictionary<(Type, string, int), MethodInfo> s_methodCache = new Dictionary<(Type, string, int), MethodInfo>();
+		static readonly object s_lock = new object();
+
+		internal static Phase s_phase = Phase.Idle;
+
+		const BindingFlags kInstanceAll = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+
+		// ---- the world ----
+
+		internal static void MakeLive(GameObject go) {
+			if (go.m_live) {
+				return;
+			}
+			go.m_live = true;
+			s_objects.Add(go);
+			foreach (Component c in go.m_components) {
+				MonoBehaviour mb = c as MonoBehaviour;
+				if (mb != null) {
+					s_behaviours.Add(mb);
+				}
+			}
+		}
+
+		internal static void MakeLiveTree(GameObject go) {
+			MakeLive(go);
+			foreach (Transform child in go.m_transform.m_children) {
+				MakeLiveTree(child.m_gameObject);
+			}
+		}
+
+		internal static IEnumerable<GameObject> LiveObjects() {
+			foreach (GameObject go in s_objects.ToArray()) {
+				if (!go.m_destroyed && go.m_live) {
+					yield return go;
+				}
+			}
+		}
+
+		internal static List<GameObject> LiveRoots() {
+			var roots = new List<GameObject>();
+			foreach (GameObject go in s_objects) {
+				if (!go.m_destroyed && go.m_live && go.m_transform.m_parent == null) {
+					roots.Add(go);
+				}
+			}
+			return roots;
+		}
+
+		internal static int RootIndex(GameObject go) {
+			return LiveRoots().IndexOf(go);
+		}
+
+		internal static IEnumerable<Object> FindObjects(Type type, bool firstOnly) {
+			bool wantsObjects = type.IsAssignableFrom(typeof(GameObject));
+			foreach (GameObject go in LiveObjects()) {
+				if (!go.activeInHierarchy) {
+					continue;
+				}
+				if (wantsObjects && type != typeof(Object)) {
+					yield return go;
+					continue;
+				}
+				foreach (Component c in go.m_components.ToArray()) {
+					if (!c.m_destroyed && type.IsInstanceOfType(c)) {
+						yield return c;
+						if (firstOnly) {
+							yield break;
+						}
+					}
+				}
+			}
+		}
+
+		internal static GameObject FindGameObject(string name) {
+			if (name == null) {
+				return null;
+			}
+			if (name.IndexOf('/') >= 0) {
+				bool rootOnly = name.StartsWith("/");
+				string path = name.TrimStart('/');
+				int slash = path.IndexOf('/');
+				string first = slash < 0 ? path : path.Substring(0, slash);
+				string rest = slash < 0 ? "" : path.Substring(slash + 1);
+				foreach (GameObject go in LiveObjects()) {
+					if (go.name != first || (rootOnly && go.m_transform.m_parent != null)) {
+						continue;
+					}
+					Transform found = go.m_transform.Find(rest);
+					if (found != null && found.m_gameObject.activeInHierarchy) {
+						return found.m_gameObject;
+					}
+				}
+				return null;
+			}
+			foreach (GameObject go in LiveObjects()) {
+				if (go.name == name && go.activeInHierarchy) {
+					return go;
+				}
+			}
+			return null;
+		}
+
+		// ---- components and messages ----
+
+		internal static Component AddComponent(GameObject go, Type type) {
+			if (type == null || !typeof(Component).IsAssignableFrom(type) || type.IsAbstract || type.IsInterface) {
+				Debug.LogError("AddComponent asking for invalid type '" + (type == null ? "null" : type.Name) + "'");
+				return null;
+			}
+			if (type == typeof(Transform)) {
+				return go.m_transform;
+			}
+			Component c = CreateComponent(go, type);
+			if (go.m_live) {
+				MonoBehaviour mb = c as MonoBehaviour;
+				if (mb != null) {
+					s_behaviours.Add(mb);
+					if (go.activeInHierarchy) {
+						Awaken(mb);
+					}
+				}
+			}
+			return c;
+		}
+
+		// Creates the component on the object with no message (for building and cloning).
+		internal static Component CreateComponent(GameObject go, Type type) {
+			Component c = (Component)Activator.CreateInstance(type, true);
+			c.m_gameObject = go;
+			go.m_components.Add(c);
+			return c;
+		}
+
+		// A method of that name declared anywhere in the type chain, any visibility, with 0 or 1 parameter
+		// (the one-parameter form preferred when an argument is given).
+		internal static MethodInfo FindMethod(Type type, string name, bool hasArg) {
+			MethodInfo first = FindMethodWithParams(type, name, hasArg ? 1 : 0);
+			if (first != null) {
+				return first;
+			}
+			return FindMethodWithParams(type, name, hasArg ? 0 : 1);
+		}
+
+		internal static MethodInfo FindMethodWithParams(Type type, string name, int paramCount) {
+			var key = (type, name, paramCount);
+			MethodInfo found;
+			lock (s_lock) {
+				if (s_methodCache.TryGetValue(key, out found)) {
+					return found;
+				}
+			}
+			for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType) {
+				foreach (MethodInfo m in t.GetMethods(kInstanceAll)) {
+					if (m.Name == name && !m.IsGenericMethodDefinition && m.GetParameters().Length == paramCount) {
+						found = m;
+						break;
+					}
+				}
+				if (found != null) {
+					break;
+				}
+			}
+			lock (s_lock) {
+				s_methodCache[key] = found;
+			}
+			return found;
+		}
+
+		internal static bool HasMessage(MonoBehaviour mb, string name) {
+			return FindMethodWithParams(mb.GetType(), name, 0) != null;
+		}
+
+		// Calls a message with no argument; an exception is logged, as Unity does. Returns its result.
+		internal static object Call(MonoBehaviour mb, string name) {
+			MethodInfo m = FindMethodWithParams(mb.GetType(), name, 0);
+			if (m == null) {
+				return null;
+			}
+			return Invoke(mb, m, null);
+		}
+
+		internal static object Invoke(MonoBehaviour mb, MethodInfo m, object[] args) {
+			try {
+				return m.Invoke(mb, args);
+			} catch (TargetInvocationException e) {
+				Debug.LogException(e.InnerException ?? e);
+			} catch (ArgumentException e) {
+				Debug.LogException(e);
+			}
+			return null;
+		}
+
+		internal static bool SendMessageTo(GameObject go, string methodName, object value) {
+			if (go.m_destroyed || !go.activeInHierarchy) {
+				return false;
+			}
+			bool received = false;
+			foreach (Component c in go.m_components.ToArray()) {
+				MonoBehaviour mb = c as MonoBehaviour;
+				if (mb == null || mb.m_destroyed) {
+					continue;
+				}
+				MethodInfo m = FindMethod(mb.GetType(), methodName, value != null);
+				if (m == null) {
+					continue;
+				}
+				received = true;
+				object[] args = m.GetParameters().Length == 1 ? new object[] { value } : null;
+				Invoke(mb, m, args);
+			}
+			return received;
+		}
+
+		// Sends the message to every live MonoBehaviour (OnApplicationPause, OnApplicationQuit).
+		internal static void SendToAll(string methodName, object value) {
+			foreach (MonoBehaviour mb in s_behaviours.ToArray()) {
+				if (mb.m_destroyed || !mb.m_awoken) {
+					continue;
+				}
+				MethodInfo m = FindMethodWithParams(mb.GetType(), methodName, value != null ? 1 : 0);
+				if (m != null) {
+					Invoke(mb, m, value != null ? new object[] { value } : null);
+				}
+			}
+		}
+
+		// ---- lifecycle ----
+
+		internal static void Awaken(MonoBehaviour mb) {
+			if (mb.m_destroyed) {
+				return;
+			}
+			if (!mb.m_awoken) {
+				mb.m_awoken = true;
+				Call(mb, "Awake");
+			}
+			if (mb.m_destroyed || !mb.m_gameObject.activeInHierarchy) {
+				return;
+			}
+			if (mb.m_enabled && !mb.m_onEnableCalled) {
+				mb.m_onEnableCalled = true;
+				Call(mb, "OnEnable");
+				if (!mb.m_started && !mb.m_startQueued && !mb.m_destroyed) {
+					mb.m_startQueued = true;
+					s_pendingStart.Add(mb);
+				}
+			}
+		}
+
+		static void Disable(MonoBehaviour mb) {
+			if (mb.m_onEnableCalled && !mb.m_destroyed) {
+				mb.m_onEnableCalled = false;
+				Call(mb, "OnDisable");
+			}
+		}
+
+		// The object became active in the hierarchy: Awake/OnEnable, parents first.
+		internal static void Activated(GameObject go) {
+			if (go.m_destroyed || !go.activeInHierarchy) {
+				return;
+			}
+			foreach (Component c in go.m_components.ToArray()) {
+				MonoBehaviour mb = c as MonoBehaviour;
+				if (mb != null && go.activeInHierarchy) {
+					Awaken(mb);
+				}
+			}
+			foreach (Transform child in go.m_transform.m_children.ToArray()) {
+				if (child.m_gameObject.m_activeSelf) {
+					Activated(child.m_gameObject);
+				}
+			}
+		}
+
+		// The object stopped being active in the hierarchy: its behaviours' coroutines stop, OnDisable.
+		internal static void Deactivated(GameObject go) {
+			if (go.m_destroyed) {
+				return;
+			}
+			foreach (Component c in go.m_components.ToArray()) {
+				MonoBehaviour mb = c as MonoBehaviour;
+				if (mb != null) {
+					StopCoroutines(mb, null);
+					Disable(mb);
+				}
+			}
+			foreach (Transform child in go.m_transform.m_children.ToArray()) {
+				if (child.m_gameObject.m_activeSelf) {
+					Deactivated(child.m_gameObject);
+				}
+			}
+		}
+
+		internal static void EnabledChanged(Behaviour b) {
+			MonoBehaviour mb = b as MonoBehaviour;
+			if (mb == null || mb.m_destroyed || (object)mb.m_gameObject == null || !mb.m_gameObject.activeInHierarchy) {
+				return;
+			}
+			if (mb.m_enabled) {
+				Awaken(mb);
+			} else {
+				Disable(mb);
+			}
+		}
+
+		internal static void ParentChanged(GameObject go, bool wasActive) {
+			GameObject newParent = go.m_transform.m_parent == null ? null : go.m_transform.m_parent.m_gameObject;
+			if (newParent != null && newParent.m_live && !go.m_live) {
+				MakeLiveTree(go);
+			}
+			bool nowActive = go.activeInHierarchy;
+			if (wasActive && !nowActive) {
+				Deactivated(go);
+			} else if (!wasActive && nowActive) {
+				Activated(go);
+			}
+		}
+
+		internal static void DontDestroyOnLoad(Object target) {
+			GameObject go = target as GameObject;
+			if (go == null) {
+				Component c = target as Component;
+				if (c != null) {
+					go = c.m_gameObject;
+				}
+			}
+			if (go == null) {
+				return;
+			}
+			if (go.m_transform.m_parent != null) {
+				Debug.LogWarning("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects.");
+				return;
+			}
+			go.m_dontDestroyOnLoad = true;
+		}
+
+		// ---- destroy ----
+
+		internal static void ScheduleDestroy(Object obj, float t) {
+			if (t > 0f) {
+				s_timedDestroy.Add(new TimedDestroy { m_obj = obj, m_time = Time.time + t });
+				return;
+			}
+			if (obj.m_destroyPending) {
+				return;
+			}
+			obj.m_destroyPending = true;
+			s_destroyQueue.Add(obj);
+		}
+
+		internal static void DestroyNow(Object obj) {
+			if (obj.m_destroyed) {
+				return;
+			}
+			GameObject go = obj as GameObject;
+			if (go != null) {
+				DestroyGameObject(go, true);
+				return;
+			}
+			Transform tr = obj as Transform;
+			if (tr != null) {
+				Debug.LogError("Destroying the transform component is not allowed. Destroy the GameObject instead.");
+				return;
+			}
+			Component c = obj as Component;
+			if (c != null) {
+				DestroyComponent(c);
+				return;
+			}
+			obj.m_destroyed = true;
+		}
+
+		static void CollectTree(GameObject go, List<GameObject> list) {
+			list.Add(go);
+			foreach (Transform child in go.m_transform.m_children) {
+				CollectTree(child.m_gameObject, list);
+			}
+		}
+
+		internal static void DestroyGameObject(GameObject go, bool messages) {
+			var tree = new List<GameObject>();
+			CollectTree(go, tree);
+			if (messages) {
+				foreach (GameObject g in tree) {
+					foreach (Component c in g.m_components.ToArray()) {
+						MonoBehaviour mb = c as MonoBehaviour;
+						if (mb != null && !mb.m_destroyed) {
+							StopCoroutines(mb, null);
+							CancelInvokes(mb, null);
+							Disable(mb);
+						}
+					}
+				}
+				foreach (GameObject g in tree) {
+					foreach (Component c in g.m_components.ToArray()) {
+						MonoBehaviour mb = c as MonoBehaviour;
+						if (mb != null && !mb.m_destroyed && mb.m_awoken) {
+							Call(mb, "OnDestroy");
+						}
+					}
+				}
+			}
+			Transform parent = go.m_transform.m_parent;
+			if (parent != null) {
+				parent.m_children.Remove(go.m_transform);
+			}
+			foreach (GameObject g in tree) {
+				foreach (Component c in g.m_components) {
+					c.m_destroyed = true;
+					MonoBehaviour mb = c as MonoBehaviour;
+					if (mb != null) {
+						StopCoroutines(mb, null);
+						CancelInvokes(mb, null);
+					}
+				}
+				g.m_destroyed = true;
+				g.m_live = false;
+			}
+		}
+
+		static void DestroyComponent(Component c) {
+			MonoBehaviour mb = c as MonoBehaviour;
+			if (mb != null) {
+				StopCoroutines(mb, null);
+				CancelInvokes(mb, null);
+				Disable(mb);
+				if (mb.m_awoken && !mb.m_destroyed) {
+					Call(mb, "OnDestroy");
+				}
+			}
+			c.m_destroyed = true;
+			if ((object)c.m_gameObject != null) {
+				c.m_gameObject.m_components.Remove(c);
+			}
+		}
+
+		static void RunDestroys() {
+			if (s_timedDestroy.Count > 0) {
+				float now = Time.time;
+				for (int i = 0; i < s_timedDestroy.Count; ) {
+					if (s_timedDestroy[i].m_time <= now) {
+						ScheduleDestroy(s_timedDestroy[i].m_obj, 0f);
+						s_timedDestroy.RemoveAt(i);
+					} else {
+						i++;
+					}
+				}
+			}
+			while (s_destroyQueue.Count > 0) {
+				Object[] batch = s_destroyQueue.ToArray();
+				s_destroyQueue.Clear();
+				foreach (Object obj in batch) {
+					obj.m_destroyPending = false;
+					DestroyNow(obj);
+				}
+			}
+			Compact();
+		}
+
+		// Drops destroyed objects, behaviours and finished coroutines from the lists.
+		internal static void Compact() {
+			s_objects.RemoveAll(go => go.m_destroyed || !go.m_live);
+			s_behaviours.RemoveAll(mb => mb.m_destroyed);
+			s_coroutines.RemoveAll(c => c.m_done);
+		}
+
+		// ---- coroutines ----
+
+		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName) {
+			var co = new Coroutine();
+			co.m_owner = owner;
+			co.m_routine = routine;
+			co.m_methodName = methodName;
+			co.m_stack.Push(routine);
+			s_coroutines.Add(co);
+			Resume(co);
+			return co;
+		}
+
+		internal static void StopCoroutines(MonoBehaviour owner, Predicate<Coroutine> match) {
+			foreach (Coroutine co in s_coroutines.ToArray()) {
+				if (!co.m_done && ReferenceEquals(co.m_owner, owner) && (match == null || match(co))) {
+					co.m_done = true;
+					co.m_stack.Clear();
+					ReleaseWaiters(co, false);
+				}
+			}
+		}
+
+		static void ReleaseWaiters(Coroutine co, bool resumeNow) {
+			if (co.m_waiters == null) {
+				return;
+			}
+			Coroutine[] waiters = co.m_waiters.ToArray();
+			co.m_waiters = null;
+			foreach (Coroutine w in waiters) {
+				if (w.m_done || w.m_wait != Coroutine.Wait.Coroutine || !ReferenceEquals(w.m_waitOn, co)) {
+					continue;
+				}
+				if (resumeNow) {
+					w.m_wait = Coroutine.Wait.None;
+					Resume(w);
+				} else {
+					w.m_wait = Coroutine.Wait.Frame;
+					w.m_waitFrame = Time.frameCount;
+				}
+			}
+		}
+
+		static void Finish(Coroutine co) {
+			co.m_done = true;
+			co.m_stack.Clear();
+			ReleaseWaiters(co, true);
+		}
+
+		// Runs the coroutine up to its next yield and records what it waits for.
+		internal static void Resume(Coroutine co) {
+			if (co.m_running) {
+				return;
+			}
+			co.m_running = true;
+			try {
+				co.m_wait = Coroutine.Wait.None;
+				co.m_waitOn = null;
+				while (!co.m_done) {
+					if (co.m_owner.m_destroyed) {
+						co.m_done = true;
+						co.m_stack.Clear();
+						break;
+					}
+					IEnumerator top = co.m_stack.Peek();
+					bool moved;
+					try {
+						moved = top.MoveNext();
+					} catch (Exception e) {
+						Debug.LogException(e);
+						Finish(co);
+						break;
+					}
+					if (co.m_done) {
+						break;
+					}
+					if (!moved) {
+						co.m_stack.Pop();
+						if (co.m_stack.Count == 0) {
+							co.m_running = false;
+							Finish(co);
+							return;
+						}
+						continue;
+					}
+					if (SetWait(co, top.Current)) {
+						break;
+					}
+				}
+			} finally {
+				co.m_running = false;
+			}
+		}
+
+		// True when the coroutine now waits; false to go on at once (a nested routine or a finished one).
+		static bool SetWait(Coroutine co, object current) {
+			co.m_waitFrame = Time.frameCount;
+			if (current == null) {
+				co.m_wait = Coroutine.Wait.Frame;
+				return true;
+			}
+			WaitForSeconds seconds = current as WaitForSeconds;
+			if (seconds != null) {
+				co.m_wait = Coroutine.Wait.Seconds;
+				co.m_waitUntil = Time.time + seconds.m_Seconds;
+				return true;
+			}
+			if (current is WaitForEndOfFrame) {
+				co.m_wait = Coroutine.Wait.EndOfFrame;
+				bool beforeEndOfFrame = s_phase != Phase.Idle && s_phase < Phase.EndOfFrame;
+				co.m_waitFrame = beforeEndOfFrame ? Time.frameCount : Time.frameCount + 1;
+				return true;
+			}
+			Coroutine other = current as Coroutine;
+			if (other != null) {
+				if (other.m_done) {
+					return false;
+				}
+				co.m_wait = Coroutine.Wait.Coroutine;
+				co.m_waitOn = other;
+				if (other.m_waiters == null) {
+					other.m_waiters = new List<Coroutine>();
+				}
+				other.m_waiters.Add(co);
+				return true;
+			}
+			CustomYieldInstruction custom = current as CustomYieldInstruction;
+			if (custom != null) {
+				co.m_wait = Coroutine.Wait.Custom;
+				co.m_waitOn = custom;
+				return true;
+			}
+			AsyncOperation op = current as AsyncOperation;
+			if (op != null) {
+				co.m_wait = Coroutine.Wait.Async;
+				co.m_waitOn = op;
+				return true;
+			}
+			IEnumerator nested = current as IEnumerator;
+			if (nested != null) {
+				co.m_stack.Push(nested);
+				return false;
+			}
+			co.m_wait = Coroutine.Wait.Frame;
+			return true;
+		}
+
+		static bool IsReady(Coroutine co) {
+			int frame = Time.frameCount;
+			switch (co.m_wait) {
+			case Coroutine.Wait.Frame:
+				return frame > co.m_waitFrame;
+			case Coroutine.Wait.Seconds:
+				return frame > co.m_waitFrame && Time.time >= co.m_waitUntil;
+			case Coroutine.Wait.Custom: {
+				if (frame <= co.m_waitFrame) {
+					return false;
+				}
+				bool keep;
+				try {
+					keep = ((CustomYieldInstruction)co.m_waitOn).keepWaiting;
+				} catch (Exception e) {
+					Debug.LogException(e);
+					keep = false;
+				}
+				return !keep;
+			}
+			case Coroutine.Wait.Async:
+				return frame > co.m_waitFrame && ((AsyncOperation)co.m_waitOn).isDone;
+			default:
+				return false;
+			}
+		}
+
+		static void RunCoroutines() {
+			foreach (Coroutine co in s_coroutines.ToArray()) {
+				if (!co.m_done && !co.m_running && IsReady(co)) {
+					Resume(co);
+				}
+			}
+		}
+
+		static void RunEndOfFrameCoroutines() {
+			foreach (Coroutine co in s_coroutines.ToArray()) {
+				if (!co.m_done && !co.m_running && co.m_wait == Coroutine.Wait.EndOfFrame && co.m_waitFrame <= Time.frameCount) {
+					Resume(co);
+				}
+			}
+		}
+
+		// ---- Invoke ----
+
+		internal static void AddInvoke(MonoBehaviour owner, string methodName, float time, float repeat) {
+			s_invokes.Add(new InvokeEntry { m_owner = owner, m_method = methodName, m_time = Time.time + time, m_repeat = repeat });
+		}
+
+		internal static void CancelInvokes(MonoBehaviour owner, string methodName) {
+			s_invokes.RemoveAll(e => ReferenceEquals(e.m_owner, owner) && (methodName == null || e.m_method == methodName));
+		}
+
+		internal static bool IsInvoking(MonoBehaviour owner, string methodName) {
+			return s_invokes.Exists(e => ReferenceEquals(e.m_owner, owner) && (methodName == null || e.m_method == methodName));
+		}
+
+		static void RunInvokes() {
+			if (s_invokes.Count == 0) {
+				return;
+			}
+			float now = Time.time;
+			InvokeEntry[] entries = s_invokes.ToArray();
+			foreach (InvokeEntry e in entries) {
+				if (e.m_time > now) {
+					continue;
+				}
+				int index = s_invokes.IndexOf(e);
+				if (index < 0) {
+					continue;
+				}
+				s_invokes.RemoveAt(index);
+				if (e.m_owner.m_destroyed) {
+					continue;
+				}
+				if (e.m_repeat > 0f) {
+					InvokeEntry again = e;
+					again.m_time = e.m_time + e.m_repeat;
+					s_invokes.Add(again);
+				}
+				MethodInfo m = FindMethodWithParams(e.m_owner.GetType(), e.m_method, 0);
+				if (m == null) {
+					Debug.LogError("Trying to Invoke method: " + e.m_owner.GetType().Name + "." + e.m_method + " couldn't be called.");
+					continue;
+				}
+				Invoke(e.m_owner, m, null);
+			}
+		}
+
+		// ---- the player loop ----
+
+		// Runs the action at the start of the next frame (the device's answers arrive so).
+		internal static void NextFrame(Action action) {
+			lock (s_lock) {
+				s_nextFrame.Add(action);
+			}
+		}
+
+		static void RunNextFrameActions() {
+			Action[] actions;
+			lock (s_lock) {
+				if (s_nextFrame.Count == 0) {
+					return;
+				}
+				actions = s_nextFrame.ToArray();
+				s_nextFrame.Clear();
+			}
+			foreach (Action a in actions) {
+				try {
+					a();
+				} catch (Exception e) {
+					Debug.LogException(e);
+				}
+			}
+		}
+
+		static void RunStarts() {
+			while (s_pendingStart.Count > 0) {
+				MonoBehaviour[] batch = s_pendingStart.ToArray();
+				s_pendingStart.Clear();
+				foreach (MonoBehaviour mb in batch) {
+					mb.m_startQueued = false;
+					if (mb.m_destroyed || mb.m_started || !mb.isActiveAndEnabled) {
+						continue;
+					}
+					mb.m_started = true;
+					object result = Call(mb, "Start");
+					IEnumerator routine = result as IEnumerator;
+					if (routine != null && !mb.m_destroyed && mb.m_gameObject.activeInHierarchy) {
+						StartCoroutine(mb, routine, null);
+					}
+				}
+			}
+		}
+
+		static void RunMessage(string name) {
+			foreach (MonoBehaviour mb in s_behaviours.ToArray()) {
+				if (mb.m_destroyed || !mb.m_started || !mb.m_enabled || !mb.m_onEnableCalled) {
+					continue;
+				}
+				if (!HasMessage(mb, name) || !mb.m_gameObject.activeInHierarchy) {
+					continue;
+				}
+				Call(mb, name);
+			}
+		}
+
+		internal static void Step(float deltaTime) {
+			Time.Advance(deltaTime);
+			Input.BeginFrame();
+			RunNextFrameActions();
+			s_phase = Phase.Start;
+			RunStarts();
+			s_phase = Phase.Update;
+			RunMessage("Update");
+			s_phase = Phase.Coroutines;
+			RunInvokes();
+			RunCoroutines();
+			s_phase = Phase.LateUpdate;
+			RunMessage("LateUpdate");
+			s_phase = Phase.EndOfFrame;
+			RunEndOfFrameCoroutines();
+			s_phase = Phase.Destroy;
+			RunDestroys();
+			s_phase = Phase.SceneLoad;
+			SceneManagement.SceneManager.RunPendingLoad();
+			s_phase = Phase.Idle;
+		}
+
+		// Drops every object without messages and clears the loop's state.
+		internal static void Reset() {
+			foreach (GameObject go in s_objects.ToArray()) {
+				if (!go.m_destroyed && go.m_transform.m_parent == null) {
+					DestroyGameObject(go, false);
+				}
+			}
+			foreach (GameObject go in s_objects.ToArray()) {
+				go.m_destroyed = true;
+				go.m_live = false;
+			}
+			s_objects.Clear();
+			s_behaviours.Clear();
+			s_pendingStart.Clear();
+			foreach (Coroutine co in s_coroutines) {
+				co.m_done = true;
+				co.m_stack.Clear();
+			}
+			s_coroutines.Clear();
+			s_invokes.Clear();
+			foreach (Object obj in s_destroyQueue) {
+				obj.m_destroyPending = false;
+			}
+			s_destroyQueue.Clear();
+			s_timedDestroy.Clear();
+			lock (s_lock) {
+				s_nextFrame.Clear();
+			}
+			s_phase = Phase.Idle;
+		}
+
+		// ---- Instantiate ----
+
+		internal static Object Instantiate(Object original, Transform parent, bool worldSpace, Vector3 position, Quaternion rotation, bool hasPosition) {
+			if (original == null) {
+				throw new ArgumentException("The Object you want to instantiate is null.");
+			}
+			GameObject sourceGo = original as GameObject;
+			Component sourceComponent = original as Component;
+			if (sourceGo == null && sourceComponent != null) {
+				sourceGo = sourceComponent.m_gameObject;
+			}
+			if (sourceGo == null) {
+				Object copyAsset = original.CloneShallow();
+				copyAsset.name = original.name + "(Clone)";
+				return copyAsset;
+			}
+			var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
+			GameObject copy = CloneTree(sourceGo, map);
+			CopyFields(map);
+			copy.name = sourceGo.name + "(Clone)";
+			Transform ct = copy.m_transform;
+			Transform st = sourceGo.m_transform;
+			if (parent == null) {
+				if (st.m_parent != null) {
+					ct.m_localPosition = st.position;
+					ct.m_localRotation = st.rotation;
+				}
+			} else {
+				ct.m_parent = parent;
+				parent.m_children.Add(ct);
+				if (worldSpace && !hasPosition) {
+					ct.position = st.position;
+					ct.rotation = st.rotation;
+				}
+			}
+			if (hasPosition) {
+				ct.position = position;
+				ct.rotation = rotation;
+			}
+			if (parent == null || parent.m_gameObject.m_live) {
+				MakeLiveTree(copy);
+				Activated(copy);
+			}
+			if (sourceComponent != null) {
+				return (Object)map[sourceComponent];
+			}
+			return copy;
+		}
+
+		static GameObject CloneTree(GameObject source, Dictionary<object, object> map) {
+			var copy = new GameObject(source.name, false);
+			copy.m_activeSelf = source.m_activeSelf;
+			copy.m_tag = source.m_tag;
+			copy.m_layer = source.m_layer;
+			map[source] = copy;
+			Transform st = source.m_transform;
+			Transform ct = copy.m_transform;
+			map[st] = ct;
+			ct.m_localPosition = st.m_localPosition;
+			ct.m_localRotation = st.m_localRotation;
+			ct.m_localScale = st.m_localScale;
+			foreach (Component c in source.m_components) {
+				if (c is Transform || c.m_destroyed) {
+					continue;
+				}
+				Component nc = CreateComponent(copy, c.GetType());
+				Behaviour b = c as Behaviour;
+				if (b != null) {
+					((Behaviour)nc).m_enabled = b.m_enabled;
+				}
+				map[c] = nc;
+			}
+			foreach (Transform child in st.m_children) {
+				GameObject childCopy = CloneTree(child.m_gameObject, map);
+				childCopy.m_transform.m_parent = ct;
+				ct.m_children.Add(childCopy.m_transform);
+			}
+			return copy;
+		}
+
+		internal static bool IsEngineBase(Type t) {
+			return t == typeof(MonoBehaviour) || t == typeof(Behaviour) || t == typeof(Component) || t == typeof(Object) || t == typeof(object);
+		}
+
+		static void CopyFields(Dictionary<object, object> map) {
+			foreach (KeyValuePair<object, object> pair in new List<KeyValuePair<object, object>>(map)) {
+				Component source = pair.Key as Component;
+				if (source == null || source is Transform) {
+					continue;
+				}
+				object target = pair.Value;
+				for (Type t = source.GetType(); t != null && !IsEngineBase(t); t = t.BaseType) {
+					foreach (FieldInfo f in t.GetFields(kInstanceAll)) {
+						if (f.IsLiteral) {
+							continue;
+						}
+						object value = f.GetValue(source);
+						try {
+							f.SetValue(target, Remap(value, map));
+						} catch (FieldAccessException) {
+						}
+					}
+				}
+			}
+		}
+
+		static object Remap(object value, Dictionary<object, object> map) {
+			if (value == null) {
+				return null;
+			}
+			object mapped;
+			if (value is Object) {
+				return map.TryGetValue(value, out mapped) ? mapped : value;
+			}
+			Array array = value as Array;
+			if (array != null) {
+				if (array.Rank != 1) {
+					return array.Clone();
+				}
+				Array copy = Array.CreateInstance(array.GetType().GetElementType(), array.Length);
+				for (int i = 0; i < array.Length; i++) {
+					copy.SetValue(Remap(array.GetValue(i), map), i);
+				}
+				return copy;
+			}
+			Type type = value.GetType();
+			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) {
+				IList source = (IList)value;
+				IList copy = (IList)Activator.CreateInstance(type, source.Count);
+				foreach (object item in source) {
+					copy.Add(Remap(item, map));
+				}
+				return copy;
+			}
+			return value;
+		}
+	}
+}

@@ -1,0 +1,75 @@
+// Stand-in for Unity's UnityEngine.LayerMask (engine stand-in; see README): Unity's built-in layers, and each
+// other name gets the next free user layer (8..31) on first use.
+using System.Collections.Generic;
+
+namespace UnityEngine {
+	public struct LayerMask {
+		static readonly string[] s_names = new string[32];
+		static readonly object s_lock = new object();
+
+		int m_Mask;
+
+		static LayerMask() {
+			s_names[0] = "Default";
+			s_names[1] = "TransparentFX";
+			s_names[2] = "Ignore Raycast";
+			s_names[4] = "Water";
+			s_names[5] = "UI";
+		}
+
+		public int value {
+			get { return m_Mask; }
+			set { m_Mask = value; }
+		}
+
+		public static implicit operator int(LayerMask mask) {
+			return mask.m_Mask;
+		}
+
+		public static implicit operator LayerMask(int intVal) {
+			LayerMask mask;
+			mask.m_Mask = intVal;
+			return mask;
+		}
+
+		public static int NameToLayer(string layerName) {
+			if (string.IsNullOrEmpty(layerName)) {
+				return -1;
+			}
+			lock (s_lock) {
+				for (int i = 0; i < 32; i++) {
+					if (s_names[i] == layerName) {
+						return i;
+					}
+				}
+				for (int i = 8; i < 32; i++) {
+					if (s_names[i] == null) {
+						s_names[i] = layerName;
+						return i;
+					}
+				}
+				return -1;
+			}
+		}
+
+		public static string LayerToName(int layer) {
+			if (layer < 0 || layer >= 32) {
+				return "";
+			}
+			lock (s_lock) {
+				return s_names[layer] ?? "";
+			}
+		}
+
+		public static int GetMask(params string[] layerNames) {
+			int mask = 0;
+			foreach (string n in layerNames) {
+				int layer = NameToLayer(n);
+				if (layer >= 0) {
+					mask |= 1 << layer;
+				}
+			}
+			return mask;
+		}
+	}
+}

@@ -1,0 +1,66 @@
+// Stand-in for Unity's UnityEngine.Networking.Match.MatchInfo and MatchInfoSnapshot (UNet HLAPI stand-in; see README): what the match service answers about a match.
+using UnityEngine.Networking.Types;
+
+namespace UnityEngine.Networking.Match {
+	/// <summary>A match this client created or joined.</summary>
+	public class MatchInfo {
+		private readonly NetworkID m_networkId;
+		private readonly bool m_isHost;
+
+		internal MatchInfo(NetworkID networkId, bool isHost) {
+			m_networkId = networkId;
+			m_isHost = isHost;
+		}
+
+		public NetworkID networkId {
+			get { return m_networkId; }
+		}
+
+		/// <summary>Whether this client created the match (and hosts it).</summary>
+		internal bool IsHost {
+			get { return m_isHost; }
+		}
+
+		public override string ToString() {
+			return "NetworkID: " + m_networkId;
+		}
+	}
+
+	/// <summary>A listed match, as ListMatches sees it.</summary>
+	public class MatchInfoSnapshot {
+		private readonly NetworkID m_networkId;
+		private readonly string m_name;
+		private readonly int m_maxSize;
+		private readonly int m_currentSize;
+		private readonly bool m_isPrivate;
+
+		internal MatchInfoSnapshot(NetworkID networkId, string name, int maxSize, int currentSize, bool isPrivate) {
+			m_networkId = networkId;
+			m_name = name;
+			m_maxSize = maxSize;
+			m_currentSize = currentSize;
+			m_isPrivate = isPrivate;
+		}
+
+		public NetworkID networkId {
+			get { return m_networkId; }
+		}
+
+		public string name {
+			get { return m_name; }
+		}
+
+		public int maxSize {
+			get { return m_maxSize; }
+		}
+
+		/// <summary>Players in the match now (the host counts).</summary>
+		public int currentSize {
+			get { return m_currentSize; }
+		}
+
+		public bool isPrivate {
+			get { return m_isPrivate; }
+		}
+	}
+}

@@ -1,0 +1,153 @@
+// Stand-in for Unity's UnityEngine.Networking.NetworkClient and ClientScene (UNet HLAPI stand-in; see README): a client's link to the server (the host's own client in this process, others through a transport, see RemoteTransport), its message handlers, and the local players.
+using System.Collections.Generic;
+
+namespace UnityEngine.Networking {
+	public class NetworkClient {
+		// Clients of one run of the engine (dropped with every object on EngineHost.Reset).
+		internal sealed class ClientState {
+			public readonly List<NetworkClient> m_clients = new List<NetworkClient>();
+			public NetworkClient m_localClient;
+			public readonly List<PlayerController> m_localPlayers = new List<PlayerController>();
+			public NetworkConnection m_readyConnection;
+		}
+
+		private readonly Dictionary<short, NetworkMessageDelegate> m_handlers = new Dictionary<short, NetworkMessageDelegate>();
+		private NetworkConnection m_connection;
+
+		public NetworkClient() {
+			State.m_clients.Add(this);
+		}
+
+		internal static ClientState State {
+			get { return EngineServices.State<ClientState>(); }
+		}
+
+		/// <summary>True while any client exists (from its start until it is shut down).</summary>
+		public static bool active {
+			get { return State.m_clients.Count > 0; }
+		}
+
+		public static List<NetworkClient> allClients {
+			get { return State.m_clients; }
+		}
+
+		/// <summary>The host's own client, if this process hosts.</summary>
+		internal static NetworkClient LocalClient {
+			get { return State.m_localClient; }
+		}
+
+		public NetworkConnection connection {
+			get { return m_connection; }
+		}
+
+		public bool isConnected {
+			get { return m_connection != null && m_connection.isConnected; }
+		}
+
+		/// <summary>Replaces any handler already registered for that type.</summary>
+		public void RegisterHandler(short msgType, NetworkMessageDelegate handler) {
+			m_handlers[msgType] = handler;
+		}
+
+		public void UnregisterHandler(short msgType) {
+			m_handlers.Remove(msgType);
+		}
+
+		/// <summary>Sends the message to the server; false when not connected.</summary>
+		public bool Send(short msgType, MessageBase msg) {
+			if (m_connection == null) {
+				Debug.LogError("NetworkClient Send when not connected to a server");
+				return false;
+			}
+			return m_connection.Send(msgType, msg);
+		}
+
+		public void Disconnect() {
+			if (m_connection != null) {
+				m_connection.Disconnect();
+			}
+		}
+
+		/// <summary>Disconnects and forgets the client.</summary>
+		public void Shutdown() {
+			Disconnect();
+			ClientState state = State;
+			state.m_clients.Remove(this);
+			if (state.m_localClient == this) {
+				state.m_localClient = null;
+			}
+		}
+
+		/// <summary>Uses the connection to the server (made by the host's in-process link or a transport); the client hears of it on the next update.</summary>
+		internal void Connect(NetworkConnection toServer, bool local) {
+			m_connection = toServer;
+			toServer.SetHandlers(m_handlers);
+			if (local) {
+				State.m_localClient = this;
+			}
+			toServer.QueueSystemMessage(toServer.isConnected ? SystemMsgType.Connect : SystemMsgType.Disconnect);
+		}
+
+		/// <summary>A client whose server cannot be reached: it hears of the disconnect on the next update.</summary>
+		internal void FailConnect() {
+			var dead = new NetworkConnection();
+			dead.Disconnect();
+			Connect(dead, false);
+		}
+
+		/// <summary>One network update of every client: handles what each received.</summary>
+		internal static void UpdateClients() {
+			foreach (NetworkClient client in new List<NetworkClient>(State.m_clients)) {
+				if (client.m_connection != null) {
+					client.m_connection.Pump();
+				}
+			}
+		}
+	}
+
+	public class ClientScene {
+		/// <summary>This client's players (on the host: the same objects the server spawned).</summary>
+		public static List<PlayerController> localPlayers {
+			get { return NetworkClient.State.m_localPlayers; }
+		}
+
+		public static bool ready {
+			get { return NetworkClient.State.m_readyConnection != null; }
+		}
+
+		public static NetworkConnection readyConnection {
+			get { return NetworkClient.State.m_readyConnection; }
+		}
+
+		/// <summary>Tells the server this client is ready for the game's objects.</summary>
+		public static bool Ready(NetworkConnection conn) {
+			if (conn == null) {
+				return false;
+			}
+			NetworkClient.State.m_readyConnection = conn;
+			conn.isReady = true;
+			return conn.Send(SystemMsgType.Ready, new EmptyMessage());
+		}
+
+		/// <summary>Asks the server for a player for this client.</summary>
+		public static bool AddPlayer(NetworkConnection readyConn, short playerControllerId) {
+			if (readyConn == null) {
+				return false;
+			}
+			var msg = new AddPlayerMessage();
+			msg.playerControllerId = playerControllerId;
+			return readyConn.Send(SystemMsgType.AddPlayer, msg);
+		}
+
+		internal static void AddLocalPlayer(PlayerController controller) {
+			NetworkClient.State.m_localPlayers.Add(controller);
+		}
+
+		/// <summary>Forgets the local players and the ready state (when the client stops).</summary>
+		internal static void Clear() {
+			NetworkClient.ClientState state = NetworkClient.State;
+			state.m_localPlayers.Clear();
+			state.m_readyConnection = null;
+		}
+	}
+}

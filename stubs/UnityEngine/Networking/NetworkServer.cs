@@ -1,0 +1,203 @@
+// Stand-in for Unity's UnityEngine.Networking.NetworkServer (UNet HLAPI stand-in; see README): the host's server in this process: its connections (the host's own client through an in-process link; others through a transport, see RemoteTransport), message handlers, and the player objects it spawned.
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+
+namespace UnityEngine.Networking {
+	public sealed class NetworkServer {
+		// State of one run of the engine (dropped with every object on EngineHost.Reset).
+		private sealed class ServerState {
+			public bool m_active;
+			public bool m_localClientActive;
+			public readonly List<NetworkConnection> m_connections = new List<NetworkConnection>();
+			public readonly Dictionary<short, NetworkMessageDelegate> m_handlers = new Dictionary<short, NetworkMessageDelegate>();
+			public readonly Dictionary<uint, GameObject> m_objects = new Dictionary<uint, GameObject>();
+			public uint m_nextNetId = 1;
+			public int m_nextConnectionId = 1;
+		}
+
+		private NetworkServer() {
+		}
+
+		private static ServerState State {
+			get { return EngineServices.State<ServerState>(); }
+		}
+
+		public static bool active {
+			get { return State.m_active; }
+		}
+
+		/// <summary>True while the host's own client is connected to this server.</summary>
+		public static bool localClientActive {
+			get { return State.m_localClientActive; }
+		}
+
+		public static ReadOnlyCollection<NetworkConnection> connections {
+			get { return State.m_connections.AsReadOnly(); }
+		}
+
+		/// <summary>Starts the server (and, for a match, lets the transport take remote clients).</summary>
+		internal static bool Listen(Match.MatchInfo matchInfo) {
+			ServerState state = State;
+			if (state.m_active) {
+				return true;
+			}
+			state.m_active = true;
+			if (matchInfo != null && RemoteTransport.Current != null) {
+				return RemoteTransport.Current.Listen(matchInfo);
+			}
+			return true;
+		}
+
+		/// <summary>Closes every connection, destroys the objects it spawned and forgets its handlers.</summary>
+		public static void Shutdown() {
+			ServerState state = State;
+			if (!state.m_active) {
+				return;
+			}
+			if (RemoteTransport.Current != null) {
+				RemoteTransport.Current.StopListening();
+			}
+			foreach (NetworkConnection conn in new List<NetworkConnection>(state.m_connections)) {
+				conn.Disconnect();
+			}
+			foreach (GameObject go in state.m_objects.Values) {
+				if (go != null) {
+					Object.Destroy(go);
+				}
+			}
+			state.m_connections.Clear();
+			state.m_objects.Clear();
+			state.m_handlers.Clear();
+			state.m_active = false;
+			state.m_localClientActive = false;
+		}
+
+		/// <summary>Replaces any handler already registered for that type.</summary>
+		public static void RegisterHandler(short msgType, NetworkMessageDelegate handler) {
+			State.m_handlers[msgType] = handler;
+		}
+
+		public static void UnregisterHandler(short msgType) {
+			State.m_handlers.Remove(msgType);
+		}
+
+		/// <summary>Sends the message to every connection (the host's own client too).</summary>
+		public static bool SendToAll(short msgType, MessageBase msg) {
+			bool result = true;
+			foreach (NetworkConnection conn in State.m_connections) {
+				result &= conn.Send(msgType, msg);
+			}
+			return result;
+		}
+
+		/// <summary>The object this server spawned with that id, or null.</summary>
+		public static GameObject FindLocalObject(NetworkInstanceId netId) {
+			GameObject go;
+			if (State.m_objects.TryGetValue(netId.Value, out go) && go != null) {
+				return go;
+			}
+			return null;
+		}
+
+		/// <summary>
+		/// Makes the object the connection's player: it gets a network id and server role; on the
+		/// host's own connection it is also the local player (the host's client shares the object).
+		/// </summary>
+		public static bool AddPlayerForConnection(NetworkConnection conn, GameObject player, short playerControllerId) {
+			if (conn == null || player == null) {
+				return false;
+			}
+			ServerState state = State;
+			uint netId = state.m_nextNetId++;
+			state.m_objects[netId] = player;
+			var controller = new PlayerController(player, playerControllerId);
+			conn.playerControllers.Add(controller);
+
+			NetworkBehaviour[] behaviours = player.GetComponents<NetworkBehaviour>();
+			foreach (NetworkBehaviour behaviour in behaviours) {
+				behaviour.SetServerIdentity(new NetworkInstanceId(netId), conn, playerControllerId);
+			}
+			foreach (NetworkBehaviour behaviour in behaviours) {
+				behaviour.OnStartServer();
+			}
+			if (conn.IsLocalClientEnd) {
+				NetworkClient localClient = NetworkClient.LocalClient;
+				NetworkConnection toServer = localClient != null ? localClient.connection : null;
+				ClientScene.AddLocalPlayer(controller);
+				foreach (NetworkBehaviour behaviour in behaviours) {
+					behaviour.SetLocalPlayer(toServer);
+				}
+				foreach (NetworkBehaviour behaviour in behaviours) {
+					behaviour.OnStartClient();
+				}
+				foreach (NetworkBehaviour behaviour in behaviours) {
+					behaviour.OnStartLocalPlayer();
+				}
+			}
+			// A remote client learns of its player from the transport (not built yet).
+			return true;
+		}
+
+		/// <summary>Destroys the players of a connection that left.</summary>
+		public static void DestroyPlayersForConnection(NetworkConnection conn) {
+			ServerState state = State;
+			foreach (PlayerController controller in conn.playerControllers) {
+				if (controller.gameObject == null) {
+					continue;
+				}
+				foreach (KeyValuePair<uint, GameObject> pair in new List<KeyValuePair<uint, GameObject>>(state.m_objects)) {
+					if (pair.Value == controller.gameObject) {
+						state.m_objects.Remove(pair.Key);
+					}
+				}
+				Object.Destroy(controller.gameObject);
+			}
+			conn.playerControllers.Clear();
+		}
+
+		public static void SetClientReady(NetworkConnection conn) {
+			conn.isReady = true;
+		}
+
+		/// <summary>Takes a new connection (the host's own client's, or a remote one from the transport); its owner hears of it on the next update.</summary>
+		internal static void AddConnection(NetworkConnection conn) {
+			ServerState state = State;
+			if (conn.IsLocalClientEnd) {
+				conn.connectionId = 0;
+				state.m_localClientActive = true;
+			} else {
+				conn.connectionId = state.m_nextConnectionId++;
+			}
+			conn.SetHandlers(state.m_handlers);
+			state.m_connections.Add(conn);
+			conn.QueueSystemMessage(SystemMsgType.Connect);
+		}
+
+		/// <summary>One network update: handles what each connection received; a closed connection leaves after its disconnect is handled.</summary>
+		internal static void Update() {
+			ServerState state = State;
+			if (!state.m_active) {
+				return;
+			}
+			foreach (NetworkConnection conn in new List<NetworkConnection>(state.m_connections)) {
+				conn.Pump();
+				if (!conn.isConnected) {
+					state.m_connections.Remove(conn);
+					if (conn.IsLocalClientEnd) {
+						state.m_localClientActive = false;
+					}
+				}
+			}
+			// The host's client shares the spawned objects, so changed SyncVars have nobody else to
+			// reach until a transport brings remote clients.
+			foreach (GameObject go in state.m_objects.Values) {
+				if (go == null) {
+					continue;
+				}
+				foreach (NetworkBehaviour behaviour in go.GetComponents<NetworkBehaviour>()) {
+					behaviour.ClearAllDirtyBits();
+				}
+			}
+		}
+	}
+}
