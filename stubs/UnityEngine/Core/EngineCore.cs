@@ -944,18 +944,89 @@ namespace UnityEngine {
 				}
 				object target = pair.Value;
 				for (Type t = source.GetType(); t != null && !IsEngineBase(t); t = t.BaseType) {
+					// The stand-ins' own components keep their whole state, as the engine's native ones do;
+					// a game script gets only its serialized fields, as in Unity (the rest keep their initial values).
+					bool script = IsScriptAssembly(t.Assembly);
 					foreach (FieldInfo f in t.GetFields(kInstanceAll)) {
 						if (f.IsLiteral) {
 							continue;
 						}
+						if (script && !IsSerialized(f)) {
+							continue;
+						}
 						object value = f.GetValue(source);
 						try {
-							f.SetValue(target, Remap(value, map));
+							f.SetValue(target, script ? CopySerialized(value, map, 0) : Remap(value, map));
 						} catch (FieldAccessException) {
 						}
 					}
 				}
 			}
+		}
+
+		static bool IsScriptAssembly(Assembly assembly) {
+			string name = assembly.GetName().Name;
+			return assembly != typeof(Object).Assembly && name != "Plugins";
+		}
+
+		// Unity's rule: public or [SerializeField], not static, readonly or [NonSerialized], of a type it can store.
+		internal static bool IsSerialized(FieldInfo f) {
+			if (f.IsStatic || f.IsInitOnly || f.IsNotSerialized) {
+				return false;
+			}
+			if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) {
+				return false;
+			}
+			return IsSerializableType(f.FieldType, 0);
+		}
+
+		static bool IsSerializableType(Type type, int depth) {
+			if (type.IsPrimitive || type.IsEnum || type == typeof(string) || typeof(Object).IsAssignableFrom(type)) {
+				return true;
+			}
+			if (depth == 0 && type.IsArray && type.GetArrayRank() == 1) {
+				return IsSerializableType(type.GetElementType(), depth + 1);
+			}
+			if (depth == 0 && type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) {
+				return IsSerializableType(type.GetGenericArguments()[0], depth + 1);
+			}
+			if (type.IsAbstract || type.IsInterface || typeof(Delegate).IsAssignableFrom(type) || type.IsGenericType) {
+				return false;
+			}
+			return type.Assembly == typeof(Object).Assembly && type.IsValueType || type.IsDefined(typeof(SerializableAttribute), false);
+		}
+
+		// A deep copy of a serialized value: engine objects remapped into the copy, collections and
+		// [Serializable] classes copied member by member.
+		static object CopySerialized(object value, Dictionary<object, object> map, int depth) {
+			if (value == null || value is Object || value is string || value.GetType().IsValueType || depth > 7) {
+				return Remap(value, map);
+			}
+			Array array = value as Array;
+			if (array != null) {
+				Array copy = Array.CreateInstance(array.GetType().GetElementType(), array.Length);
+				for (int i = 0; i < array.Length; i++) {
+					copy.SetValue(CopySerialized(array.GetValue(i), map, depth + 1), i);
+				}
+				return copy;
+			}
+			IList list = value as IList;
+			if (list != null) {
+				IList copy = (IList)Activator.CreateInstance(value.GetType(), list.Count);
+				foreach (object item in list) {
+					copy.Add(CopySerialized(item, map, depth + 1));
+				}
+				return copy;
+			}
+			object result = Activator.CreateInstance(value.GetType(), true);
+			for (Type t = value.GetType(); t != null && t != typeof(object); t = t.BaseType) {
+				foreach (FieldInfo f in t.GetFields(kInstanceAll)) {
+					if (IsSerialized(f)) {
+						f.SetValue(result, CopySerialized(f.GetValue(value), map, depth + 1));
+					}
+				}
+			}
+			return result;
 		}
 
 		static object Remap(object value, Dictionary<object, object> map) {

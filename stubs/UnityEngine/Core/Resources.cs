@@ -153,7 +153,7 @@ namespace UnityEngine {
 			return typeof(Object).Assembly.GetType("UnityEngine." + name) ?? typeof(GameObject);
 		}
 
-		// A blank asset of the type, named after the path; the same one for the same path and type.
+		// A blank asset of the type, named after the path's file name (as Unity names assets); the same one for the same path and type.
 		static Object Placeholder(string path, Type type) {
 			string key = "blank|" + type.FullName + "|" + path;
 			Object cached = Cached(key);
@@ -162,7 +162,7 @@ namespace UnityEngine {
 			}
 			Object asset;
 			if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)) {
-				var go = new GameObject(path, false);
+				var go = new GameObject(Path.GetFileName(path), false);
 				if (type == typeof(GameObject)) {
 					asset = go;
 				} else {
@@ -176,7 +176,7 @@ namespace UnityEngine {
 					return null;
 				}
 				asset = CreateBlank(type);
-				asset.name = path;
+				asset.name = Path.GetFileName(path);
 			}
 			s_cache[key] = asset;
 			return asset;
