@@ -1,6 +1,7 @@
 // Stand-in for the game's server: the console program (game-server stand-in; see README).
 using System;
 using System.IO;
+using System.Net;
 using System.Runtime.InteropServices;
 using System.Threading;
 
@@ -35,7 +36,12 @@ namespace GameServerStandIn {
 			}
 
 			using (var server = new StandInServer(port, resourcesDir)) {
-				server.Start();
+				try {
+					server.Start();
+				} catch (HttpListenerException e) {
+					Console.Error.WriteLine("game server: cannot listen on 127.0.0.1:" + port + ": " + e.Message);
+					return 1;
+				}
 
 				var done = new ManualResetEvent(false);
 				Console.CancelKeyPress += (sender, e) => {

@@ -293,9 +293,10 @@ namespace Player {
 
 		// ---- show ----
 
-		/// <summary>The screen stack bottom to top, the texts of the top screen's active labels, then those of message boxes and toasts that are not on the stack.</summary>
+		/// <summary>The scene, the screen stack bottom to top, the texts of the top screen's active labels, then those of message boxes and toasts that are not on the stack, the top bar, the overlays under UirootCommon and the scene objects that are no screen.</summary>
 		private void Show() {
 			List<ViewController> stack = ScreenStack();
+			m_out.WriteLine("scene: " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 			var names = new List<string>();
 			foreach (ViewController screen in stack) {
 				names.Add(screen.gameObject.name);
@@ -304,6 +305,7 @@ namespace Player {
 			ViewController top = stack.Count > 0 ? stack[stack.Count - 1] : null;
 			if (top != null) {
 				PrintLabels(top.gameObject);
+				PrintButtons(top.gameObject);
 			}
 
 			foreach (GameObject go in LiveObjects()) {
@@ -317,6 +319,89 @@ namespace Player {
 				m_out.WriteLine("[" + go.name + "]");
 				PrintLabels(go);
 			}
+
+			// What is on screen besides the stack: the top bar (hooks, gold, cash), the overlays under the
+			// common UI root (the tutorial), and the scene's own objects that are no screen (Entry's logo,
+			// Intro's title, tip and "touch to start").
+			foreach (GameObject go in LiveObjects()) {
+				if (go.activeInHierarchy && go.GetComponent<UITopController>() != null) {
+					PrintSection(go);
+				}
+			}
+			GameObject common = FindTagged("UirootCommon");
+			UICamera commonCamera = common != null ? common.GetComponentInChildren<UICamera>() : null;
+			if (commonCamera != null) {
+				foreach (Transform child in commonCamera.transform) {
+					if (child.gameObject.activeInHierarchy) {
+						PrintSection(child.gameObject);
+					}
+				}
+			}
+			foreach (GameObject go in LiveObjects()) {
+				if (!go.activeInHierarchy || go.transform.parent != null || go.CompareTag("Uiroot") || go.CompareTag("UirootCommon")) {
+					continue;
+				}
+				ViewController screen = go.GetComponent<ViewController>();
+				if (screen != null && stack.Contains(screen)) {
+					continue;
+				}
+				PrintSection(go);
+			}
+		}
+
+		// The active buttons (what click can press), and the buttons that carry an active badge (a child
+		// named Sprite(New)).
+		private void PrintButtons(GameObject root) {
+			var buttons = new List<string>();
+			var badges = new List<string>();
+			foreach (UIButton button in root.GetComponentsInChildren<UIButton>()) {
+				string name = button.gameObject.name;
+				if (!buttons.Contains(name)) {
+					buttons.Add(name);
+				}
+				foreach (Transform child in button.transform) {
+					if (child.gameObject.activeInHierarchy && child.name == "Sprite(New)" && !badges.Contains(name)) {
+						badges.Add(name);
+					}
+				}
+			}
+			if (buttons.Count > 0) {
+				m_out.WriteLine("  buttons: " + string.Join(", ", buttons));
+			}
+			if (badges.Count > 0) {
+				m_out.WriteLine("  badges: " + string.Join(", ", badges));
+			}
+		}
+
+		// "[name]" and the object's active labels, and its textures that are fading in; nothing when it has neither.
+		private void PrintSection(GameObject root) {
+			var lines = new List<string>();
+			foreach (UILabel label in root.GetComponentsInChildren<UILabel>()) {
+				if (label.enabled) {
+					lines.Add("  " + label.gameObject.name + ": " + (label.text ?? string.Empty).Replace("\r", string.Empty).Replace("\n", "\\n"));
+				}
+			}
+			foreach (UITexture texture in root.GetComponentsInChildren<UITexture>()) {
+				if (texture.enabled && texture.alpha < 1f) {
+					lines.Add("  " + texture.gameObject.name + ": alpha " + texture.alpha.ToString("0.00", CultureInfo.InvariantCulture));
+				}
+			}
+			if (lines.Count == 0) {
+				return;
+			}
+			m_out.WriteLine("[" + root.name + "]");
+			foreach (string line in lines) {
+				m_out.WriteLine(line);
+			}
+		}
+
+		private static GameObject FindTagged(string tag) {
+			foreach (GameObject go in LiveObjects()) {
+				if (go.activeInHierarchy && go.CompareTag(tag)) {
+					return go;
+				}
+			}
+			return null;
 		}
 
 		private void PrintLabels(GameObject root) {
