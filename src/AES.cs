@@ -86,7 +86,8 @@ public class AES
 						// Decrypted text is never longer than the ciphertext, so a buffer of the
 						// input's length is large enough.
 						byte[] decrypted = new byte[encriptText.Length];
-						int n = cryStrm.Read(decrypted, 0, decrypted.Length);;
+						// One Read may stop short of the end, so read until the stream ends.
+						int n = cryStrm.ReadAtLeast(decrypted, decrypted.Length, false);
 						returnDecrypted = Encoding.UTF8.GetString(decrypted, 0, n);
 					}
 				}
