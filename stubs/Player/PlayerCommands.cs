@@ -349,31 +349,38 @@ namespace Player {
 			}
 		}
 
-		// The active buttons (what click can press), and the buttons that carry an active badge (a child
-		// named Sprite(New)).
+		// The active buttons that do something when clicked (onClick set by the game's code; a button wired in
+		// the editor is played with tap), and the badges: active objects named Sprite(New), by their parent.
 		private void PrintButtons(GameObject root) {
-			var buttons = new List<string>();
-			var badges = new List<string>();
-			foreach (UIButton button in root.GetComponentsInChildren<UIButton>()) {
-				string name = button.gameObject.name;
-				if (!buttons.Contains(name)) {
-					buttons.Add(name);
-				}
-				foreach (Transform child in button.transform) {
-					if (child.gameObject.activeInHierarchy && child.name == "Sprite(New)" && !badges.Contains(name)) {
-						badges.Add(name);
-					}
-				}
-			}
-			if (buttons.Count > 0) {
-				m_out.WriteLine("  buttons: " + string.Join(", ", buttons));
-			}
-			if (badges.Count > 0) {
-				m_out.WriteLine("  badges: " + string.Join(", ", badges));
+			foreach (string line in ButtonLines(root)) {
+				m_out.WriteLine(line);
 			}
 		}
 
-		// "[name]" and the object's active labels, and its textures that are fading in; nothing when it has neither.
+		private static List<string> ButtonLines(GameObject root) {
+			var buttons = new List<string>();
+			foreach (UIButton button in root.GetComponentsInChildren<UIButton>()) {
+				if (button.onClick.Count > 0 && !buttons.Contains(button.gameObject.name)) {
+					buttons.Add(button.gameObject.name);
+				}
+			}
+			var badges = new List<string>();
+			foreach (Transform t in root.GetComponentsInChildren<Transform>()) {
+				if (t.name == "Sprite(New)" && t.parent != null && !badges.Contains(t.parent.name)) {
+					badges.Add(t.parent.name);
+				}
+			}
+			var lines = new List<string>();
+			if (buttons.Count > 0) {
+				lines.Add("  buttons: " + string.Join(", ", buttons));
+			}
+			if (badges.Count > 0) {
+				lines.Add("  badges: " + string.Join(", ", badges));
+			}
+			return lines;
+		}
+
+		// "[name]" and the object's active labels, its textures that are fading in, its buttons and badges; nothing when it has none.
 		private void PrintSection(GameObject root) {
 			var lines = new List<string>();
 			foreach (UILabel label in root.GetComponentsInChildren<UILabel>()) {
@@ -386,6 +393,7 @@ namespace Player {
 					lines.Add("  " + texture.gameObject.name + ": alpha " + texture.alpha.ToString("0.00", CultureInfo.InvariantCulture));
 				}
 			}
+			lines.AddRange(ButtonLines(root));
 			if (lines.Count == 0) {
 				return;
 			}

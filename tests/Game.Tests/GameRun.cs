@@ -109,7 +109,7 @@ namespace Game.Tests {
 
 		/// <summary>Start-up to the Lobby as a new user would: wait for "touch to start", touch.</summary>
 		public void ToLobby() {
-			Until(() => Show().Contains("OnGoLobbyClick") || TouchReady(), 60f, "the Intro's touch to start");
+			Until(TouchReady, 60f, "the Intro's touch to start");
 			Do("tap OnGoLobbyClick");
 			Until(() => Scene == "Lobby" && Find<LobbyRootViewController>() != null && Server.State.Players.Count > 0, 30f, "the Lobby");
 			Frames(2f);
@@ -118,7 +118,8 @@ namespace Game.Tests {
 		private static bool TouchReady() {
 			var intro = Find<IntroRootViewController>();
 			var touch = intro == null ? null : typeof(IntroRootViewController).GetField("m_TouchBlock", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public)?.GetValue(intro) as GameObject;
-			return touch != null && touch.activeInHierarchy;
+			var app = Find<AppController>();
+			return touch != null && touch.activeInHierarchy && app != null && !string.IsNullOrEmpty(app.AdmitCode);
 		}
 
 		public static string Tail(string text, int lines) {

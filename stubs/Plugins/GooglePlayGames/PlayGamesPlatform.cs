@@ -1,4 +1,4 @@
-// Stand-in for the Google Play Games plug-in (sign-in stand-in: signed out at start; Authenticate signs in a stand-in player of this device, remembered on the device; see README).
+// Stand-in for the Google Play Games plug-in (sign-in stand-in: signed out at first start; a login call signs in a stand-in player of this device, remembered on the device; see README).
 using System;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
@@ -11,6 +11,7 @@ namespace GooglePlayGames {
 		internal sealed class State {
 			public PlayGamesPlatform m_instance;
 			public bool m_signedIn;
+			public bool m_triedSignIn;
 		}
 
 		private readonly PlayGamesLocalUser m_localUser = new PlayGamesLocalUser();
@@ -97,10 +98,23 @@ namespace GooglePlayGames {
 			}
 		}
 
-		/// <summary>Signs in the device's stand-in player on a later frame, then calls back with true.</summary>
+		/// <summary>
+		/// Answers on a later frame. The run's first call is the silent sign-in at start-up: it signs in
+		/// only a player this device signed in before. A later call is the user's sign-in: it signs in the
+		/// device's stand-in player and remembers it.
+		/// </summary>
 		public void Authenticate(Action<bool> callback) {
 			PluginSession.Log("GooglePlayGames: Authenticate()");
+			bool silent = !PlayGamesPlatform.Current.m_triedSignIn;
+			PlayGamesPlatform.Current.m_triedSignIn = true;
 			PluginSession.Later(() => {
+				if (silent && string.IsNullOrEmpty(PlayerPrefs.GetString(PREFS_PLAYER_ID, string.Empty))) {
+					PluginSession.Log("GooglePlayGames: not signed in");
+					if (callback != null) {
+						callback(false);
+					}
+					return;
+				}
 				if (string.IsNullOrEmpty(PlayerPrefs.GetString(PREFS_PLAYER_ID, string.Empty))) {
 					PlayerPrefs.SetString(PREFS_PLAYER_ID, "g_" + PluginSession.DeviceHash("googleplaygames-player", 16));
 					PlayerPrefs.Save();
