@@ -60,6 +60,18 @@ public class BratetoNetworkManager : NetworkManager
         matchSize = 2;
     }
 
+    // A host left alone past its wait closes the match and duels the bot.
+    void Update()
+    {
+        if (m_isHost && GetState() == States.Match && numPlayers < 2 && Time.time >= m_hostWaitNextTime)
+        {
+            ForceDestroy();
+            SetState(States.End);
+            SingletonMonoBehaviour<BratetoNetworkPacketManager>.Instance.OnMatchPlayer(true);
+            SingletonMonoBehaviour<PvpLocalPlayManager>.Instance.SetPvpLocalPlay();
+        }
+    }
+
     public void ForceDestroy()
     {
         IsCheckDestoryMatchMaker = false;
@@ -195,7 +207,7 @@ public class BratetoNetworkManager : NetworkManager
                 SingletonMonoBehaviour<BratetoNetworkPacketManager>.Instance.OnMatchPlayer(true);
             }
         }
-        else
+        else if (Time.time >= m_hostWaitNextTime)
         {
             if (SingletonMonoBehaviour<BratetoNetworkPacketManager>.Instance.OnMatchTimeOut != null)
             {

@@ -282,6 +282,7 @@ public class LobbyRootViewController : ViewController
                 // No date stored yet means the package is shown for the first time, so a fixed 4
                 // is passed to the day text.
                 m_uiPackageTime.text = SingletonMonoBehaviour<TableManager>.Instance.GetString("common_timeevent_01", 4);
+                m_startPackage.SetActive(true);
                 SingletonMonoBehaviour<ScheduleManager>.Instance.isCheckStartPackage = true;
                 SingletonMonoBehaviour<ScheduleManager>.Instance.StartPackageTimer = m_startPackageTerm * 86400L;
             }

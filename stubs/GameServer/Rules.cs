@@ -63,6 +63,129 @@ namespace GameServerStandIn {
 			return row != null ? row.GetLong("retry_count") : 0;
 		}
 
+		/// <summary>Days a gift stays in the mailbox.</summary>
+		public const long GiftDays = 30;
+
+		/// <summary>
+		/// Adds experience: each level whose need_exp (TB_GAME_LEVEL, lv = level) is reached is left
+		/// for the next one (the top level keeps its experience); reaching level L adds the VIP points
+		/// of row lv = L (vip_exp; TB_VIP need_exp levels VIP up) and mails that row's rewards
+		/// ("level_up_reward|L"; reward_type/idx/count_1..3). Returns the levels gained.
+		/// </summary>
+		public static long AddExp(GameState state, GameTables tables, Player player, long exp, DateTime now) {
+			long gained = 0;
+			player.Exp += exp;
+			while (true) {
+				var need = MaxExp(tables, player.Level);
+				var next = tables.Find("TB_GAME_LEVEL", "lv", player.Level + 1);
+				if (need <= 0 || next == null || player.Exp < need) {
+					break;
+				}
+				player.Exp -= need;
+				player.Level++;
+				gained++;
+				AddVipExp(tables, player, next.GetLong("vip_exp"));
+				for (var i = 1; i <= 3; i++) {
+					var type = next.GetString("reward_type_" + i);
+					var count = next.GetLong("reward_count_" + i);
+					if (string.IsNullOrEmpty(type) || count <= 0) {
+						continue;
+					}
+					var gift = new Gift();
+					gift.SenderName = string.Empty;
+					gift.Title = "level_up_reward|" + player.Level;
+					gift.ItemType = type;
+					gift.ItemIdx = next.GetLong("reward_idx_" + i);
+					gift.ItemCount = count;
+					gift.Expires = now.AddDays(GiftDays);
+					state.AddGift(player, gift);
+				}
+			}
+			return gained;
+		}
+
+		/// <summary>Adds VIP points; each VIP level whose need_exp (TB_VIP) is reached is left for the next one.</summary>
+		public static void AddVipExp(GameTables tables, Player player, long points) {
+			player.VipExp += points;
+			while (true) {
+				var need = VipMaxExp(tables, player.VipLevel);
+				if (need <= 0 || tables.Find("TB_VIP", "lv", player.VipLevel + 1) == null || player.VipExp < need) {
+					break;
+				}
+				player.VipExp -= need;
+				player.VipLevel++;
+			}
+		}
+
+		/// <summary>Aquarium space one kept fish takes.</summary>
+		public const long FishScale = 1;
+
+		/// <summary>
+		/// Puts a caught fish (TB_FISH_GRADE idx) into the main aquarium, or the first other one with
+		/// room; it grows for the row's grow_time minutes. Null when no aquarium has room. What
+		/// fishing_water_tank (and the auto keep) does with the catch.
+		/// </summary>
+		public static UserFish KeepFish(GameState state, GameTables tables, Player player, long fishGradeIdx, long size, long mapIdx, DateTime now) {
+			var row = tables.ByIdx("TB_FISH_GRADE", fishGradeIdx);
+			if (row == null) {
+				return null;
+			}
+			UserAquarium target = null;
+			foreach (var aquarium in player.Aquariums) {
+				if (aquarium.Scale - player.CurScale(aquarium) < FishScale) {
+					continue;
+				}
+				if (target == null || (aquarium.IsMain && !target.IsMain)) {
+					target = aquarium;
+				}
+			}
+			if (target == null) {
+				return null;
+			}
+			var fish = new UserFish();
+			fish.UserAquariumIdx = target.Idx;
+			fish.FishGradeIdx = fishGradeIdx;
+			fish.FishIdx = row.GetLong("fish_idx");
+			fish.Grade = row.GetLong("grade");
+			fish.Size = size;
+			fish.MapIdx = mapIdx;
+			fish.Scale = FishScale;
+			fish.GrownAt = now.AddMinutes(row.GetLong("grow_time"));
+			return state.AddFish(player, fish);
+		}
+
+		/// <summary>
+		/// Enters a catch in the fish book (the highest grade per fish). A fish caught for the first
+		/// time marks the maps whose fish book lists it as new (Player.FishBookNew); returns true then.
+		/// </summary>
+		public static bool RecordCatch(GameTables tables, Player player, long fishIdx, long grade) {
+			long best;
+			if (player.Caught.TryGetValue(fishIdx, out best)) {
+				player.Caught[fishIdx] = Math.Max(best, grade);
+				return false;
+			}
+			player.Caught[fishIdx] = grade;
+			foreach (var book in tables.Rows("TB_FISH_BOOK")) {
+				var mapIdx = book.GetLong("map_idx");
+				if (FishBookFish(book).Contains(fishIdx) && !player.FishBookNew.Contains(mapIdx)) {
+					player.FishBookNew.Add(mapIdx);
+				}
+			}
+			return true;
+		}
+
+		/// <summary>The fish a TB_FISH_BOOK row collects (fish_idx_0..2; 0 = an empty slot).</summary>
+		public static List<long> FishBookFish(ExcelTabText.TableRow book) {
+			var fish = new List<long>();
+			for (var i = 0; i < 3; i++) {
+				var fishIdx = book.GetLong("fish_idx_" + i);
+				if (fishIdx != 0) {
+					fish.Add(fishIdx);
+				}
+			}
+			return fish;
+		}
+
 		/// <summary>Brings the player's hooks up to now.</summary>
 		public static void ChargeHooks(Player player, DateTime now) {
 			GameState.ChargeHooks(player, MaxHook, HookChargeSeconds, now);

@@ -61,11 +61,13 @@ namespace GameServerStandIn {
 			Settings = ServerSettings.Load(Path.Combine(ResourcesDir, "AppSettings.txt"));
 			Tables = new GameTables(Path.Combine(ResourcesDir, "Local", Settings.Environment), Settings);
 			State = new GameState();
+			FriendHandlers.SeedMadeUpUsers(State, Tables, Clock());
 			Api = new GameApi();
 			PrevVersion = Settings.Version;
 			CurVersion = Settings.Version;
 			StoreUrl = "market://details?id=" + Settings.BundleIdentifier;
 			m_requestedPort = port;
+			Port = port;
 		}
 
 		/// <summary>Starts listening; returns BaseUrl.</summary>

@@ -21,6 +21,8 @@ namespace GameServerStandIn {
 		public string BundleIdentifier { get; set; } = string.Empty;
 		public string Version { get; set; } = string.Empty;
 		public string VersionServerUrl { get; set; } = string.Empty;
+		/// <summary>The Android billing public key (the server checks in-app purchase signatures with it).</summary>
+		public string PublicKeyAndroid { get; set; } = string.Empty;
 
 		public static ServerSettings Load(string path) {
 			var settings = new ServerSettings();
@@ -65,6 +67,9 @@ namespace GameServerStandIn {
 			}
 			if (Pick(values, out value, "versionserverurl", "versionurl")) {
 				settings.VersionServerUrl = value;
+			}
+			if (Pick(values, out value, "publickeyandroid", "publickey")) {
+				settings.PublicKeyAndroid = value;
 			}
 			return settings;
 		}

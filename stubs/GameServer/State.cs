@@ -35,6 +35,32 @@ namespace GameServerStandIn {
 		public long Scale { get; set; }
 		/// <summary>When it is fully grown (can be sold at full price).</summary>
 		public DateTime GrownAt { get; set; }
+		/// <summary>Growth speed: 1, or a growth ticket's TB_TICKET value once boosted (growth time passes that many times faster).</summary>
+		public long Speed { get; set; } = 1;
+	}
+
+	/// <summary>The fish a cast hooked (what the client fights, then keeps or sells).</summary>
+	public class Catch {
+		public long FishGradeIdx { get; set; }
+		public long FishIdx { get; set; }
+		/// <summary>TB_FISH fish_type: n normal, b boss, m material.</summary>
+		public string FishType { get; set; }
+		public long Grade { get; set; }
+		/// <summary>Hundredths of a centimetre.</summary>
+		public long Size { get; set; }
+		public long MapIdx { get; set; }
+		/// <summary>Experience and gold it is worth (boosters included; the reel's bonus is added when it is kept or sold).</summary>
+		public long Exp { get; set; }
+		public long Gold { get; set; }
+	}
+
+	/// <summary>A player's biggest landed catch of one fish.</summary>
+	public class FishRecord {
+		public long FishIdx { get; set; }
+		public long FishGradeIdx { get; set; }
+		public long Grade { get; set; }
+		public long Size { get; set; }
+		public DateTime Updated { get; set; }
 	}
 
 	/// <summary>A mailbox gift.</summary>
@@ -95,19 +121,47 @@ namespace GameServerStandIn {
 		public long TutorialStep { get; set; }
 
 		public List<UserItem> Items { get; } = new List<UserItem>();
+		/// <summary>Evolution materials owned (caught fish of TB_FISH type "m"): fish idx -> count.</summary>
+		public Dictionary<long, long> Materials { get; } = new Dictionary<long, long>();
 		public List<UserAquarium> Aquariums { get; } = new List<UserAquarium>();
 		public List<UserFish> Fishes { get; } = new List<UserFish>();
 		public List<Gift> Gifts { get; } = new List<Gift>();
 		public List<Message> Messages { get; } = new List<Message>();
 		public List<long> Friends { get; } = new List<long>();
+		/// <summary>When the player last sent each friend a hook gift (friend uidx -> time).</summary>
+		public Dictionary<long, DateTime> FriendGiftsSent { get; } = new Dictionary<long, DateTime>();
+		/// <summary>Facebook invite-reward tiers claimed (TB_FACEBOOK_REWARD friend_count).</summary>
+		public List<long> FacebookRewards { get; } = new List<long>();
 		public Dictionary<long, ContestEntry> Contests { get; } = new Dictionary<long, ContestEntry>();
 		/// <summary>Owned package_idx values (TB_STORE package_idx) bought once.</summary>
 		public List<long> Packages { get; } = new List<long>();
-		/// <summary>Fish idx caught for the first time and not yet seen in the fish book.</summary>
+		/// <summary>
+		/// Maps (map idx, as the client's fish book matches them) where a fish was caught for the first
+		/// time and whose fish book page has not been looked at since (Rules.RecordCatch, fish_book_map).
+		/// </summary>
 		public List<long> FishBookNew { get; } = new List<long>();
+		/// <summary>The fish book: fish idx -> the highest grade caught (Rules.RecordCatch).</summary>
+		public Dictionary<long, long> Caught { get; } = new Dictionary<long, long>();
+		/// <summary>Fish book rewards claimed: TB_FISH_BOOK idx -> the highest grade claimed.</summary>
+		public Dictionary<long, long> FishBookRewards { get; } = new Dictionary<long, long>();
 		/// <summary>Attendance days claimed so far, and when the last one was claimed.</summary>
 		public long AttendanceCount { get; set; }
 		public DateTime? AttendanceClaimed { get; set; }
+		/// <summary>Rewarded ads watched for gold and for hooks on AdsDay (the counts start again each day).</summary>
+		public long AdsGoldCount { get; set; }
+		public long AdsHookCount { get; set; }
+		public DateTime AdsDay { get; set; }
+		/// <summary>Order ids of the in-app purchases already paid out (a receipt pays once).</summary>
+		public List<string> PaidOrders { get; } = new List<string>();
+		/// <summary>The fishing spot (TB_MAP idx) entered last (fishing_ground); the casts fish there.</summary>
+		public long FishingMapIdx { get; set; }
+		/// <summary>The fish of the last cast (fishing_throw), until it is kept or sold; null when none.</summary>
+		public Catch Catch { get; set; }
+		/// <summary>The biggest landed catch of each fish: fish idx -> record (the result screen's records).</summary>
+		public Dictionary<long, FishRecord> Records { get; } = new Dictionary<long, FishRecord>();
+		/// <summary>Catch shares rewarded on ShareDay (the count starts again each day).</summary>
+		public long ShareCount { get; set; }
+		public DateTime ShareDay { get; set; }
 
 		public UserItem GetItem(long userItemIdx) {
 			return Items.Find(x => x.UserItemIdx == userItemIdx);
@@ -176,6 +230,10 @@ namespace GameServerStandIn {
 		private readonly Dictionary<string, Session> m_sessions = new Dictionary<string, Session>();
 
 		public Dictionary<long, Player> Players { get; } = new Dictionary<long, Player>();
+		/// <summary>Made-up users the server starts with (no device, no session; see FriendHandlers).</summary>
+		public Dictionary<long, Player> MadeUpPlayers { get; } = new Dictionary<long, Player>();
+		/// <summary>The server's dice (enchant success ...); a test may replace it.</summary>
+		public Random Random { get; set; } = new Random();
 		/// <summary>How long an unused admit_code stays valid.</summary>
 		public TimeSpan SessionLifetime { get; set; } = TimeSpan.FromHours(12);
 

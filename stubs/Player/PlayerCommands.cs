@@ -293,7 +293,7 @@ namespace Player {
 
 		// ---- show ----
 
-		/// <summary>The scene, the screen stack bottom to top, the texts of the top screen's active labels, then those of message boxes and toasts that are not on the stack, the top bar, the overlays under UirootCommon and the scene objects that are no screen.</summary>
+		/// <summary>The scene, the screen stack bottom to top, the texts of the top screen's active labels and its gauges, then those of message boxes and toasts that are not on the stack, the top bar, the overlays under UirootCommon and the scene objects that are no screen.</summary>
 		private void Show() {
 			List<ViewController> stack = ScreenStack();
 			m_out.WriteLine("scene: " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
@@ -305,6 +305,7 @@ namespace Player {
 			ViewController top = stack.Count > 0 ? stack[stack.Count - 1] : null;
 			if (top != null) {
 				PrintLabels(top.gameObject);
+				PrintGauges(top.gameObject);
 				PrintButtons(top.gameObject);
 			}
 
@@ -349,8 +350,8 @@ namespace Player {
 			}
 		}
 
-		// The active buttons that do something when clicked (onClick set by the game's code; a button wired in
-		// the editor is played with tap), and the badges: active objects named Sprite(New), by their parent.
+		// The active buttons that do something when clicked (enabled, with an onClick set by the game's code or
+		// wired in the view), and the badges: active objects named Sprite(New), by their parent.
 		private void PrintButtons(GameObject root) {
 			foreach (string line in ButtonLines(root)) {
 				m_out.WriteLine(line);
@@ -360,7 +361,7 @@ namespace Player {
 		private static List<string> ButtonLines(GameObject root) {
 			var buttons = new List<string>();
 			foreach (UIButton button in root.GetComponentsInChildren<UIButton>()) {
-				if (button.onClick.Count > 0 && !buttons.Contains(button.gameObject.name)) {
+				if (button.onClick.Count > 0 && button.isEnabled && !buttons.Contains(button.gameObject.name)) {
 					buttons.Add(button.gameObject.name);
 				}
 			}
@@ -419,6 +420,16 @@ namespace Player {
 				}
 				string text = (label.text ?? string.Empty).Replace("\r", string.Empty).Replace("\n", "\\n");
 				m_out.WriteLine("  " + label.gameObject.name + ": " + text);
+			}
+		}
+
+		// The gauges the user reads off a filled sprite or texture (tension, fever, a fish's HP, experience):
+		// the active ones that are not full.
+		private void PrintGauges(GameObject root) {
+			foreach (UIBasicSprite gauge in root.GetComponentsInChildren<UIBasicSprite>()) {
+				if (gauge.enabled && gauge.fillAmount < 1f) {
+					m_out.WriteLine("  " + gauge.gameObject.name + ": fill " + gauge.fillAmount.ToString("0.00", CultureInfo.InvariantCulture));
+				}
 			}
 		}
 

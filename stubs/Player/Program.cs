@@ -34,6 +34,12 @@ namespace Player {
 				}
 			}
 
+			// UNet's match service is the game-server stand-in, at the address of the settings' version server.
+			Uri versionServer;
+			if (Uri.TryCreate(AppSettings.Instance.CurrentBuild.GetServerVersion().m_versionServerUrl, UriKind.Absolute, out versionServer)) {
+				EngineHost.MatchServiceUrl = versionServer.GetLeftPart(UriPartial.Authority) + "/";
+			}
+
 			// Standard input is read on its own thread; the commands run on the frame thread.
 			var commands = new BlockingCollection<string>();
 			var reader = new Thread(() => {

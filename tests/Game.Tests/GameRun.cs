@@ -41,7 +41,10 @@ namespace Game.Tests {
 					m_log.AppendLine(line);
 				}
 			};
-			Server = new StandInServer(FreePort(), EngineHost.ResourcesRoot);
+			var port = FreePort();
+			Server = new StandInServer(port, EngineHost.ResourcesRoot);
+			// UNet's match service is this server (as the Player sets it).
+			EngineHost.MatchServiceUrl = "http://127.0.0.1:" + port + "/";
 			Server.Log = line => { };
 			if (startServer) {
 				Server.Start();
@@ -51,6 +54,13 @@ namespace Game.Tests {
 			if (boot) {
 				EngineHost.Boot("Entry");
 			}
+		}
+
+		/// <summary>The app killed and started again on the same device, against the same server.</summary>
+		public void Restart() {
+			EngineHost.Reset();
+			EngineHost.PersistentDataPath = DataDir;
+			EngineHost.Boot("Entry");
 		}
 
 		public string Log {

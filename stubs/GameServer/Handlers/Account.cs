@@ -137,6 +137,8 @@ namespace GameServerStandIn {
 		public static Player NewPlayer(CallContext c) {
 			var tables = c.Tables;
 			var player = c.State.NewPlayer(c.Now);
+			// A guest's profile name until a sign-in gives one.
+			player.PfName = "Guest" + player.Uidx;
 			player.Level = Rules.StartLevel(tables);
 			player.VipLevel = Rules.StartVipLevel(tables);
 			player.Gold = Rules.StartGold;
@@ -172,6 +174,7 @@ namespace GameServerStandIn {
 			if (groundBait != null) {
 				c.State.AddItem(player, ItemTypes.GroundBait, groundBait.GetLong("idx"), Rules.StartGroundBaitCount, true);
 			}
+			MailHandlers.Welcome(c, player);
 			return player;
 		}
 

@@ -36,12 +36,13 @@ namespace GooglePlayGames {
 			return state.m_instance;
 		}
 
-		/// <summary>Makes Play Games the platform behind Unity's Social API.</summary>
+		/// <summary>Makes Play Games the platform behind Unity's Social API; the next Authenticate is the silent start-up sign-in.</summary>
 		public static PlayGamesPlatform Activate() {
 			State state = Current;
 			if (state.m_instance == null) {
 				state.m_instance = new PlayGamesPlatform();
 			}
+			state.m_triedSignIn = false;
 			Social.Active = state.m_instance;
 			PluginSession.Log("GooglePlayGames: Activate()");
 			return state.m_instance;
@@ -99,9 +100,9 @@ namespace GooglePlayGames {
 		}
 
 		/// <summary>
-		/// Answers on a later frame. The run's first call is the silent sign-in at start-up: it signs in
-		/// only a player this device signed in before. A later call is the user's sign-in: it signs in the
-		/// device's stand-in player and remembers it.
+		/// Answers on a later frame. The first call after Activate is the silent sign-in at start-up (also
+		/// after the game restarts itself): it signs in only a player this device signed in before. A later
+		/// call is the user's sign-in: it signs in the device's stand-in player and remembers it.
 		/// </summary>
 		public void Authenticate(Action<bool> callback) {
 			PluginSession.Log("GooglePlayGames: Authenticate()");

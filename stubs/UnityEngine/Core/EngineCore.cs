@@ -971,7 +971,7 @@ namespace UnityEngine {
 
 		// Unity's rule: public or [SerializeField], not static, readonly or [NonSerialized], of a type it can store.
 		internal static bool IsSerialized(FieldInfo f) {
-			if (f.IsStatic || f.IsInitOnly || f.IsNotSerialized) {
+			if (f.IsStatic || f.IsInitOnly || (f.Attributes & FieldAttributes.NotSerialized) != 0) {
 				return false;
 			}
 			if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) {
@@ -1054,6 +1054,19 @@ namespace UnityEngine {
 				IList copy = (IList)Activator.CreateInstance(type, source.Count);
 				foreach (object item in source) {
 					copy.Add(Remap(item, map));
+				}
+				return copy;
+			}
+			// A [Serializable] class of a plug-in (an NGUI EventDelegate): copied, its serialized fields remapped
+			// into the copy, as Unity copies it (its [NonSerialized] fields start blank).
+			if (type.IsClass && type != typeof(string) && type.Assembly != typeof(Object).Assembly && type.IsDefined(typeof(SerializableAttribute), false)) {
+				object copy = Activator.CreateInstance(type, true);
+				for (Type t = type; t != null && t != typeof(object); t = t.BaseType) {
+					foreach (FieldInfo f in t.GetFields(kInstanceAll)) {
+						if (!f.IsLiteral && !f.IsStatic && (f.Attributes & FieldAttributes.NotSerialized) == 0) {
+							f.SetValue(copy, Remap(f.GetValue(value), map));
+						}
+					}
 				}
 				return copy;
 			}

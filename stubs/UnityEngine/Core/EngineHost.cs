@@ -42,6 +42,13 @@ namespace UnityEngine {
 			}
 		}
 
+		/// <summary>
+		/// Where UNet's match service is (the game-server stand-in's base URL, e.g. http://127.0.0.1:18080/):
+		/// matches made there are found by the other Players of this machine, which then link over TCP
+		/// on 127.0.0.1. Null: matches are made in this process only.
+		/// </summary>
+		public static string MatchServiceUrl { get; set; }
+
 		public static Action<string> Log {
 			get { return s_log; }
 			set { s_log = value; }

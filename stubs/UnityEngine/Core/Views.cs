@@ -328,6 +328,45 @@ namespace UnityEngine {
 					value = System.Convert.ChangeType(Unquote(s), type, CultureInfo.InvariantCulture);
 					return true;
 				}
+				// An event entry wired in the editor (NGUI's EventDelegate: a behaviour and a method name):
+				// `<object path>/<Method>`, the first behaviour of that object of this file that has the method.
+				ConstructorInfo eventEntry = type.GetConstructor(new[] { typeof(MonoBehaviour), typeof(string) });
+				if (eventEntry != null && type.IsDefined(typeof(SerializableAttribute), false)) {
+					string path = Unquote(s);
+					int slash = path.LastIndexOf('/');
+					GameObject go = slash > 0 ? FindInFile(path.Substring(0, slash)) : null;
+					string method = path.Substring(slash + 1);
+					if (go != null) {
+						foreach (Component c in go.m_components) {
+							if (c is MonoBehaviour && c.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null) {
+								value = eventEntry.Invoke(new object[] { c, method });
+								return true;
+							}
+						}
+					}
+					Debug.LogError(m_file + ":" + line.m_line + ": no behaviour of an object '" + path + "' of this file has that method (" + line.m_name + ")");
+					return false;
+				}
+				// A plain [Serializable] class set in the inspector (e.g. one row of a list): `(field = value, ...)`,
+				// its serialized fields by name (values as above); the fields not named keep their defaults.
+				if (type.IsClass && !type.IsAbstract && type.IsDefined(typeof(SerializableAttribute), false) && s.StartsWith("(") && s.EndsWith(")")) {
+					object entry = Activator.CreateInstance(type, true);
+					foreach (string part in SplitItems(s.Substring(1, s.Length - 2))) {
+						int eq = part.IndexOf('=');
+						FieldInfo f = eq > 0 ? FindField(type, part.Substring(0, eq).Trim()) : null;
+						object fieldValue;
+						if (f == null) {
+							Debug.LogError(m_file + ":" + line.m_line + ": " + type.Name + " has no field for '" + part + "' (" + line.m_name + ")");
+							return false;
+						}
+						if (!Convert(part.Substring(eq + 1), f.FieldType, line, out fieldValue)) {
+							return false;
+						}
+						f.SetValue(entry, fieldValue);
+					}
+					value = entry;
+					return true;
+				}
 			} catch (Exception e) {
 				Debug.LogError(m_file + ":" + line.m_line + ": bad value '" + text + "' for " + line.m_name + ": " + e.Message);
 				return false;

@@ -30,6 +30,12 @@ namespace UnityEngine.Networking {
 		internal const short Disconnect = 33;
 		internal const short Ready = 35;
 		internal const short AddPlayer = 37;
+		/// <summary>Server to remote client: an object to make (net id, own player?, full state).</summary>
+		internal const short ObjectSpawn = 38;
+		/// <summary>Server to remote client: an object to remove (net id).</summary>
+		internal const short ObjectDestroy = 39;
+		/// <summary>Server to remote client: changed SyncVars of an object (net id, changes).</summary>
+		internal const short UpdateVars = 40;
 	}
 
 	/// <summary>Body of SystemMsgType.AddPlayer.</summary>

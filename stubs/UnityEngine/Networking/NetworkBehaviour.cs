@@ -114,6 +114,10 @@ namespace UnityEngine.Networking {
 			}
 		}
 
+		internal uint syncVarDirtyBitsValue {
+			get { return m_syncVarDirtyBits; }
+		}
+
 		public void SetDirtyBit(uint dirtyBit) {
 			m_syncVarDirtyBits |= dirtyBit;
 		}
@@ -152,6 +156,14 @@ namespace UnityEngine.Networking {
 			m_isServer = true;
 			m_connectionToClient = owner;
 			m_playerControllerId = playerControllerId;
+		}
+
+		/// <summary>A remote client's copy of an object the server spawned.</summary>
+		internal void SetClientIdentity(NetworkInstanceId netId, bool isLocalPlayer, NetworkConnection toServer) {
+			m_netId = netId;
+			m_isClient = true;
+			m_isLocalPlayer = isLocalPlayer;
+			m_connectionToServer = toServer;
 		}
 
 		internal void SetLocalPlayer(NetworkConnection toServer) {

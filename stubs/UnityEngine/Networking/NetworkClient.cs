@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Networking.NetworkClient and ClientScene (UNet HLAPI stand-in; see README): a client's link to the server (the host's own client in this process, others through a transport, see RemoteTransport), its message handlers, and the local players.
+// Stand-in for Unity's UnityEngine.Networking.NetworkClient and ClientScene (UNet HLAPI stand-in; see README): a client's link to the server (the host's own client in this process, others through a transport, see RemoteTransport), its message handlers, the local players, and on a remote client the copies of the objects the server spawned (made from the player prefab, kept in step by the server's SyncVar changes).
 using System.Collections.Generic;
 
 namespace UnityEngine.Networking {
@@ -9,6 +9,8 @@ namespace UnityEngine.Networking {
 			public NetworkClient m_localClient;
 			public readonly List<PlayerController> m_localPlayers = new List<PlayerController>();
 			public NetworkConnection m_readyConnection;
+			/// <summary>On a remote client: the server's objects by net id.</summary>
+			public readonly Dictionary<uint, GameObject> m_objects = new Dictionary<uint, GameObject>();
 		}
 
 		private readonly Dictionary<short, NetworkMessageDelegate> m_handlers = new Dictionary<short, NetworkMessageDelegate>();
@@ -16,7 +18,13 @@ namespace UnityEngine.Networking {
 
 		public NetworkClient() {
 			State.m_clients.Add(this);
+			m_handlers[SystemMsgType.ObjectSpawn] = OnObjectSpawn;
+			m_handlers[SystemMsgType.ObjectDestroy] = OnObjectDestroy;
+			m_handlers[SystemMsgType.UpdateVars] = OnUpdateVars;
 		}
+
+		/// <summary>What a remote client makes its copies of the server's objects from (the manager's player prefab).</summary>
+		internal GameObject SpawnPrefab { get; set; }
 
 		internal static ClientState State {
 			get { return EngineServices.State<ClientState>(); }
@@ -80,6 +88,7 @@ namespace UnityEngine.Networking {
 
 		/// <summary>Uses the connection to the server (made by the host's in-process link or a transport); the client hears of it on the next update.</summary>
 		internal void Connect(NetworkConnection toServer, bool local) {
+			NetworkLoop.Ensure();
 			m_connection = toServer;
 			toServer.SetHandlers(m_handlers);
 			if (local) {
@@ -93,6 +102,55 @@ namespace UnityEngine.Networking {
 			var dead = new NetworkConnection();
 			dead.Disconnect();
 			Connect(dead, false);
+		}
+
+		// A server's object shown to this client: its copy is made and takes the server's state; the
+		// client's own player becomes its local player.
+		private void OnObjectSpawn(NetworkMessage netMsg) {
+			uint netId = netMsg.reader.ReadPackedUInt32();
+			bool isOwner = netMsg.reader.ReadBoolean();
+			if (SpawnPrefab == null) {
+				Debug.LogError("UNet: no prefab to spawn object " + netId + " from");
+				return;
+			}
+			GameObject go = (GameObject)Object.Instantiate(SpawnPrefab, Vector3.zero, Quaternion.identity);
+			State.m_objects[netId] = go;
+			NetworkBehaviour[] behaviours = go.GetComponents<NetworkBehaviour>();
+			foreach (NetworkBehaviour behaviour in behaviours) {
+				behaviour.SetClientIdentity(new NetworkInstanceId(netId), isOwner, m_connection);
+				behaviour.OnDeserialize(netMsg.reader, true);
+			}
+			foreach (NetworkBehaviour behaviour in behaviours) {
+				behaviour.OnStartClient();
+			}
+			if (isOwner) {
+				ClientScene.AddLocalPlayer(new PlayerController(go, 0));
+				foreach (NetworkBehaviour behaviour in behaviours) {
+					behaviour.OnStartLocalPlayer();
+				}
+			}
+		}
+
+		private void OnObjectDestroy(NetworkMessage netMsg) {
+			uint netId = netMsg.reader.ReadPackedUInt32();
+			GameObject go;
+			if (State.m_objects.TryGetValue(netId, out go)) {
+				State.m_objects.Remove(netId);
+				State.m_localPlayers.RemoveAll(p => p.gameObject == go);
+				Object.Destroy(go);
+			}
+		}
+
+		// The server's SyncVar changes: each NetworkBehaviour reads its own (and calls its hooks).
+		private void OnUpdateVars(NetworkMessage netMsg) {
+			uint netId = netMsg.reader.ReadPackedUInt32();
+			GameObject go;
+			if (!State.m_objects.TryGetValue(netId, out go) || go == null) {
+				return;
+			}
+			foreach (NetworkBehaviour behaviour in go.GetComponents<NetworkBehaviour>()) {
+				behaviour.OnDeserialize(netMsg.reader, false);
+			}
 		}
 
 		/// <summary>One network update of every client: handles what each received.</summary>
@@ -143,11 +201,17 @@ namespace UnityEngine.Networking {
 			NetworkClient.State.m_localPlayers.Add(controller);
 		}
 
-		/// <summary>Forgets the local players and the ready state (when the client stops).</summary>
+		/// <summary>Forgets the local players and the ready state, and removes the copies of the server's objects (when the client stops).</summary>
 		internal static void Clear() {
 			NetworkClient.ClientState state = NetworkClient.State;
 			state.m_localPlayers.Clear();
 			state.m_readyConnection = null;
+			foreach (GameObject go in state.m_objects.Values) {
+				if (go != null) {
+					Object.Destroy(go);
+				}
+			}
+			state.m_objects.Clear();
 		}
 	}
 }

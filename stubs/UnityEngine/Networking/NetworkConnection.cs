@@ -34,6 +34,20 @@ namespace UnityEngine.Networking {
 			return SendBytes(writer.ToArray());
 		}
 
+		/// <summary>Sends an engine message whose body is already written.</summary>
+		internal bool SendPacket(short msgType, NetworkWriter body) {
+			if (!m_connected) {
+				return false;
+			}
+			var writer = new NetworkWriter();
+			writer.Write(msgType);
+			byte[] bytes = body.ToArray();
+			foreach (byte b in bytes) {
+				writer.Write(b);
+			}
+			return SendBytes(writer.ToArray());
+		}
+
 		/// <summary>Closes the link; the other end is told (its disconnect handler runs on its next update).</summary>
 		public virtual void Disconnect() {
 			if (!m_connected) {

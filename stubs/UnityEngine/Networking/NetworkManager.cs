@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Networking.NetworkManager (UNet HLAPI stand-in; see README): runs a match-made game: host (server plus its own client in this process) or client (through a transport; none is plugged in yet, see RemoteTransport), with Unity's virtual callbacks; its Update is the network update.
+// Stand-in for Unity's UnityEngine.Networking.NetworkManager (UNet HLAPI stand-in; see README): runs a match-made game: host (server plus its own client in this process) or client (of a host in another process, through the transport, see RemoteTransport), with Unity's virtual callbacks. The network update runs on its own (NetworkLoop).
 using System;
 using UnityEngine.Networking.Match;
 
@@ -50,15 +50,6 @@ namespace UnityEngine.Networking {
 
 		private void Awake() {
 			InitializeSingleton();
-		}
-
-		// The network update: the server, then the clients, handle what they received.
-		private void Update() {
-			if (singleton != this) {
-				return;
-			}
-			NetworkServer.Update();
-			NetworkClient.UpdateClients();
 		}
 
 		private void InitializeSingleton() {
@@ -137,6 +128,7 @@ namespace UnityEngine.Networking {
 			matchInfo = info;
 			isNetworkActive = true;
 			client = new NetworkClient();
+			client.SpawnPrefab = m_PlayerPrefab;
 			RegisterClientMessages(client);
 			NetworkConnection toServer = RemoteTransport.Current != null && info != null ? RemoteTransport.Current.Connect(info) : null;
 			if (toServer != null) {

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Networking.NetworkServer (UNet HLAPI stand-in; see README): the host's server in this process: its connections (the host's own client through an in-process link; others through a transport, see RemoteTransport), message handlers, and the player objects it spawned.
+// Stand-in for Unity's UnityEngine.Networking.NetworkServer (UNet HLAPI stand-in; see README): the host's server in this process: its connections (the host's own client through an in-process link; others through a transport, see RemoteTransport), message handlers, and the player objects it spawned, which it shows to its remote clients with their SyncVars.
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 
@@ -42,6 +42,7 @@ namespace UnityEngine.Networking {
 				return true;
 			}
 			state.m_active = true;
+			NetworkLoop.Ensure();
 			if (matchInfo != null && RemoteTransport.Current != null) {
 				return RemoteTransport.Current.Listen(matchInfo);
 			}
@@ -134,7 +135,12 @@ namespace UnityEngine.Networking {
 					behaviour.OnStartLocalPlayer();
 				}
 			}
-			// A remote client learns of its player from the transport (not built yet).
+			// Remote clients see the new player (their own one as their local player).
+			foreach (NetworkConnection remote in state.m_connections) {
+				if (!remote.IsLocalClientEnd && remote.isReady) {
+					SendSpawn(remote, netId, player, remote == conn);
+				}
+			}
 			return true;
 		}
 
@@ -148,6 +154,13 @@ namespace UnityEngine.Networking {
 				foreach (KeyValuePair<uint, GameObject> pair in new List<KeyValuePair<uint, GameObject>>(state.m_objects)) {
 					if (pair.Value == controller.gameObject) {
 						state.m_objects.Remove(pair.Key);
+						foreach (NetworkConnection remote in state.m_connections) {
+							if (remote != conn && !remote.IsLocalClientEnd && remote.isReady) {
+								var destroy = new NetworkWriter();
+								destroy.WritePackedUInt32(pair.Key);
+								remote.SendPacket(SystemMsgType.ObjectDestroy, destroy);
+							}
+						}
 					}
 				}
 				Object.Destroy(controller.gameObject);
@@ -155,8 +168,30 @@ namespace UnityEngine.Networking {
 			conn.playerControllers.Clear();
 		}
 
+		/// <summary>The client is ready: a remote one is shown the objects spawned so far.</summary>
 		public static void SetClientReady(NetworkConnection conn) {
+			if (conn.isReady) {
+				return;
+			}
 			conn.isReady = true;
+			if (!conn.IsLocalClientEnd) {
+				foreach (KeyValuePair<uint, GameObject> pair in State.m_objects) {
+					if (pair.Value != null) {
+						SendSpawn(conn, pair.Key, pair.Value, false);
+					}
+				}
+			}
+		}
+
+		// ObjectSpawn: net id, whether it is the receiver's own player, and every NetworkBehaviour's full state.
+		private static void SendSpawn(NetworkConnection conn, uint netId, GameObject go, bool isOwner) {
+			var writer = new NetworkWriter();
+			writer.WritePackedUInt32(netId);
+			writer.Write(isOwner);
+			foreach (NetworkBehaviour behaviour in go.GetComponents<NetworkBehaviour>()) {
+				behaviour.OnSerialize(writer, true);
+			}
+			conn.SendPacket(SystemMsgType.ObjectSpawn, writer);
 		}
 
 		/// <summary>Takes a new connection (the host's own client's, or a remote one from the transport); its owner hears of it on the next update.</summary>
@@ -188,14 +223,30 @@ namespace UnityEngine.Networking {
 					}
 				}
 			}
-			// The host's client shares the spawned objects, so changed SyncVars have nobody else to
-			// reach until a transport brings remote clients.
-			foreach (GameObject go in state.m_objects.Values) {
-				if (go == null) {
+			// Changed SyncVars reach the remote clients (UpdateVars: net id and every NetworkBehaviour's
+			// changes); the host's client shares the objects, so it has them already.
+			foreach (KeyValuePair<uint, GameObject> pair in state.m_objects) {
+				if (pair.Value == null) {
 					continue;
 				}
-				foreach (NetworkBehaviour behaviour in go.GetComponents<NetworkBehaviour>()) {
+				NetworkBehaviour[] behaviours = pair.Value.GetComponents<NetworkBehaviour>();
+				bool dirty = false;
+				foreach (NetworkBehaviour behaviour in behaviours) {
+					dirty |= behaviour.syncVarDirtyBitsValue != 0u;
+				}
+				if (!dirty) {
+					continue;
+				}
+				var writer = new NetworkWriter();
+				writer.WritePackedUInt32(pair.Key);
+				foreach (NetworkBehaviour behaviour in behaviours) {
+					behaviour.OnSerialize(writer, false);
 					behaviour.ClearAllDirtyBits();
+				}
+				foreach (NetworkConnection conn in state.m_connections) {
+					if (!conn.IsLocalClientEnd && conn.isReady) {
+						conn.SendPacket(SystemMsgType.UpdateVars, writer);
+					}
 				}
 			}
 		}

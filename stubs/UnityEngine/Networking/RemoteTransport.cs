@@ -1,4 +1,4 @@
-// Stand-in plug point (no Unity counterpart) for the UNet stand-in (see README): the link between players in different processes. None is plugged in yet, so only the host's own client connects (in this process).
+// Stand-in plug point (no Unity counterpart) for the UNet stand-in (see README): the link between players in different processes. With a match service at EngineHost.MatchServiceUrl it is TcpTransport (TCP on 127.0.0.1); without one, none, and only the host's own client connects (in this process).
 namespace UnityEngine.Networking {
 	internal interface IRemoteTransport {
 		/// <summary>Starts taking remote clients for a match this process hosts; each one it accepts is handed to NetworkServer.AddConnection.</summary>
@@ -12,7 +12,17 @@ namespace UnityEngine.Networking {
 	}
 
 	internal static class RemoteTransport {
+		private static IRemoteTransport s_override;
+
 		/// <summary>The transport in use; null: none (a client of a match hosted elsewhere cannot connect).</summary>
-		internal static IRemoteTransport Current;
+		internal static IRemoteTransport Current {
+			get {
+				if (s_override != null) {
+					return s_override;
+				}
+				return string.IsNullOrEmpty(EngineHost.MatchServiceUrl) ? null : TcpTransport.Instance;
+			}
+			set { s_override = value; }
+		}
 	}
 }

@@ -6,14 +6,30 @@ namespace UnityEngine.Networking.Match {
 	public class MatchInfo {
 		private readonly NetworkID m_networkId;
 		private readonly bool m_isHost;
+		private readonly string m_address;
+		private readonly int m_port;
 
-		internal MatchInfo(NetworkID networkId, bool isHost) {
+		internal MatchInfo(NetworkID networkId, bool isHost) : this(networkId, isHost, null, 0) {
+		}
+
+		internal MatchInfo(NetworkID networkId, bool isHost, string address, int port) {
 			m_networkId = networkId;
 			m_isHost = isHost;
+			m_address = address;
+			m_port = port;
 		}
 
 		public NetworkID networkId {
 			get { return m_networkId; }
+		}
+
+		/// <summary>Where the match's host takes its clients (null for a match of this process only).</summary>
+		public string address {
+			get { return m_address; }
+		}
+
+		public int port {
+			get { return m_port; }
 		}
 
 		/// <summary>Whether this client created the match (and hosts it).</summary>
@@ -22,7 +38,7 @@ namespace UnityEngine.Networking.Match {
 		}
 
 		public override string ToString() {
-			return "NetworkID: " + m_networkId;
+			return "NetworkID: " + m_networkId + (m_address != null ? " host: " + m_address + ":" + m_port : string.Empty);
 		}
 	}
 

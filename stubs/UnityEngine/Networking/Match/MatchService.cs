@@ -1,4 +1,4 @@
-// Stand-in (no Unity counterpart) for Unity's online match service behind NetworkMatch (UNet stand-in; see README): the service interface and its plainest form, a list of the matches made in this process.
+// Stand-in (no Unity counterpart) for Unity's online match service behind NetworkMatch (UNet stand-in; see README): the service interface and its plainest form, a list of the matches made in this process (HttpMatchService.cs: the one shared by the Players of this machine).
 using System.Collections.Generic;
 using UnityEngine.Networking.Types;
 
@@ -14,11 +14,20 @@ namespace UnityEngine.Networking.Match {
 	}
 
 	internal static class MatchServices {
-		/// <summary>A service to use instead of the in-process one (for a transport between processes); null: in-process.</summary>
+		/// <summary>A service to use instead of the usual one; null: the usual one.</summary>
 		internal static IMatchService Override;
 
+		/// <summary>The match service at EngineHost.MatchServiceUrl (matches shared with other processes), else the matches of this process.</summary>
 		internal static IMatchService Current {
-			get { return Override ?? EngineServices.State<LocalMatchService>(); }
+			get {
+				if (Override != null) {
+					return Override;
+				}
+				if (!string.IsNullOrEmpty(EngineHost.MatchServiceUrl)) {
+					return EngineServices.State<HttpMatchService>();
+				}
+				return EngineServices.State<LocalMatchService>();
+			}
 		}
 	}
 

@@ -1,0 +1,33 @@
+// Stand-in helper (no Unity counterpart) for the UNet stand-in (see README): the network update, run once a frame by a hidden object kept across scenes (as the engine itself runs UNet's update, so a NetworkManager subclass may have an Update of its own): the transport takes in what arrived, then the server, then the clients handle it.
+namespace UnityEngine.Networking {
+	internal sealed class NetworkLoop : MonoBehaviour {
+		private static NetworkLoop s_loop;
+		private TcpTransport m_transport;
+
+		/// <summary>Makes sure the loop runs (from the first server or client on).</summary>
+		internal static void Ensure() {
+			if (s_loop != null) {
+				return;
+			}
+			var go = new GameObject("UNet");
+			DontDestroyOnLoad(go);
+			s_loop = go.AddComponent<NetworkLoop>();
+		}
+
+		private void Update() {
+			m_transport = RemoteTransport.Current as TcpTransport;
+			if (m_transport != null) {
+				m_transport.Poll();
+			}
+			NetworkServer.Update();
+			NetworkClient.UpdateClients();
+		}
+
+		// The engine is reset (or the app ends): the links close.
+		private void OnDestroy() {
+			if (m_transport != null) {
+				m_transport.Close();
+			}
+		}
+	}
+}

@@ -1,0 +1,150 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests {
+	/// <summary>
+	/// Issue 3: the Player's start with no game-server, then the engine rules the game rests on
+	/// (message order, coroutine waits, destroyed equals null, Instantiate copies, prefab
+	/// placeholders, PlayerPrefs), each through the game code that uses it.
+	/// </summary>
+	public class EngineRulesTests {
+		private static ViewControllerManager Screens {
+			get { return SingletonMonoBehaviour<ViewControllerManager>.Instance; }
+		}
+
+		private static string Text(string code) {
+			return SingletonMonoBehaviour<TableManager>.Instance.GetString(code);
+		}
+
+		/// <summary>The Intro scene started directly (its roots and managers), for the screen rules.</summary>
+		private static GameRun Intro() {
+			var game = new GameRun(boot: false);
+			EngineHost.Boot("Intro");
+			game.Frame();
+			return game;
+		}
+
+		[Fact]
+		public void Player_WithNoServer_FadesTheLogo_LoadsIntro_AndWaitsOnTheVersionRequestWithItsRetryBox() {
+			using (var game = new GameRun(startServer: false)) {
+				var logo = GameRun.Find<EntryRootViewController>().m_uiBlendingLogo;
+				game.Frames(0.5f);
+				Assert.InRange(logo.alpha, 0.4f, 0.6f);
+				game.Frames(1.5f);
+				Assert.Equal("Entry", game.Scene);
+				Assert.True(logo.gameObject.activeSelf);
+
+				game.Until(() => game.Scene == "Intro", 1f, "the Intro scene after the 1.2 s hold");
+				game.Until(() => Screens.GetTopViewController() is UIMessageBoxController, 10f, "the retry box");
+				Assert.True(string.IsNullOrEmpty(SingletonMonoBehaviour<AppController>.Instance.AdmitCode));
+				Assert.Contains(Text("common_recontect_01"), game.Show());
+			}
+		}
+
+		[Fact]
+		public void LeavingTheLobbySceneRunsItsOnDisable_SoTheScheduleStopsCallingIt() {
+			using (var game = new GameRun()) {
+				game.ToLobby();
+				var schedule = SingletonMonoBehaviour<ScheduleManager>.Instance;
+				Assert.NotNull(schedule.UpdateLobbyWaterFlowCallBack);
+
+				SingletonMonoBehaviour<AppController>.Instance.LoadLevel("Intro");
+				game.Until(() => game.Scene == "Intro", 5f, "the Intro scene");
+
+				Assert.Null(schedule.UpdateLobbyWaterFlowCallBack);
+				Assert.Null(schedule.UpdateEventPackageCallBack);
+			}
+		}
+
+		[Fact]
+		public void AToastWaitsItsSecondsInGameTime_SoItStaysWhileTheGameIsPaused() {
+			using (var game = Intro()) {
+				Screens.ShowToast("paused", Global.ToastType.toast_default, 1f);
+				var toast = Screens.ToastController;
+				Assert.NotNull(toast);
+
+				Time.timeScale = 0f;
+				try {
+					game.Frames(2f);
+					Assert.True(toast != null);
+				} finally {
+					Time.timeScale = 1f;
+				}
+				game.Frames(0.8f);
+				Assert.True(toast != null);
+				game.Frames(0.4f);
+				Assert.True(toast == null);
+				Assert.Null(Screens.ToastController);
+			}
+		}
+
+		[Fact]
+		public void AScreenDestroyedByARestartComparesEqualToNull_SoTheStackPurgesIt() {
+			using (var game = Intro()) {
+				Screens.ShowMessageBox("before", "before the restart", () => { });
+				var before = Screens.GetTopViewController();
+
+				SingletonMonoBehaviour<AppController>.Instance.ApplicationRestart();
+				game.Frames(1f);
+				Assert.True(before == null);
+
+				Screens.ShowMessageBox("after", "after the restart", () => { });
+				var after = Screens.GetTopViewController();
+				Assert.True(after != null);
+				Assert.Same(after, Screens.GetBackRootViewController());
+			}
+		}
+
+		[Fact]
+		public void EachMessageBoxIsItsOwnCopyOfThePrefab_WithItsFieldsOnItsOwnChildren() {
+			using (var game = Intro()) {
+				Screens.ShowMessageBox("first", "one", () => { });
+				var first = (UIMessageBoxController)Screens.GetTopViewController();
+				Screens.ShowMessageBox("second", "two", () => { });
+				var second = (UIMessageBoxController)Screens.GetTopViewController();
+
+				Assert.NotSame(first, second);
+				Assert.Equal("first", first.m_uiTitle.text);
+				Assert.Equal("second", second.m_uiTitle.text);
+				Assert.True(first.m_uiTitle.transform.IsChildOf(first.transform));
+				Assert.True(second.m_uimessageDefault.transform.IsChildOf(second.transform));
+				Assert.Equal("two", second.m_uimessageDefault.text);
+			}
+		}
+
+		[Fact]
+		public void ALevelUpToastBuildsOnTheBlankPlaceholderOfTheEffectItsPrefabLeavesUnset() {
+			using (var game = Intro()) {
+				Screens.ShowToast("Level 2", Global.ToastType.level_up, 1f);
+				var toast = Screens.ToastController;
+				game.Frames(0.3f);
+
+				var effect = toast.m_uiBlockBack.GetComponentInChildren<SimpleMaterialRenderQueue>();
+				Assert.NotNull(effect);
+				Assert.Equal("m_levelUpEffect(Clone)", effect.name);
+				Assert.DoesNotContain("Exception:", game.Log);
+			}
+		}
+
+		[Fact]
+		public void TheDeviceIdIsKeptInPlayerPrefs_SoARestartKeepsItWhenTheSystemIdChanges() {
+			var dir = Directory.CreateTempSubdirectory("game-test-").FullName;
+			try {
+				string first;
+				using (new GameRun(startServer: false, dataDir: dir, boot: false)) {
+					first = SingletonMonoBehaviour<AppController>.Instance.DeviceId;
+				}
+				File.Delete(Path.Combine(dir, "device_id.txt"));
+
+				using (new GameRun(startServer: false, dataDir: dir, boot: false)) {
+					Assert.NotEqual(first, SystemInfo.deviceUniqueIdentifier);
+					Assert.Equal(first, SingletonMonoBehaviour<AppController>.Instance.DeviceId);
+				}
+			} finally {
+				Directory.Delete(dir, true);
+			}
+		}
+	}
+}

@@ -1,0 +1,73 @@
+using System.Collections;
+using Brateto.Network;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests {
+	/// <summary>
+	/// Issue 5: the plug-in rules, through the game code that uses them: MiniJSON on GameServer's
+	/// packet path, the billing stand-in answering unpaid to PurchaseManager, and a typewriter's
+	/// onFinished reaching the tutorial that waits for it.
+	/// </summary>
+	public class PluginTests {
+		private static AppController App {
+			get { return SingletonMonoBehaviour<AppController>.Instance; }
+		}
+
+		[Fact]
+		public void ASignInNameWithJsonsSpecialCharactersGoesOutAndComesBackWhole() {
+			using (var game = new GameRun()) {
+				game.Until(() => !string.IsNullOrEmpty(App.AdmitCode), 30f, "the guest login");
+				var name = "Ann \"Fin\" O'Neil \\ 김 🐟\n2";
+				IDictionary reply = null;
+
+				Packet.Login(App.DeviceId, "f", "fb-json-test", name, "http://example.invalid/a?b=1&c=2", json => reply = json);
+				game.Until(() => reply != null, 10f, "the login reply");
+
+				Assert.Equal(1000L, (long)reply["code"]);
+				Assert.Equal(name, (string)reply["pf_name"]);
+				Assert.Equal("http://example.invalid/a?b=1&c=2", (string)reply["pf_img"]);
+				Assert.IsType<long>(reply["uidx"]);
+				var player = game.Server.WithState(s => s.Get((long)reply["uidx"]));
+				Assert.Equal(name, player.PfName);
+			}
+		}
+
+		[Fact]
+		public void APurchaseAnswersUnpaid_AndThePlayerGetsNothing() {
+			using (var game = new GameRun()) {
+				game.ToLobby();
+				var purchases = SingletonMonoBehaviour<PurchaseManager>.Instance;
+				game.Until(() => purchases.GetPrice(11) != "0", 5f, "the store's product list");
+				var cash = game.Server.WithState(s => s.Get(App.UIdx).Cash);
+				bool? paid = null;
+
+				purchases.BuyProduct(11, ok => paid = ok);
+				game.Until(() => paid != null, 5f, "the purchase's answer");
+				game.Frames(1f);
+
+				Assert.False(paid.Value);
+				Assert.Equal(cash, game.Server.WithState(s => s.Get(App.UIdx).Cash));
+			}
+		}
+
+		[Fact]
+		public void TheTutorialTextsTypewriterTellsTheTutorialWhenItHasTypedTheWholeText() {
+			using (var game = new GameRun(startServer: false, boot: false)) {
+				EngineHost.Boot("Intro");
+				game.Frame();
+				var tutorial = SingletonMonoBehaviour<TutorialManager>.Instance;
+				App.TutorialStep = 0;
+
+				tutorial.ShowTutorial(TutorialManager.TutorialStates.StartTutorial);
+				Assert.True(tutorial.m_isTypeWriterEffectFinishCheck01);
+				game.Frames(1f);
+				Assert.True(tutorial.m_isTypeWriterEffectFinishCheck01);
+				Assert.NotEqual(SingletonMonoBehaviour<TableManager>.Instance.GetString("tutorial_text_02"), tutorial.m_uiInfoType01.text);
+
+				game.Until(() => !tutorial.m_isTypeWriterEffectFinishCheck01, 5f, "the typewriter's onFinished");
+				Assert.Equal(SingletonMonoBehaviour<TableManager>.Instance.GetString("tutorial_text_02"), tutorial.m_uiInfoType01.text);
+			}
+		}
+	}
+}
