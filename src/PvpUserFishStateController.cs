@@ -371,7 +371,8 @@ public class PvpUserFishStateController : ViewSegmentController
 
 					m_resultState = "w";
 					m_pvpGameRootViewController.CheckMatchedUserWin();
-					PacketPvpFinish(m_resultState);
+					// Local play reports its result with PvpBotFinish instead.
+					if(PvpLocalPlayManager.Instance.IsPvpLocalPlay == false) PacketPvpFinish(m_resultState);
 				}
 				else
 				{

@@ -169,14 +169,12 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
         }
         catch (Exception e)
         {
-            // The fallback Load below only runs when m_load is still false. It stays false if the
-            // failure came during the first or the reloading Load, since m_load is set only at the
-            // very end of Load.
+            // m_load is set only at the very end of Load, so it is still false here; the tables
+            // that had filled before the failure are cleared before the bundled ones load.
             Debug.Log(e.ToString());
 
             m_isPatch = false;
-            // Tables that had filled before the failure are not cleared here, so a duplicate Idx
-            // can make this call throw as well.
+            m_load = true; UnLoad();
             Load();
         }
 

@@ -62,6 +62,7 @@ namespace GameServerStandIn {
 			Tables = new GameTables(Path.Combine(ResourcesDir, "Local", Settings.Environment), Settings);
 			State = new GameState();
 			FriendHandlers.SeedMadeUpUsers(State, Tables, Clock());
+			ContestHandlers.SeedMadeUpEntries(State, Tables);
 			Api = new GameApi();
 			PrevVersion = Settings.Version;
 			CurVersion = Settings.Version;

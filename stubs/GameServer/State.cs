@@ -88,8 +88,12 @@ namespace GameServerStandIn {
 	/// <summary>The player's entry in one contest group.</summary>
 	public class ContestEntry {
 		public long ContestGroupIdx { get; set; }
+		/// <summary>The biggest target fish and the number of target fish landed in the group (its ranking).</summary>
 		public long BestSize { get; set; }
 		public long Count { get; set; }
+		/// <summary>Start of the contest run the last ticket was spent on, and the fish landed on it since.</summary>
+		public DateTime EnteredFor { get; set; }
+		public long Catches { get; set; }
 	}
 
 	public class Player {
@@ -155,6 +159,8 @@ namespace GameServerStandIn {
 		public List<string> PaidOrders { get; } = new List<string>();
 		/// <summary>The fishing spot (TB_MAP idx) entered last (fishing_ground); the casts fish there.</summary>
 		public long FishingMapIdx { get; set; }
+		/// <summary>The contest group (TB_CONTEST_GROUP idx) entered last (contest_enter); the contest casts fish there.</summary>
+		public long ContestGroupIdx { get; set; }
 		/// <summary>The fish of the last cast (fishing_throw), until it is kept or sold; null when none.</summary>
 		public Catch Catch { get; set; }
 		/// <summary>The biggest landed catch of each fish: fish idx -> record (the result screen's records).</summary>

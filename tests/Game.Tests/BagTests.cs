@@ -79,7 +79,7 @@ namespace Game.Tests {
 				Assert.Equal(35, Me(game).BagSize);
 				Assert.Equal(Rules.StartCash - BagHandlers.ExtendPrice, Me(game).Cash);
 				Assert.Equal(Rules.StartCash - BagHandlers.ExtendPrice, App.Cash);
-				Assert.Contains("Label(Cash): 30", shown);
+				Assert.Contains("Label(BlankSlot): Bag(5 / 35)", shown);
 			}
 		}
 
@@ -180,6 +180,9 @@ namespace Game.Tests {
 				Step(game, "tap OnMaterialBagClick");
 				var links = Step(game, "click Item(Material)(Clone) 1");
 				Assert.Contains("Label(WorldMap): Willow Creek", links);
+				var spot = Step(game, "click Sprite(GoButton) 1");
+				Assert.EndsWith("Panel(UIFishingHoleEnter)(Clone)", Screens(spot));
+				Assert.Contains("Label(FishingHoleName): Willow Creek", spot);
 			}
 		}
 
@@ -202,10 +205,11 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J32_AnExpTicketRaisesTheLevelAndABonusMaterialTicketGivesItsMaterial() {
+		public void J32_AnExpTicketRaisesTheLevelABonusMaterialTicketGivesItsMaterialAndAKeyOpensTheTreasureBox() {
 			using (var game = Lobby((s, p) => {
 				s.AddItem(p, ItemTypes.Ticket, 8, 1, false);
 				s.AddItem(p, ItemTypes.Ticket, 9, 2, false);
+				s.AddItem(p, ItemTypes.Ticket, 6, 1, false);
 			})) {
 				OpenBag(game, "Sprite(Ticket)");
 				Step(game, "click Sprite(MyBagItem) 1");
@@ -222,6 +226,11 @@ namespace Game.Tests {
 				Assert.Equal(1, Me(game).Materials[51]);
 				Assert.Contains("You got Creek Shell x1!", detail);
 				Assert.Contains("Label(ItemCount): Owned : 1", detail);
+
+				Step(game, "tap OnMyBagCloseDetailClick");
+				Step(game, "click Sprite(MyBagItem) 2");
+				Step(game, "click Sprite(TreasureButton)");
+				Assert.EndsWith("Panel(UITreasureBox)(Clone)", Screens(Step(game, "tap OnOkClick")));
 			}
 		}
 

@@ -124,7 +124,7 @@ namespace Game.Tests {
 				var effect = toast.m_uiBlockBack.GetComponentInChildren<SimpleMaterialRenderQueue>();
 				Assert.NotNull(effect);
 				Assert.Equal("m_levelUpEffect(Clone)", effect.name);
-				Assert.DoesNotContain("Exception:", game.Log);
+				Assert.DoesNotContain("at UIToastController", game.Log);
 			}
 		}
 

@@ -30,7 +30,7 @@ namespace Game.Tests {
 		/// <param name="startServer">false: the server's port is chosen, but nothing listens on it yet.</param>
 		/// <param name="dataDir">the device's folder (device id, prefs); a new device when null.</param>
 		public GameRun(bool startServer = true, string dataDir = null, bool boot = true) {
-			EngineHost.Reset();
+			NewProcess();
 			m_ownDataDir = dataDir == null;
 			DataDir = dataDir ?? Directory.CreateTempSubdirectory("game-test-").FullName;
 			EngineHost.PersistentDataPath = DataDir;
@@ -58,9 +58,24 @@ namespace Game.Tests {
 
 		/// <summary>The app killed and started again on the same device, against the same server.</summary>
 		public void Restart() {
-			EngineHost.Reset();
+			NewProcess();
 			EngineHost.PersistentDataPath = DataDir;
 			EngineHost.Boot("Entry");
+		}
+
+		/// <summary>What a new process starts with: no objects, and the game's static callbacks empty.</summary>
+		private static void NewProcess() {
+			EngineHost.Reset();
+			foreach (var type in typeof(AppController).Assembly.GetTypes()) {
+				if (type.ContainsGenericParameters) {
+					continue;
+				}
+				foreach (var field in type.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)) {
+					if (typeof(Delegate).IsAssignableFrom(field.FieldType) && !field.IsInitOnly) {
+						field.SetValue(null, null);
+					}
+				}
+			}
 		}
 
 		public string Log {
@@ -115,6 +130,11 @@ namespace Game.Tests {
 
 		public string Show() {
 			return Do("show");
+		}
+
+		/// <summary>How many times the game has sent that game-server call (GameServer's debug log of each request).</summary>
+		public int Sent(string subUrl) {
+			return Log.Split('\n').Count(l => l.StartsWith("gameserver send:", StringComparison.Ordinal) && l.Contains("/" + subUrl + " {"));
 		}
 
 		/// <summary>Start-up to the Lobby as a new user would: wait for "touch to start", touch.</summary>

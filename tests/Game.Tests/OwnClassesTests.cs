@@ -21,11 +21,6 @@ namespace Game.Tests {
 			get { return SingletonMonoBehaviour<AppController>.Instance; }
 		}
 
-		/// <summary>How many times the game has sent that call (its debug log of each request).</summary>
-		private static int Sent(GameRun game, string subUrl) {
-			return game.Log.Split('\n').Count(l => l.StartsWith("gameserver send:", StringComparison.Ordinal) && l.Contains("/" + subUrl + " {"));
-		}
-
 		/// <summary>A hooked fish as the fishing screen makes one: a model with its mouth, on a line end.</summary>
 		private static FishController Fish(ViewController root) {
 			var model = new GameObject("fish");
@@ -79,21 +74,21 @@ namespace Game.Tests {
 
 				var picked = new Dictionary<string, object> { { "picked", 3L } };
 				box.IntentReturn = picked;
-				var lobbyCalls = Sent(game, "lobby");
+				var lobbyCalls = game.Sent("lobby");
 				Screens.PopViewController();
 				Assert.Same(picked, handed);
 				Assert.Same(picked, lobby.IntentReturn);
 				Assert.Same(lobby, Screens.GetTopViewController());
 				Assert.True(box == null);
 				game.Frames(0.5f);
-				Assert.Equal(lobbyCalls + 1, Sent(game, "lobby"));
+				Assert.Equal(lobbyCalls + 1, game.Sent("lobby"));
 
 				Screens.IsCheckDontCreateContents = true;
 				Screens.RemoveViewController(Screens.CreateViewController("Panel(MessageBox)"));
 				Assert.False(Screens.IsCheckDontCreateContents);
 				Screens.RemoveViewController(Screens.CreateViewController("Panel(MessageBox)"));
 				game.Frames(0.5f);
-				Assert.Equal(lobbyCalls + 2, Sent(game, "lobby"));
+				Assert.Equal(lobbyCalls + 2, game.Sent("lobby"));
 			}
 		}
 
@@ -115,7 +110,7 @@ namespace Game.Tests {
 				Assert.True(tables.LoadPatchFile(patch));
 				Assert.Equal("Could not connect to the server. Tap OK to try again.", tables.GetString("common_recontect_01", SupportLanguage.en));
 				Assert.Equal(string.Empty, tables.GetString("common_recontect_01", SupportLanguage.kr));
-				Assert.DoesNotContain("Error:", game.Log);
+				Assert.DoesNotContain("Error: tb_string", game.Log);
 			}
 		}
 

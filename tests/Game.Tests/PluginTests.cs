@@ -47,6 +47,7 @@ namespace Game.Tests {
 				game.Frames(1f);
 
 				Assert.False(paid.Value);
+				Assert.Equal(0, game.Sent("inapp_payment"));
 				Assert.Equal(cash, game.Server.WithState(s => s.Get(App.UIdx).Cash));
 			}
 		}

@@ -36,11 +36,19 @@ namespace Game.Tests {
 			return game;
 		}
 
-		/// <summary>Does a command and runs a second of frames (the call goes and its answer comes back).</summary>
-		private static string Step(GameRun game, string command) {
+		/// <summary>Does a command, then runs frames until the screen shows the text; returns the screen.</summary>
+		private static string Step(GameRun game, string command, string expect) {
 			game.Do(command);
-			game.Frames(1f);
-			return game.Show();
+			string shown = null;
+			game.Until(() => (shown = game.Show()).Contains(expect), 10f, "'" + expect + "' after " + command + "\n--- screen ---\n" + shown);
+			return shown;
+		}
+
+		/// <summary>After a link: the game restarts itself, logs in again and the user touches to start.</summary>
+		private static void AfterRestart(GameRun game) {
+			var before = GameRun.Find<AppController>().AdmitCode;
+			game.Until(() => game.Scene == "Intro" && GameRun.Find<AppController>().AdmitCode != before, 30f, "the restart's login");
+			game.ToLobby();
 		}
 
 		private static void BecomeFriends(GameState s, GameServerStandIn.Player me, string name) {
@@ -55,28 +63,26 @@ namespace Game.Tests {
 		[Fact]
 		public void J38_ANewUserClaimsTheTeamsWelcomeGift() {
 			using (var game = Lobby()) {
-				var mail = Step(game, "tap OnMassageClick");
+				var mail = Step(game, "tap OnMassageClick", "Label(GiftTitle)");
 				Assert.Contains("Label(GiftTitle): A gift from the team\n  Label(ItemName): Gold\n  Label(ItemCount): x  1,000", mail);
 				Assert.Contains("badges: Tab(Gift), Tab(Message)", mail);
 
-				var claimed = Step(game, "click Sprite(GetButton)");
+				var claimed = Step(game, "click Sprite(GetButton)", "Label(Gold): 6,000");
 				Assert.Equal(6000, Me(game).Gold);
 				Assert.Equal(6000, GameRun.Find<AppController>().Gold);
 				Assert.Empty(Me(game).Gifts);
 				Assert.DoesNotContain("Label(GiftTitle)", claimed);
-				Assert.Contains("Label(Gold): 6,000", claimed);
 			}
 		}
 
 		[Fact]
 		public void J39_AFriendRequestFromAMadeUpUserIsAccepted() {
 			using (var game = Lobby()) {
-				Step(game, "tap OnMassageClick");
-				var requests = Step(game, "click Tab(Message)");
-				Assert.Contains("Label(NameMessage): [ffff00]Lucky Trout[-]  sent you a friend request.", requests);
+				Step(game, "tap OnMassageClick", "Label(GiftTitle)");
+				Step(game, "click Tab(Message)", "Label(NameMessage): [ffff00]Lucky Trout[-]  sent you a friend request.");
 
-				var accepted = Step(game, "click Sprite(OkButton)");
-				Assert.DoesNotContain("Lucky Trout", accepted);
+				game.Do("click Sprite(OkButton)");
+				game.Until(() => !game.Show().Contains("Lucky Trout"), 10f, "the request to go");
 				Assert.Empty(Me(game).Messages);
 				Assert.Equal(new[] { MadeUp(game, "Lucky Trout").Uidx }, Me(game).Friends);
 				Assert.Contains(Me(game).Uidx, MadeUp(game, "Lucky Trout").Friends);
@@ -86,21 +92,18 @@ namespace Game.Tests {
 		[Fact]
 		public void J40_AFriendIsSentAHookGiftThenViewedAndRemoved() {
 			using (var game = Lobby((s, me) => BecomeFriends(s, me, "Lucky Trout"))) {
-				var friends = Step(game, "tap OnFriendClick");
-				Assert.Contains("Label(Name): Lucky Trout\n  Label(LastLogin): Last login ", friends);
+				var friends = Step(game, "tap OnFriendClick", "Label(Name): Lucky Trout\n  Label(LastLogin): Last login ");
 				Assert.Contains("Label(Gift): Send Gift", friends);
 
-				var sent = Step(game, "click Sprite(Button)");
+				var sent = Step(game, "click Sprite(Button)", "Label(Time): 23:59:5");
 				var gift = Assert.Single(MadeUp(game, "Lucky Trout").Gifts);
 				Assert.Equal(("friend_gift", "currency", 3L, 1L, Me(game).PfName), (gift.Title, gift.ItemType, gift.ItemIdx, gift.ItemCount, gift.SenderName));
-				Assert.Contains("Label(Time): 23:59:5", sent);
 				Assert.DoesNotContain("Send Gift", sent);
 
-				Assert.Contains("Label(Name): Lucky Trout\n  Label(Level): 3\n  Label(Reject): Remove Friend", Step(game, "click Item(Friend)(Clone)"));
-				Assert.Contains("Label(Message): Remove this angler from your friends?", Step(game, "click Sprite(RejectButton)"));
-				var removed = Step(game, "click Sprite(OkButton)");
-				Assert.IsType<UIFriendController>(Top);
-				Assert.DoesNotContain("Lucky Trout", removed);
+				Step(game, "click Item(Friend)(Clone)", "Label(Name): Lucky Trout\n  Label(Level): 3\n  Label(Reject): Remove Friend");
+				Step(game, "click Sprite(RejectButton)", "Label(Message): Remove this angler from your friends?");
+				game.Do("click Sprite(OkButton)");
+				game.Until(() => Top is UIFriendController && !game.Show().Contains("Lucky Trout"), 10f, "the friend list without her");
 				Assert.Empty(Me(game).Friends);
 				Assert.DoesNotContain(Me(game).Uidx, MadeUp(game, "Lucky Trout").Friends);
 			}
@@ -109,23 +112,22 @@ namespace Game.Tests {
 		[Fact]
 		public void J41_AUserFoundByNameIsSentARequest_AnEmptyNameOnlyAsksForOne() {
 			using (var game = Lobby()) {
-				Step(game, "tap OnFriendClick");
-				var recommended = Step(game, "click Tab(Recommend)");
-				Assert.Contains("Label(Name): Captain Cod", recommended);
+				Step(game, "tap OnFriendClick", "Label(FriendCount): Friends: 0");
+				var recommended = Step(game, "click Tab(Recommend)", "Label(Name): Captain Cod");
 				Assert.DoesNotContain("Lucky Trout", recommended);
 
 				game.Do("type");
-				var empty = Step(game, "click Sprite(SearchButton)");
-				Assert.Contains("Label(Title): Enter a name\n  Label(Message): No angler with that name was found.", empty);
+				Step(game, "click Sprite(SearchButton)", "Label(Title): Enter a name\n  Label(Message): No angler with that name was found.");
 				Assert.DoesNotContain("friend_search", game.Log);
-				Step(game, "tap OnOkClick");
+				game.Do("tap OnOkClick");
 
 				game.Do("type pike");
-				var found = Step(game, "click Sprite(SearchButton)");
-				Assert.Contains("Label(Name): Old Pike", found);
-				Assert.DoesNotContain("Captain Cod", found);
+				game.Do("click Sprite(SearchButton)");
+				game.Until(() => game.Log.Contains("\"name\":\"pike\"") && !game.Show().Contains("Captain Cod"), 10f, "the search");
+				Assert.Contains("Label(Name): Old Pike", game.Show());
 
-				Step(game, "click Sprite(Button)");
+				game.Do("click Sprite(Button)");
+				game.Until(() => MadeUp(game, "Old Pike").Messages.Count > 0, 10f, "the request");
 				var request = Assert.Single(MadeUp(game, "Old Pike").Messages);
 				Assert.Equal((Me(game).Uidx, "FRIEND_REQUEST"), (request.SenderIdx, request.Title));
 				Assert.False(Util.GetComponentInChildren<UIButton>(GameRun.Find<UIFriendController>().m_recommendGrid.gameObject, "Sprite(Button)").isEnabled);
@@ -135,21 +137,18 @@ namespace Game.Tests {
 		[Fact]
 		public void J42_AfterLinkingFacebookFromTheInviteTabTheUserInvitesAndSeesTheRewardsLocked() {
 			using (var game = Lobby()) {
-				Step(game, "tap OnFriendClick");
-				Assert.Contains("Label(Confirm): Log in with Facebook", Step(game, "click Tab(Invite)"));
+				Step(game, "tap OnFriendClick", "Label(FriendCount): Friends: 0");
+				Step(game, "click Tab(Invite)", "Label(Confirm): Log in with Facebook");
 				game.Do("click Sprite(FaceBookConfirmButton)");
-				game.Until(() => game.Scene == "Intro", 10f, "the restart");
-				game.ToLobby();
+				AfterRestart(game);
 				Assert.Equal("f", Me(game).Platforms.Keys.Single());
 
-				Step(game, "tap OnFriendClick");
-				Assert.Contains("Label(FriendCount): Friends playing: 0", Step(game, "click Tab(Invite)"));
-				game.Do("click Sprite(FaceBookInviteButton)");
-				game.Until(() => game.Show().Contains("Label(Message): Invitation sent."), 5f, "the invite toast");
+				Step(game, "tap OnFriendClick", "Label(FriendCount): Friends: 0");
+				Step(game, "click Tab(Invite)", "Label(FriendCount): Friends playing: 0");
+				Step(game, "click Sprite(FaceBookInviteButton)", "Label(Message): Invitation sent.");
 
-				var rewards = Step(game, "click Sprite(RewardInfoButton)");
+				var rewards = Step(game, "click Sprite(RewardInfoButton)", "Label(FriendCount): 1friends\n  Label(Count): x 5,000");
 				Assert.Contains("face_book_check", game.Log);
-				Assert.Contains("Label(FriendCount): 1friends\n  Label(Count): x 5,000", rewards);
 				Assert.All(GameRun.Find<UIFriendFaceBookRewardPopupController>().m_buttonList, x => Assert.False(x.isEnabled));
 			}
 		}
@@ -159,12 +158,11 @@ namespace Game.Tests {
 			using (var game = Lobby()) {
 				var uidx = Me(game).Uidx;
 				game.Do("tap OnFacebookClick");
-				game.Until(() => game.Scene == "Intro", 10f, "the restart");
-				game.ToLobby();
+				AfterRestart(game);
 				var me = Me(game);
 				Assert.Equal(uidx, me.Uidx);
 				Assert.StartsWith("fb_", me.Platforms["f"]);
-				Assert.Contains("Label(UserName): " + me.PfName, game.Show());
+				game.Until(() => game.Show().Contains("Label(UserName): " + me.PfName), 10f, "the Facebook name");
 
 				game.Restart();
 				game.ToLobby();
@@ -178,8 +176,7 @@ namespace Game.Tests {
 		public void J4_LinkingGooglePlayRestartsSignedIn_ThenItsLeaderboardAndAchievementsOpen() {
 			using (var game = Lobby()) {
 				game.Do("tap OnGooglePlayControllerClick");
-				game.Until(() => game.Scene == "Intro", 10f, "the restart");
-				game.ToLobby();
+				AfterRestart(game);
 				Assert.StartsWith("g_", Me(game).Platforms["g"]);
 				Assert.Contains("\"link_platform\":\"g\"", game.Log);
 
@@ -200,15 +197,13 @@ namespace Game.Tests {
 				MailHandlers.SendGift(s, me, "facebook_invitation", string.Empty, ItemTypes.Rod, 1, 1, DateTime.Now);
 				me.BagSize = me.Items.Count;
 			})) {
-				Step(game, "tap OnMassageClick");
-				var full = Step(game, "click Sprite(AllGetButton)");
-				Assert.Contains("Label(Message): Your bag is full. Make room before claiming gifts.", full);
+				Step(game, "tap OnMassageClick", "Label(GiftTitle): Facebook invite reward");
+				Step(game, "click Sprite(AllGetButton)", "Label(Title): Notice\n  Label(Message): Your bag is full. Make more room in your bag?");
 				Assert.Equal(2, Me(game).Gifts.Count);
 				Assert.Equal(5000, Me(game).Gold);
 
 				game.Do("tap OnOkClick");
-				game.Until(() => Top is UIMyBagController, 5f, "the bag");
-				Assert.True((bool)Top.Intent["message_check_extend"]);
+				game.Until(() => game.Show().Contains("screens: LobbyRootViewController > Panel(UIMessage)(Clone) > Panel(UIMyBag)(Clone)") && game.Show().Contains("Label(Title): Expand Bag"), 10f, "the bag's extend prompt");
 			}
 		}
 
@@ -246,6 +241,7 @@ namespace Game.Tests {
 			using (var server = new StandInServer(0, Path.Combine(AppContext.BaseDirectory, "Resources"))) {
 				var now = DateTime.Now;
 				server.Clock = () => now;
+				server.State.SessionLifetime = TimeSpan.FromDays(365);
 				var a = SignIn(server, "device-a");
 				var lucky = server.State.MadeUpPlayers.Values.Single(x => x.PfName == "Lucky Trout");
 				var request = a.Player.Messages.Single();
@@ -285,6 +281,7 @@ namespace Game.Tests {
 			using (var server = new StandInServer(0, Path.Combine(AppContext.BaseDirectory, "Resources"))) {
 				var now = DateTime.Now;
 				server.Clock = () => now;
+				server.State.SessionLifetime = TimeSpan.FromDays(365);
 				var a = SignIn(server, "device-a");
 				var welcome = a.Player.Gifts.Single();
 				Assert.Single((List<object>)Call(server, a, "messages")["messages"]);

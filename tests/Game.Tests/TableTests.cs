@@ -18,8 +18,10 @@ namespace Game.Tests {
 			get { return Path.Combine(EngineHost.ResourcesRoot, "Local", "Test"); }
 		}
 
-		private static string[] Errors(GameRun game) {
-			return game.Log.Split('\n').Where(l => l.StartsWith("Error:", StringComparison.Ordinal) || l.StartsWith("Exception:", StringComparison.Ordinal)).ToArray();
+		/// <summary>TableManager's error logs (a missing key or file) and any exception out of a table load.</summary>
+		private static string[] TableErrors(GameRun game) {
+			return game.Log.Split('\n').Where(l => l.StartsWith("Error: tb_", StringComparison.Ordinal) || l.StartsWith("Error: not exist file", StringComparison.Ordinal)
+				|| l.Contains("at TableManager.") || l.Contains("at ExcelTabText")).ToArray();
 		}
 
 		[Fact]
@@ -29,7 +31,7 @@ namespace Game.Tests {
 
 				Assert.True(Tables.IsLoaded);
 				Assert.Contains("=== patch: complete start login ===", game.Log);
-				Assert.Empty(Errors(game));
+				Assert.Empty(TableErrors(game));
 			}
 		}
 

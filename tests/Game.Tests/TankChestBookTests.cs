@@ -169,10 +169,11 @@ namespace Game.Tests {
 				Assert.Equal(0, BagHandlers.CountItems(Me(game), ItemTypes.Ticket, 6));
 
 				// No luxury key: the shop's ticket tab is offered.
-				shown = Step(game, "click Sprite(CloseButton)");
+				Step(game, "click Sprite(CloseButton)");
 				Step(game, "click Sprite(LuxuryButton)");
 				shown = Step(game, "tap OnOkClick", 2f);
 				Assert.Equal("Panel(UIShop)(Clone)", Top(shown));
+				Assert.Contains("Label(ItemName): Luxury Treasure Key  1pcs", shown);
 			}
 		}
 

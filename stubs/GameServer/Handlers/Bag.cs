@@ -124,11 +124,17 @@ namespace GameServerStandIn {
 			return reply;
 		}
 
-		/// <summary>Packet.ItemReleaseBooster(userItemIdx): the booster leaves its slot.</summary>
+		/// <summary>
+		/// Packet.ItemReleaseBooster(userItemIdx): the booster leaves its slot; also the ground bait (its
+		/// bag detail offers Release through the same call).
+		/// </summary>
 		[Call("item_release_booster")]
 		public static Reply ItemReleaseBooster(CallContext c) {
 			var player = c.Player;
-			var item = OwnItem(c, c.Long("user_item_idx"), ItemTypes.Boost);
+			var item = OwnItem(c, c.Long("user_item_idx"), null);
+			if (item.ItemType != ItemTypes.Boost && item.ItemType != ItemTypes.GroundBait) {
+				throw new CallError(Codes.BadPacket, "item_release_booster: a " + item.ItemType + " is not released");
+			}
 			item.Equipped = false;
 			var reply = Reply.Ok();
 			Shapes.Currency(reply, player);

@@ -200,7 +200,7 @@ namespace GameServerStandIn {
 		}
 
 		// The refusals the client shows, in its own order: rod, reel, line, bait, hooks.
-		private static void CheckGear(CallContext c) {
+		internal static void CheckGear(CallContext c) {
 			var player = c.Player;
 			Rules.ChargeHooks(player, c.Now);
 			var rod = player.GetEquipped(ItemTypes.Rod);
@@ -223,7 +223,7 @@ namespace GameServerStandIn {
 
 		// The cast's reply: the fish, the fish's best records of all players, the gear left (equipped)
 		// and the boosters.
-		private static Reply ThrowReply(CallContext c, List<UserItem> usedBoosters) {
+		internal static Reply ThrowReply(CallContext c, List<UserItem> usedBoosters) {
 			var player = c.Player;
 			var fish = player.Catch;
 			FishRecord record;
@@ -268,7 +268,7 @@ namespace GameServerStandIn {
 			return reply;
 		}
 
-		private static Catch TakeCatch(CallContext c) {
+		internal static Catch TakeCatch(CallContext c) {
 			var fish = c.Player.Catch;
 			if (fish == null) {
 				throw new CallError(Codes.NotFound, c.SubUrl + ": no caught fish");
@@ -279,7 +279,7 @@ namespace GameServerStandIn {
 
 		// A landed fish: its experience (and gold when sold) with the reel's bonus, the fish book, the
 		// records, and the spot's rewards for its boss.
-		private static void Landed(CallContext c, Catch fish, bool sold) {
+		internal static void Landed(CallContext c, Catch fish, bool sold) {
 			var player = c.Player;
 			var reel = player.GetEquipped(ItemTypes.Reel);
 			var reelEnchant = reel != null ? c.Tables.ByIdx("TB_REEL_ENCHANT", reel.ItemIdx) : null;
@@ -313,7 +313,7 @@ namespace GameServerStandIn {
 		}
 
 		// RecvFishingSell / RecvFishingWaterTank.
-		private static Reply ResultReply(CallContext c) {
+		internal static Reply ResultReply(CallContext c) {
 			var player = c.Player;
 			Rules.ChargeHooks(player, c.Now);
 			var reply = Reply.Ok();
@@ -463,7 +463,11 @@ namespace GameServerStandIn {
 			if (group.Count == 0) {
 				throw new CallError(Codes.NotFound, "no fish at map " + mapIdx);
 			}
-			var fishIdxRolled = group[random.Next(group.Count)];
+			return RollFish(tables, random, player, group[random.Next(group.Count)], mapIdx, mul, tide, groundBait, boosters);
+		}
+
+		/// <summary>The grade, size, experience and gold of a cast's fish (as Roll tells; groundBait: the TB_GROUND_BAIT row thrown, or null).</summary>
+		public static Catch RollFish(GameTables tables, Random random, Player player, long fishIdxRolled, long mapIdx, string mul, string tide, ExcelTabText.TableRow groundBait, List<UserItem> boosters) {
 			var fish = tables.ByIdx("TB_FISH", fishIdxRolled);
 
 			var grades = new List<ExcelTabText.TableRow>();

@@ -66,10 +66,13 @@ namespace GameServerStandIn {
 			return Started(c, room, opponent.Uidx);
 		}
 
-		/// <summary>Packet.PvpFinish(logIdx, result): "w" by the winner (who gets the pot), "d" by the host (both get the admission back).</summary>
+		/// <summary>Packet.PvpFinish(logIdx, result) of a duel between two players: "w" by the winner (who gets the pot), "d" by the host (both get the admission back).</summary>
 		[Call("pvp_finish")]
 		public static Reply PvpFinish(CallContext c) {
 			var duel = Running(c);
+			if (duel.OpponentUidx == 0) {
+				throw new CallError(Codes.NotFound, "pvp_finish: duel " + duel.LogIdx + " is with the bot (pvp_bot_finish ends it)");
+			}
 			var result = c.String("result");
 			if (result == "w") {
 				Settle(c, duel, "w", c.Player.Uidx);
@@ -93,10 +96,13 @@ namespace GameServerStandIn {
 			return Started(c, room, 0);
 		}
 
-		/// <summary>Packet.PvpBotFinish(logIdx, result): "w" the player won, "l" the bot won, "d" a draw.</summary>
+		/// <summary>Packet.PvpBotFinish(logIdx, result) of a duel with the bot: "w" the player won, "l" the bot won, "d" a draw.</summary>
 		[Call("pvp_bot_finish")]
 		public static Reply PvpBotFinish(CallContext c) {
 			var duel = Running(c);
+			if (duel.OpponentUidx != 0) {
+				throw new CallError(Codes.NotFound, "pvp_bot_finish: duel " + duel.LogIdx + " is with a player (pvp_finish ends it)");
+			}
 			var result = c.String("result");
 			if (result == "w") {
 				Settle(c, duel, "w", c.Player.Uidx);
