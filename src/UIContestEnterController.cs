@@ -118,7 +118,7 @@ public class UIContestEnterController : ViewController
 	/// Runs the same boss fish unload as the success path of ContestEnterCallback, so a model can
 	/// be unloaded on both paths.
 	/// </summary>
-	public virtual void DestroyContents()
+	public override void DestroyContents()
 	{
 		if(m_bossFish != null)
 		{

@@ -62,7 +62,7 @@ namespace GameServerStandIn {
 			Tables = new GameTables(Path.Combine(ResourcesDir, "Local", Settings.Environment), Settings);
 			State = new GameState();
 			FriendHandlers.SeedMadeUpUsers(State, Tables, Clock());
-			ContestHandlers.SeedMadeUpEntries(State, Tables);
+			ContestHandlers.SeedMadeUpEntries(State, Tables, Clock());
 			Api = new GameApi();
 			PrevVersion = Settings.Version;
 			CurVersion = Settings.Version;
@@ -243,7 +243,9 @@ namespace GameServerStandIn {
 					Send(context.Response, 400, "no data");
 					return;
 				}
-				var json = Settings.IsEncrypt ? AES.Decode(data, Settings.CryptoIV, Settings.CryptoKey) : data;
+				// The match service's calls (unet_*) come from the engine, which has no key: always plain.
+				var plain = path.StartsWith("/unet_", StringComparison.Ordinal);
+				var json = Settings.IsEncrypt && !plain ? AES.Decode(data, Settings.CryptoIV, Settings.CryptoKey) : data;
 				Dictionary<string, object> packet = null;
 				try {
 					packet = Json.ParseObject(json);
@@ -257,7 +259,7 @@ namespace GameServerStandIn {
 				} else {
 					reply = Call(subUrl, packet);
 				}
-				Send(context.Response, 200, Encode(Json.Serialize(reply)));
+				Send(context.Response, 200, plain ? Json.Serialize(reply) : Encode(Json.Serialize(reply)));
 				return;
 			}
 			Send(context.Response, 404, "not found");

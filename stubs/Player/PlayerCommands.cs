@@ -50,11 +50,12 @@ namespace Player {
 				case "click": Click(rest); break;
 				case "type": Type(rest); break;
 				case "key": Key(rest); break;
+				case "finger": Finger(rest); break;
 				case "show": Show(); break;
 				case "wait": Wait(rest); break;
 				case "quit": return false;
 				default:
-					m_out.WriteLine("error: unknown command '" + verb + "' (tap, click, type, key, show, wait, quit)");
+					m_out.WriteLine("error: unknown command '" + verb + "' (tap, click, type, key, finger, show, wait, quit)");
 					break;
 				}
 			} catch (TargetInvocationException e) {
@@ -278,6 +279,25 @@ namespace Player {
 				return;
 			}
 			EngineHost.PressKey(key);
+		}
+
+		// ---- finger <x> <y> ----
+
+		// Where the finger is on the screen (x, y from -1 to 1, left to right, bottom to top), as NGUI keeps the
+		// last touch (UICamera.lastWorldPosition in the UI camera's space, lastEventPosition in pixels); a swipe
+		// is: finger, then tap the handler the view wires to the drag (e.g. finger 0.5 0, tap OnDragOutEvent).
+		private void Finger(string rest) {
+			string[] parts = rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+			float x;
+			float y;
+			if (parts.Length != 2 || !float.TryParse(parts[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x)
+				|| !float.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y) || Math.Abs(x) > 1f || Math.Abs(y) > 1f) {
+				m_out.WriteLine("error: finger <x> <y> (each from -1 to 1)");
+				return;
+			}
+			UICamera.lastWorldPosition = new Vector3(x, y, 0f);
+			UICamera.lastEventPosition = new Vector2((x + 1f) / 2f * Screen.width, (y + 1f) / 2f * Screen.height);
+			m_out.WriteLine("finger at " + x.ToString(CultureInfo.InvariantCulture) + ", " + y.ToString(CultureInfo.InvariantCulture));
 		}
 
 		// ---- wait <seconds> ----

@@ -1,4 +1,4 @@
-// The Player: the host's part (what the Unity player does on a phone) for the engine stand-in (see README). It starts the first scene, runs about 30 frames a second, and takes the user's commands (tap, click, type, key, show, wait, quit) from standard input.
+// The Player: the host's part (what the Unity player does on a phone) for the engine stand-in (see README). It starts the first scene, runs about 30 frames a second, and takes the user's commands (tap, click, type, key, finger, show, wait, quit) from standard input.
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;

@@ -94,11 +94,15 @@ namespace Game.Tests {
 			return UnityEngine.Object.FindObjectOfType<T>();
 		}
 
-		/// <summary>One frame; a short real pause lets the loopback HTTP answer as it would between frames.</summary>
+		/// <summary>One frame. A loopback request answers within a frame on this machine, as it would on a phone
+		/// between two frames, so a frame waits (a little real time) for the requests in flight.</summary>
 		public void Frame() {
+			var deadline = DateTime.UtcNow.AddSeconds(5);
+			while (EngineHost.RequestsInFlight > 0 && DateTime.UtcNow < deadline) {
+				Thread.Sleep(1);
+			}
 			EngineHost.Step(1f / 30f);
 			m_hands.FrameDone();
-			Thread.Sleep(1);
 		}
 
 		public void Frames(float seconds) {
@@ -137,9 +141,18 @@ namespace Game.Tests {
 			return Log.Split('\n').Count(l => l.StartsWith("gameserver send:", StringComparison.Ordinal) && l.Contains("/" + subUrl + " {"));
 		}
 
-		/// <summary>Start-up to the Lobby as a new user would: wait for "touch to start", touch.</summary>
-		public void ToLobby() {
+		/// <summary>
+		/// Start-up to the Lobby as a new user would: wait for "touch to start", touch. seed changes the
+		/// signed-in player on the server first (so the Lobby shows it).
+		/// </summary>
+		public void ToLobby(Action<GameServerStandIn.Player> seed = null) {
 			Until(TouchReady, 60f, "the Intro's touch to start");
+			if (seed != null) {
+				Server.WithState(s => {
+					seed(s.Get(Find<AppController>().UIdx));
+					return 0;
+				});
+			}
 			Do("tap OnGoLobbyClick");
 			Until(() => Scene == "Lobby" && Find<LobbyRootViewController>() != null && Server.State.Players.Count > 0, 30f, "the Lobby");
 			Frames(2f);
@@ -148,8 +161,8 @@ namespace Game.Tests {
 		private static bool TouchReady() {
 			var intro = Find<IntroRootViewController>();
 			var touch = intro == null ? null : typeof(IntroRootViewController).GetField("m_TouchBlock", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public)?.GetValue(intro) as GameObject;
-			var app = Find<AppController>();
-			return touch != null && touch.activeInHierarchy && app != null && !string.IsNullOrEmpty(app.AdmitCode);
+			// The scene starts it hidden; the Intro shows it once its own login has answered.
+			return touch != null && touch.activeInHierarchy;
 		}
 
 		public static string Tail(string text, int lines) {

@@ -20,8 +20,6 @@ namespace Game.Tests {
 			get { return SingletonMonoBehaviour<AppController>.Instance; }
 		}
 
-		private static Player.PlayerCommands s_unused;
-
 		[Fact]
 		public void J43_TheRoomsScreenShowsTheThreeRoomsAndThePastDuels_AndARivalsGear() {
 			using (var game = new GameRun()) {
@@ -94,15 +92,21 @@ namespace Game.Tests {
 					rivalSawTheFish |= rival.Show().Contains("Sprite(TargetHp): fill");
 					return root.m_pvpThrowData.m_pvpResultState == "win";
 				}, 90f, "the host to land the fish");
-				Both(game, rival, () => "lose".Equals(rival.Get("PvpGameRootViewController", "m_pvpThrowData", "m_pvpResultState")), 5f, "the rival's loss");
 				Assert.True(rivalSawTheFish);
+				var condition = rival.Get("PvpGameRootViewController", "m_pvpUserFishStateController", "m_uiBottomFishState");
+				Assert.StartsWith("icon_fishfeel_", (string)condition.GetType().GetProperty("spriteName").GetValue(condition));
+				Both(game, rival, () => game.Show().Contains("Label(Ok)") && rival.Show().Contains("Label(Ok)"), 15f, "the result screens");
+				Assert.Equal("w", game.Server.WithState(s => PvpHandlers.Of(s).Duels[1].Result));
+				Assert.Equal("lose", rival.Get("PvpGameRootViewController", "m_pvpThrowData", "m_pvpResultState"));
+				Assert.Equal(root.m_pvpThrowData.m_pvpUserCurrentRecord, rival.Get("PvpGameRootViewController", "m_pvpThrowData", "m_pvpMatchedUserCurrentRecord"));
 
 				var host = game.Server.WithState(s => s.Get(App.UIdx));
 				var other = game.Server.WithState(s => s.Players.Values.Single(p => p != host));
 				Assert.Equal(Rules.StartGold - 500 + 900, host.Gold);
 				Assert.Equal(Rules.StartGold - 500, other.Gold);
-				Assert.Contains("\"pvp_state\":\"win\"", PlayerPrefs.GetString("pvp_battle_data_record"));
-				Assert.Contains("\"pvp_state\":\"lose\"", rival.Prefs("pvp_battle_data_record"));
+				var landing = "\"pvp_landing_time\":" + root.m_pvpThrowData.m_pvpUserCurrentRecord;
+				Assert.Contains("\"pvp_state\":\"win\"," + landing, PlayerPrefs.GetString("pvp_battle_data_record"));
+				Assert.Contains("\"pvp_state\":\"lose\"," + landing, rival.Prefs("pvp_battle_data_record"));
 			}
 		}
 
@@ -123,8 +127,8 @@ namespace Game.Tests {
 
 				// The user does not fish: the bot lands its fish first.
 				var root = GameRun.Find<PvpGameRootViewController>();
-				game.Until(() => root.m_pvpThrowData.m_pvpResultState == "lose", 100f, "the bot's win");
-				game.Until(() => game.Show().Contains("Label(Ok)"), 10f, "the result screen");
+				game.Until(() => game.Show().Contains("Label(Ok)"), 100f, "the result screen");
+				Assert.Equal("lose", root.m_pvpThrowData.m_pvpResultState);
 				var duel = game.Server.WithState(s => PvpHandlers.Of(s).Duels.Values.Single());
 				Assert.Equal(0, duel.OpponentUidx);
 				Assert.Equal("l", duel.Result);
@@ -187,8 +191,13 @@ namespace Game.Tests {
 
 		/// <summary>Both devices open the rooms and enter the first one, one after the other (so that the first hosts).</summary>
 		private static void EnterRoom(GameRun game, SecondDevice rival, bool hostFirst) {
-			game.Do("tap OnPvpStartClick");
-			rival.Do("tap OnPvpStartClick");
+			// After a duel the Lobby opens the rooms by itself.
+			if (!game.Show().Contains("Panel(UIPVPWorld)")) {
+				game.Do("tap OnPvpStartClick");
+			}
+			if (!rival.Show().Contains("Panel(UIPVPWorld)")) {
+				rival.Do("tap OnPvpStartClick");
+			}
 			Both(game, rival, () => true, 0.5f, null);
 			if (hostFirst) {
 				game.Do("click Sprite(Low)");
@@ -339,7 +348,10 @@ namespace Game.Tests {
 
 			/// <summary>Start-up to the Lobby, the frames of the first device running too.</summary>
 			public void ToLobby(GameRun first) {
-				Both(first, this, () => Log.Contains("sart_text_01") || Show().Contains("Intro") && Log.Contains("admit_code"), 60f, "the rival's touch to start");
+				Both(first, this, () => {
+					var touch = Get("IntroRootViewController", "m_TouchBlock");
+					return touch != null && (bool)touch.GetType().GetProperty("activeInHierarchy").GetValue(touch) && Log.Contains("\"admit_code\":");
+				}, 60f, "the rival's touch to start");
 				Both(first, this, () => true, 1f, null);
 				Do("tap OnGoLobbyClick");
 				Both(first, this, () => Scene == "Lobby" && Show().Contains("LobbyRootViewController"), 30f, "the rival's Lobby");

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using System.Threading;
 using GameServerStandIn;
 using Xunit;
 
@@ -9,16 +11,10 @@ namespace Game.Tests {
 	public class TankChestBookTests {
 		// ---- helpers ----
 
-		/// <summary>A new user in the Lobby; seed changes the server's player first.</summary>
+		/// <summary>A new user in the Lobby; seed changes the server's player first (so the Lobby shows it).</summary>
 		private static GameRun Lobby(Action<GameState, GameServerStandIn.Player> seed = null) {
 			var game = new GameRun();
-			game.ToLobby();
-			if (seed != null) {
-				game.Server.WithState(s => {
-					seed(s, s.Players.Values.Single());
-					return 0;
-				});
-			}
+			game.ToLobby(seed == null ? (Action<GameServerStandIn.Player>)null : p => seed(game.Server.State, p));
 			return game;
 		}
 
@@ -36,11 +32,24 @@ namespace Game.Tests {
 			return fish;
 		}
 
-		/// <summary>Does a command and runs a second of frames (the call goes and its answer comes back).</summary>
+		/// <summary>Does a command, lets the calls it makes be answered, then runs a second of frames.</summary>
 		private static string Step(GameRun game, string command, float seconds = 1f) {
 			game.Do(command);
+			Settle(game);
 			game.Frames(seconds);
 			return game.Show();
+		}
+
+		private static readonly FieldInfo s_requests = typeof(GameServer).GetField("m_requests", BindingFlags.Instance | BindingFlags.NonPublic);
+
+		/// <summary>Runs frames at about the pace of real time while game-server calls are queued (a busy machine answers slowly).</summary>
+		private static void Settle(GameRun game) {
+			var deadline = DateTime.Now.AddSeconds(30);
+			game.Frame();
+			while (((System.Collections.ICollection)s_requests.GetValue(GameRun.Find<GameServer>())).Count > 0 && DateTime.Now < deadline) {
+				Thread.Sleep(30);
+				game.Frame();
+			}
 		}
 
 		private static string Top(string shown) {
@@ -53,13 +62,14 @@ namespace Game.Tests {
 
 		private static string OpenTanks(GameRun game) {
 			game.Do("tap OnWaterTankClick");
+			Settle(game);
 			game.Until(() => game.Show().Contains("Label(FishMaxCount)"), 10f, "the aquariums");
 			return game.Show();
 		}
 
-		private static string EnterTank(GameRun game, int n = 1) {
+		private static string EnterTank(GameRun game) {
 			OpenTanks(game);
-			return Step(game, "click Sprite(EnterButton) " + n);
+			return Step(game, "click Sprite(EnterButton) 1");
 		}
 
 		// ---- one test per job ----
@@ -154,15 +164,18 @@ namespace Game.Tests {
 		public void J36_ChestsAreOpenedOneAndNineAtATimeAndTheirContentsMailed() {
 			using (var game = Lobby((s, p) => s.AddItem(p, ItemTypes.Ticket, 6, 10, false))) {
 				game.Do("tap OnTresureBoxClick");
+				Settle(game);
 				game.Until(() => game.Show().Contains("Label(NormalKeyCount): x 10"), 10f, "the chests");
 
 				game.Do("click Sprite(NormalButton)");
+				Settle(game);
 				game.Until(() => game.Show().Contains("Label(Message): You got "), 10f, "the chest's reward");
 				var shown = game.Show();
 				Assert.Contains("Label(NormalKeyCount): x 9", shown);
 				Assert.Single(Me(game).Gifts, x => x.Title == "normal_treasure_chest_reward");
 
 				game.Do("click Sprite(ContinuousNormalButton)");
+				Settle(game);
 				game.Until(() => game.Show().Split('\n').Count(x => x.Contains("Label(ItemCount): x ")) == 9, 10f, "the nine results");
 				Assert.Equal("Panel(UITreasureInfoPopup)(Clone)", Top(game.Show()));
 				Assert.Equal(10, Me(game).Gifts.Count(x => x.Title == "normal_treasure_chest_reward"));
@@ -182,6 +195,7 @@ namespace Game.Tests {
 			using (var game = Lobby()) {
 				Catch(game, 2, 1, 2, 3);
 				game.Do("tap OnFishDocumentClick");
+				Settle(game);
 				game.Until(() => game.Show().Contains("Label(FishCatchCount)"), 10f, "the fish book");
 				var book = game.Show();
 				Assert.Equal("Willow Creek", Row(book, "Label(MapName)", 1));
@@ -215,9 +229,6 @@ namespace Game.Tests {
 				p.Gold = 1000;
 				p.Aquariums[0].Scale = 15;
 			})) {
-				// The lobby learns the balance when it asks the server again.
-				OpenTanks(game);
-				Step(game, "tap OnLobbyBackClick");
 				OpenTanks(game);
 				Assert.Contains("cannot be expanded any further", Step(game, "click Sprite(AddSlotButton) 1"));
 				Step(game, "tap OnOkClick");
@@ -246,6 +257,7 @@ namespace Game.Tests {
 		public void NineChestsNeedNineKeys() {
 			using (var game = Lobby((s, p) => s.AddItem(p, ItemTypes.Ticket, 6, 8, false))) {
 				game.Do("tap OnTresureBoxClick");
+				Settle(game);
 				game.Until(() => game.Show().Contains("Label(NormalKeyCount): x 8"), 10f, "the chests");
 				Assert.Contains("Not enough Treasure Key", Step(game, "click Sprite(ContinuousNormalButton)"));
 				Assert.Contains("Label(NormalKeyCount): x 8", Step(game, "tap OnCancelClick"));
@@ -262,6 +274,7 @@ namespace Game.Tests {
 				OpenTanks(game);
 				Assert.Contains("Sprite(FishDocumentButton)", Badges(Step(game, "tap OnLobbyBackClick")));
 				game.Do("tap OnFishDocumentClick");
+				Settle(game);
 				game.Until(() => game.Show().Contains("Label(FishCatchCount)"), 10f, "the fish book");
 				var book = game.Show();
 				Assert.Equal("Lily Pond", Row(book, "Label(MapName)", 1));

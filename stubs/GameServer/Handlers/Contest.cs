@@ -301,11 +301,15 @@ namespace GameServerStandIn {
 		}
 
 		/// <summary>
-		/// Gives the made-up users (FriendHandlers) a result in each contest group their level fits: a
-		/// count of the target fish and a size within its grades, higher with their level.
+		/// Gives the made-up users (FriendHandlers) a result in each contest group that is over at now
+		/// and takes their level: a count of the target fish and a size within its grades, higher with
+		/// their level. (The groups still running are the real players'.)
 		/// </summary>
-		public static void SeedMadeUpEntries(GameState state, GameTables tables) {
+		public static void SeedMadeUpEntries(GameState state, GameTables tables, DateTime now) {
 			foreach (var group in tables.Rows("TB_CONTEST_GROUP")) {
+				if (ContestRules.Run(group, now) != null) {
+					continue;
+				}
 				var targetFishIdx = group.GetLong("target_fish_idx");
 				long minSize = long.MaxValue;
 				long maxSize = 0;

@@ -56,6 +56,9 @@ namespace UnityEngine {
 
 		public static bool QuitRequested { get { return s_quitRequested; } }
 
+		/// <summary>HTTP requests (WWW) that have not answered yet.</summary>
+		public static int RequestsInFlight { get { return WWW.s_inFlight; } }
+
 		// Builds the first scene at once; the first Step then runs its Start and Update calls.
 		public static void Boot(string firstScene = "Entry") {
 			SceneManagement.SceneManager.LoadNow(firstScene, null);
@@ -66,6 +69,7 @@ namespace UnityEngine {
 		}
 
 		public static void Reset() {
+			Networking.NetworkLoop.Shutdown();
 			EngineCore.Reset();
 			Time.ResetClock();
 			PlayerPrefs.ClearCache();

@@ -30,6 +30,7 @@ namespace UnityEngine {
 
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers) {
 			m_url = url;
+			System.Threading.Interlocked.Increment(ref s_inFlight);
 			Task.Run(() => Run(postData, headers));
 		}
 
@@ -78,7 +79,10 @@ namespace UnityEngine {
 				m_bytes = new byte[0];
 			}
 			m_isDone = true;
+			System.Threading.Interlocked.Decrement(ref s_inFlight);
 		}
+
+		internal static int s_inFlight;
 
 		public override bool keepWaiting { get { return !m_isDone; } }
 		public bool isDone { get { return m_isDone; } }

@@ -2,7 +2,7 @@
 namespace UnityEngine.Networking {
 	internal sealed class NetworkLoop : MonoBehaviour {
 		private static NetworkLoop s_loop;
-		private TcpTransport m_transport;
+		private static TcpTransport s_transport;
 
 		/// <summary>Makes sure the loop runs (from the first server or client on).</summary>
 		internal static void Ensure() {
@@ -15,18 +15,19 @@ namespace UnityEngine.Networking {
 		}
 
 		private void Update() {
-			m_transport = RemoteTransport.Current as TcpTransport;
-			if (m_transport != null) {
-				m_transport.Poll();
+			s_transport = RemoteTransport.Current as TcpTransport;
+			if (s_transport != null) {
+				s_transport.Poll();
 			}
 			NetworkServer.Update();
 			NetworkClient.UpdateClients();
 		}
 
-		// The engine is reset (or the app ends): the links close.
-		private void OnDestroy() {
-			if (m_transport != null) {
-				m_transport.Close();
+		/// <summary>The engine is reset (the app ends): its links to other Players close.</summary>
+		internal static void Shutdown() {
+			if (s_transport != null) {
+				s_transport.Close();
+				s_transport = null;
 			}
 		}
 	}
