@@ -1534,12 +1534,13 @@ public class PvpGameRootViewController : ViewStateController {
             else
             {
                 // Crossing the landing line counts as a catch. The result screen then waits for
-                // the match-end callback instead of showing the result here.
+                // the match-end callback instead of showing the result here (the bot's comes at once,
+                // so the wait starts first).
                 m_fishTargetController.SetDistance("0.0m", false);
                 // 배에 닿았으면 성공(성공)
+                ChangeState(States.PvpGameEndCallBackWait);
                 m_pvpUserFishStateController.NotShowFishState();
                 m_pvpUserFishStateController.PvpSuccessGameEnd();
-                ChangeState(States.PvpGameEndCallBackWait);
             }
         }
     }

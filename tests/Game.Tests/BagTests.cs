@@ -267,6 +267,7 @@ namespace Game.Tests {
 				Assert.Contains("Not enough Pro Enchant Ticket.", Step(game, "tap OnProOKClick"));
 				var shop = Step(game, "tap OnOkClick");
 				Assert.EndsWith("Panel(UIShop)(Clone)", Screens(shop));
+				Assert.Contains("Label(ItemName): Pro Enchant Ticket", shop);
 			}
 		}
 

@@ -57,7 +57,8 @@ namespace Game.Tests {
 			game.Do("tap OnStartWorldMapClick");
 			game.Until(() => game.Show().Contains("Label(ContestName)"), 10f, "the world map");
 			game.Do("click Sprite(WorldMapContestButton) 1");
-			game.Until(() => Top(game.Show()) == "Panel(UIContest)(Clone)" && game.Show().Contains("Label(ContestTitle)"), 10f, "the contest");
+			game.Until(() => Top(game.Show()) == "Panel(UIContest)(Clone)", 10f, "the contest");
+			game.Frames(0.5f);
 			return game.Show();
 		}
 
@@ -136,13 +137,155 @@ namespace Game.Tests {
 				Assert.True(sizes.Count >= 2);
 				Assert.Equal(sizes.OrderByDescending(x => x), sizes);
 
-				var first = game.Server.WithState(s => ContestRules.Ranking(s, s.Tables(PastGroup)).First().Item1);
+				var first = game.Server.WithState(s => ContestRules.Ranking(s, game.Server.Tables.ByIdx("TB_CONTEST_GROUP", PastGroup)).First().Item1);
 				game.Do("click Sprite(FriendRequest) 1");
 				game.Frames(0.5f);
 				Assert.Equal(1, game.Sent("friend_request"));
 				Assert.Contains(game.Server.WithState(s => first.Messages.ToList()), m => m.SenderIdx == App.UIdx && m.Title == MailHandlers.FriendRequestTitle);
 				game.Do("click Sprite(FriendRequest) 1");
 				Assert.Equal(1, game.Sent("friend_request"));
+			}
+		}
+
+		[Fact]
+		public void J20_WithATicketTheUserEntersTheOpenContest_LandsItsTargetFish_AndOnceItIsOverSeesTheirSizeInItsRanking() {
+			using (var game = Lobby(true, LastDay)) {
+				Assert.Contains("Label(TicketValue): x 1", ToEnter(game));
+				game.Do("click Sprite(EnterButton)");
+				game.Until(() => game.Scene == "Game" && Root != null && Root.GetState() != null && State == States.Idle, 20f, "the Game scene");
+				Assert.Equal(GameMode.Contest, App.GameMode);
+				Assert.Equal(OpenGroup, App.ContestGroupIdx);
+				Assert.Equal(0, game.Server.WithState(s => BagHandlers.CountItems(Me(game), ItemTypes.Ticket, ContestRules.TicketIdx(game.Server.Tables, ContestRules.NormalTicket))));
+
+				Fish(game);
+				Assert.Equal(1, game.Sent("contest_throw"));
+				var fish = Me(game).Catch;
+				Assert.Equal(TableManager.Instance.GetContestGroup(OpenGroup).TargetFishIdx, fish.FishIdx);
+				var size = ((float)fish.Size / 100).ToString("f2") + "cm";
+				var result = game.Show();
+				Assert.Contains("Label(ContestType): " + TableManager.Instance.GetString("contest_nowcatch_02"), result);
+				Assert.Contains("Label(ContestRecord): " + size, result);
+				game.Do("click Sprite(InsertAquarium)");
+				game.Until(() => State == States.Idle, 10f, "the ready screen");
+				Assert.Equal(fish.Size, Entry(game, OpenGroup).BestSize);
+				Assert.Equal(fish.Exp, Me(game).Exp);
+
+				// The contest is over: back in the Lobby it is among the results, and its ranking has the user first.
+				game.Server.Clock = () => LastDay.AddHours(5);
+				game.Do("key Escape");
+				game.Frames(0.2f);
+				game.Do("tap OnOkClick");
+				game.Until(() => game.Scene == "Lobby" && GameRun.Find<LobbyRootViewController>() != null, 20f, "the Lobby");
+				game.Frames(2f);
+				var contest = ToContest(game);
+				Assert.DoesNotContain("Label(Ing): " + TableManager.Instance.GetString("contest_state_ing"), contest);
+				game.Do("click Tab(Result)");
+				game.Do("click Sprite(Button) 1");
+				game.Until(() => Top(game.Show()) == "Panel(UIContestRank)(Clone)", 10f, "the ranking");
+				var rank = game.Show();
+				Assert.Contains("Label(Title): " + TableManager.Instance.GetString("contest_group_name_01"), rank);
+				Assert.Equal(2, rank.Split('\n').Count(l => l.Trim() == "Label(UserName): " + App.PFName));
+				Assert.Equal(2, rank.Split('\n').Count(l => l.Trim() == "Label(ValueCount): " + size));
+				Assert.DoesNotContain("Label(Rank): -", rank);
+			}
+		}
+
+		[Fact]
+		public void J20_WithoutATicketEnteringOffersTheShopsTicketTab() {
+			using (var game = Lobby(false)) {
+				Assert.Contains("Label(TicketType): " + TableManager.Instance.GetString("contest_needticket_nomal"), ToEnter(game));
+				game.Do("click Sprite(EnterButton)");
+				game.Frames(0.5f);
+				Assert.Contains(TableManager.Instance.GetString("system_message_qucikgoing"), game.Show());
+				game.Do("tap OnOkClick");
+				game.Until(() => Top(game.Show()) == "Panel(UIShop)(Clone)", 10f, "the shop");
+				game.Frames(0.5f);
+				Assert.Contains(TableManager.Instance.GetString("name_item_ticket_nomalentr"), game.Show());
+				Assert.Equal("Lobby", game.Scene);
+				Assert.Equal(0, Me(game).ContestGroupIdx);
+			}
+		}
+
+		// ---- the rules these jobs rest on ----
+
+		[Fact]
+		public void ATicketEntersOneRun_EnteringAgainTheSameDayIsFree_TheNextDaysRunTakesANewTicket() {
+			var day = new DateTime(2050, 6, 1, 10, 0, 0);
+			using (var game = Lobby(true, day)) {
+				ToGame(game);
+				game.Do("key Escape");
+				game.Frames(0.2f);
+				game.Do("tap OnOkClick");
+				game.Until(() => game.Scene == "Lobby" && GameRun.Find<LobbyRootViewController>() != null, 20f, "the Lobby");
+				game.Frames(2f);
+
+				Assert.Contains("Label(TicketValue): x 0", ToEnter(game));
+				game.Do("click Sprite(EnterButton)");
+				game.Until(() => game.Scene == "Game" && Root != null && Root.GetState() != null && State == States.Idle, 20f, "the Game scene again");
+				game.Do("key Escape");
+				game.Frames(0.2f);
+				game.Do("tap OnOkClick");
+				game.Until(() => game.Scene == "Lobby" && GameRun.Find<LobbyRootViewController>() != null, 20f, "the Lobby");
+				game.Frames(2f);
+
+				game.Server.Clock = () => day.AddDays(1);
+				Assert.Contains("Label(TicketValue): x 1", ToEnter(game));
+				game.Do("click Sprite(EnterButton)");
+				game.Frames(0.5f);
+				Assert.Contains(TableManager.Instance.GetString("system_message_qucikgoing"), game.Show());
+				Assert.Equal("Lobby", game.Scene);
+			}
+		}
+
+		[Fact]
+		public void TheTicketsLastCatchClosesTheContestForTheUser_TheNextStartGoesBackToTheLobby() {
+			using (var game = Lobby(true)) {
+				ToGame(game);
+				game.Server.WithState(s => Entry(game, OpenGroup).Catches = ContestRules.CatchesPerTicket - 1);
+				Fish(game);
+				Assert.Equal(0, Root.m_contestThrowData.m_isOpen);
+				game.Do("click Sprite(Sell)");
+				game.Until(() => State == States.Idle, 10f, "the ready screen");
+				Assert.Equal(ContestRules.CatchesPerTicket, Entry(game, OpenGroup).Catches);
+
+				game.Do("click Sprite(StartButton)");
+				Assert.Contains(TableManager.Instance.GetString("contest_ui_text_02"), game.Show());
+				Assert.Equal(1, game.Sent("contest_throw"));
+				game.Do("tap OnOkClick");
+				game.Until(() => game.Scene == "Lobby" && GameRun.Find<LobbyRootViewController>() != null, 20f, "the Lobby");
+			}
+		}
+
+		[Fact]
+		public void ACatchBeyondTheTicketsCatchesIsNeitherPaidNorCounted_SellingItShowsTheContestCountMessage() {
+			using (var game = Lobby(true)) {
+				ToGame(game);
+				game.Server.WithState(s => Entry(game, OpenGroup).Catches = ContestRules.CatchesPerTicket - 1);
+				Fish(game);
+				game.Server.WithState(s => Entry(game, OpenGroup).Catches = ContestRules.CatchesPerTicket);
+				game.Do("click Sprite(Sell)");
+				game.Frames(0.5f);
+				Assert.Contains(TableManager.Instance.GetString("server_error_" + ContestHandlers.CatchesUsedUp), game.Show());
+				Assert.Equal(5000, Me(game).Gold);
+				Assert.Equal(0, Entry(game, OpenGroup).BestSize);
+				Assert.NotNull(Me(game).Catch);
+			}
+		}
+
+		[Fact]
+		public void ACastAfterTheContestIsOver_ShowsThatItEndedAndSpendsNothing() {
+			using (var game = Lobby(true, LastDay)) {
+				ToGame(game);
+				game.Server.Clock = () => LastDay.AddHours(5);
+				game.Do("click Sprite(StartButton)");
+				game.Do("tap OnTapPressEvent");
+				game.Do("tap OnTapReleaseEvent");
+				game.Until(() => GameRun.Find<UIMessageBoxController>() != null, 20f, "the refusal");
+				Assert.Contains(TableManager.Instance.GetString("server_error_" + ContestHandlers.ContestEnded), game.Show());
+				Assert.Equal(30, Me(game).Hook);
+				Assert.Null(Me(game).Catch);
+				game.Do("tap OnOkClick");
+				game.Until(() => State == States.Idle, 10f, "the ready screen");
 			}
 		}
 	}

@@ -141,6 +141,39 @@ namespace Game.Tests {
 		}
 
 		[Fact]
+		public void AUserWhoBeatsTheBotGetsTheResultScreen_AndThePotOnce() {
+			using (var game = new GameRun()) {
+				game.ToLobby();
+				// A strong rod and reel (the best enchant rows), so the user lands the fish before the bot.
+				game.Server.WithState(s => {
+					var player = s.Get(App.UIdx);
+					player.GetEquipped("rod").ItemIdx = 44;
+					player.GetEquipped("reel").ItemIdx = 44;
+					return player;
+				});
+				game.Do("tap OnPvpStartClick");
+				game.Frames(0.5f);
+				game.Do("tap OnLobbyBackClick");
+				game.Until(() => App.GetEquipTool("rod").ItemIdx == 44, 5f, "the Lobby's new gear");
+				game.Do("tap OnPvpStartClick");
+				game.Frames(0.5f);
+				game.Do("click Sprite(Low)");
+				game.Until(() => game.Scene == "PvpGame", 10f, "the duel scene");
+
+				var root = GameRun.Find<PvpGameRootViewController>();
+				game.Until(() => root.m_pvpThrowData.m_pvpLogIdx > 0, 45f, "the bot duel");
+				game.Until(() => {
+					Fish(root);
+					return game.Show().Contains("Label(Ok)");
+				}, 60f, "the result screen");
+				Assert.Equal("win", root.m_pvpThrowData.m_pvpResultState);
+				Assert.Equal("w", game.Server.WithState(s => PvpHandlers.Of(s).Duels.Values.Single().Result));
+				Assert.Equal(Rules.StartGold - 500 + 900, game.Server.WithState(s => s.Get(App.UIdx).Gold));
+				Assert.DoesNotContain("Panel(MessageBox)", game.Show());
+			}
+		}
+
+		[Fact]
 		public void AUserWhoCancelsMatchingGoesBackToTheLobby_AndTheMatchIsGone() {
 			using (var game = new GameRun()) {
 				game.ToLobby();

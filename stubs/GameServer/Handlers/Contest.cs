@@ -123,11 +123,9 @@ namespace GameServerStandIn {
 			}
 			ContestEntry mine;
 			c.Player.Contests.TryGetValue(group.GetLong("idx"), out mine);
+			var place = ranking.FindIndex(x => x.Item1 == c.Player);
 			var me = new Dictionary<string, object>();
-			me["rank"] = (long)(ranking.FindIndex(x => x.Item1 == c.Player) + 1);
-			if ((long)me["rank"] == 0) {
-				me["rank"] = -1L;
-			}
+			me["rank"] = place >= 0 ? place + 1L : -1L;
 			me["size"] = mine != null ? mine.BestSize : 0L;
 			me["count"] = mine != null ? mine.Count : 0L;
 			var reply = Reply.Ok();
@@ -145,13 +143,13 @@ namespace GameServerStandIn {
 		/// </summary>
 		[Call("contest_throw")]
 		public static Reply ContestThrow(CallContext c) {
-			return Cast(c);
+			return Cast(c, false);
 		}
 
-		/// <summary>Packet.ContestAuto(mul, tide): an auto-play cast, as contest_throw.</summary>
+		/// <summary>Packet.ContestAuto(mul, tide): an auto-play cast, as contest_throw; it spends one of the player's auto casts (auto_count).</summary>
 		[Call("contest_auto")]
 		public static Reply ContestAuto(CallContext c) {
-			return Cast(c);
+			return Cast(c, true);
 		}
 
 		/// <summary>
@@ -227,9 +225,12 @@ namespace GameServerStandIn {
 			return group;
 		}
 
-		private static Reply Cast(CallContext c) {
+		private static Reply Cast(CallContext c, bool auto) {
 			var player = c.Player;
 			var group = CastGroup(c);
+			if (auto && player.AutoCount <= 0) {
+				throw new CallError(Codes.NotFound, c.SubUrl + ": no auto cast left");
+			}
 			var mul = c.String("mul");
 			var tide = c.String("tide");
 			var fishes = ContestRules.Fish(c.Tables, group);
@@ -241,6 +242,9 @@ namespace GameServerStandIn {
 			var usesGroundBait = groundBait != null && groundBait.ItemCount > 0;
 			var groundBaitRow = usesGroundBait ? c.Tables.ByIdx("TB_GROUND_BAIT", groundBait.ItemIdx) : null;
 			var boosters = FishingRules.Wear(player, usesGroundBait);
+			if (auto) {
+				player.AutoCount--;
+			}
 			var fishIdx = fishes[c.State.Random.Next(fishes.Count)];
 			player.Catch = FishingRules.RollFish(c.Tables, c.State.Random, player, fishIdx, 0, mul, usesGroundBait ? tide : "m", groundBaitRow, boosters);
 			player.RetryCount = Rules.MaxRetryCount(c.Tables, player.VipLevel);
