@@ -246,11 +246,7 @@ namespace GameServerStandIn {
 				// The match service's calls (unet_*) come from the engine, which has no key: always plain.
 				var plain = path.StartsWith("/unet_", StringComparison.Ordinal);
 				var json = Settings.IsEncrypt && !plain ? AES.Decode(data, Settings.CryptoIV, Settings.CryptoKey) : data;
-				Dictionary<string, object> packet = null;
-				try {
-					packet = Json.ParseObject(json);
-				} catch (Exception) {
-				}
+				var packet = Json.ParseObject(json);
 				var subUrl = path.Substring(1);
 				Reply reply;
 				if (packet == null) {

@@ -123,6 +123,12 @@ namespace GameServerStandIn {
 		public long AutoCount { get; set; }
 		public long RetryCount { get; set; }
 		public long TutorialStep { get; set; }
+		/// <summary>Whether the tutorial's reward has been given (tutorial_reward gives it once).</summary>
+		public bool TutorialRewarded { get; set; }
+		/// <summary>The auto-count refill period (AutoRules.Refill) the auto count was last refilled in.</summary>
+		public long AutoPeriod { get; set; }
+		/// <summary>Whether the running auto-fishing run has spent its time pass (item_clear_count starts a run).</summary>
+		public bool AutoRunPaid { get; set; }
 
 		public List<UserItem> Items { get; } = new List<UserItem>();
 		/// <summary>Evolution materials owned (caught fish of TB_FISH type "m"): fish idx -> count.</summary>

@@ -197,12 +197,7 @@ namespace GameServerStandIn {
 				c.Log("game server: inapp_payment: the receipt's signature does not check");
 				return null;
 			}
-			Dictionary<string, object> data;
-			try {
-				data = Json.ParseObject(purchaseData);
-			} catch (System.Text.Json.JsonException) {
-				data = null;
-			}
+			var data = Json.ParseObject(purchaseData);
 			object orderId;
 			object dataProduct;
 			object state;

@@ -1,4 +1,4 @@
-// Stand-in helper (no Unity counterpart): a hidden object on which the engine's service stand-ins (Social sign-in, Unity Ads) answer on a later frame, as the device's callbacks arrive in Unity (engine stand-in; see README).
+// Stand-in helper (no Unity counterpart): a hidden object on which the service stand-ins (the engine's Social sign-in and Unity Ads, and the plug-ins' SDKs) answer on a later frame, as the device's callbacks arrive in Unity (engine stand-in; see README).
 using System;
 using System.Collections.Generic;
 
@@ -46,7 +46,7 @@ namespace UnityEngine {
 	/// engine drops every object (EngineHost.Reset, a new run of the app), the next call finds the
 	/// runner destroyed and starts from a blank state, as a restarted app would.
 	/// </summary>
-	internal static class EngineServices {
+	public static class EngineServices {
 		private static EngineServiceRunner m_runner;
 		private static readonly Dictionary<Type, object> m_states = new Dictionary<Type, object>();
 
@@ -66,7 +66,7 @@ namespace UnityEngine {
 		}
 
 		/// <summary>The state object of type T for this run (blank at the start of each run).</summary>
-		internal static T State<T>() where T : class, new() {
+		public static T State<T>() where T : class, new() {
 			EngineServiceRunner runner = Runner;
 			object state;
 			if (!m_states.TryGetValue(typeof(T), out state)) {
@@ -77,7 +77,7 @@ namespace UnityEngine {
 		}
 
 		/// <summary>Runs the action on a later frame.</summary>
-		internal static void Later(Action action) {
+		public static void Later(Action action) {
 			Runner.Enqueue(action);
 		}
 	}
