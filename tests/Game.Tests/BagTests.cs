@@ -156,12 +156,8 @@ namespace Game.Tests {
 
 		[Fact]
 		public void J30_MaterialsAndTheStoneEvolveTheRodAndAMaterialLeadsToItsFishingSpot() {
-			using (var game = Lobby((s, p) => {
-				BagHandlers.AddMaterial(p, 51, 3);
-				BagHandlers.AddMaterial(p, 52, 3);
-				BagHandlers.AddMaterial(p, 53, 3);
-				s.AddItem(p, ItemTypes.Ticket, 14, 1, false);
-			})) {
+			// The materials are a new player's starter stock.
+			using (var game = Lobby((s, p) => s.AddItem(p, ItemTypes.Ticket, 14, 1, false))) {
 				OpenBag(game);
 				Step(game, "click Sprite(MyBagItem) 1");
 				var evolution = Step(game, "click Sprite(EvolutionButton)");
@@ -207,6 +203,7 @@ namespace Game.Tests {
 		[Fact]
 		public void J32_AnExpTicketRaisesTheLevelABonusMaterialTicketGivesItsMaterialAndAKeyOpensTheTreasureBox() {
 			using (var game = Lobby((s, p) => {
+				p.Materials.Clear();
 				s.AddItem(p, ItemTypes.Ticket, 8, 1, false);
 				s.AddItem(p, ItemTypes.Ticket, 9, 2, false);
 				s.AddItem(p, ItemTypes.Ticket, 6, 1, false);
@@ -273,7 +270,7 @@ namespace Game.Tests {
 
 		[Fact]
 		public void EvolvingWithoutTheMaterialsIsRefused() {
-			using (var game = Lobby()) {
+			using (var game = Lobby((s, p) => p.Materials.Clear())) {
 				OpenBag(game);
 				Step(game, "click Sprite(MyBagItem) 1");
 				Assert.Contains("[FF5F5FFF]0 / 3", Step(game, "click Sprite(EvolutionButton)"));

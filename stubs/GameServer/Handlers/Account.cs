@@ -132,7 +132,8 @@ namespace GameServerStandIn {
 
 		/// <summary>
 		/// A new player: starting gold, cash, hooks and bag; one aquarium (the first TB_AQUARIUM
-		/// row); the first rod, reel, line, bait and ground bait of their tables, equipped.
+		/// row); the first rod, reel, line, bait and ground bait of their tables, equipped; the
+		/// materials of the first rod evolution.
 		/// </summary>
 		public static Player NewPlayer(CallContext c) {
 			var tables = c.Tables;
@@ -173,6 +174,14 @@ namespace GameServerStandIn {
 			var groundBait = tables.First("TB_GROUND_BAIT");
 			if (groundBait != null) {
 				c.State.AddItem(player, ItemTypes.GroundBait, groundBait.GetLong("idx"), Rules.StartGroundBaitCount, true);
+			}
+			// The stand-in's starter stock: the materials of the first rod evolution (the first rod row of
+			// TB_EVOLUTION_MATERIAL), in the material store (not the bag).
+			var evolution = tables.Rows("TB_EVOLUTION_MATERIAL").Find(x => x.GetString("item_type") == ItemTypes.Rod);
+			for (var i = 1; evolution != null && i <= 4; i++) {
+				if (evolution.GetLong("material_idx_" + i) > 0) {
+					BagHandlers.AddMaterial(player, evolution.GetLong("material_idx_" + i), evolution.GetLong("material_count_" + i));
+				}
 			}
 			MailHandlers.Welcome(c, player);
 			return player;

@@ -65,14 +65,17 @@ namespace GameServerStandIn {
 			new ShopOffer(41, ItemTypes.GroundBait, 1, 10, Gold, 100, 1),
 			new ShopOffer(42, ItemTypes.GroundBait, 2, 10, Gold, 300, 3),
 			new ShopOffer(43, ItemTypes.GroundBait, 3, 10, Gold, 800, 5),
-			// tickets: time pass, contest normal/premium, enchant pro/master, treasure keys (growth tickets: the aquarium's)
+			// tickets: time pass, contest normal/premium, enchant pro/master, treasure keys, exp, evolution stone
+			// (growth tickets: the aquarium's)
 			new ShopOffer(51, ItemTypes.Ticket, 1, 1, Cash, 5, 1),
 			new ShopOffer(52, ItemTypes.Ticket, 2, 1, Gold, 1000, 1),
 			new ShopOffer(53, ItemTypes.Ticket, 3, 1, Cash, 10, 1),
 			new ShopOffer(54, ItemTypes.Ticket, 4, 1, Cash, 20, 1),
 			new ShopOffer(55, ItemTypes.Ticket, 5, 1, Cash, 50, 1),
-			new ShopOffer(56, ItemTypes.Ticket, 6, 1, Gold, 2000, 1),
+			new ShopOffer(56, ItemTypes.Ticket, 6, 1, Gold, 200, 1),
 			new ShopOffer(57, ItemTypes.Ticket, 7, 1, Cash, 30, 1),
+			new ShopOffer(58, ItemTypes.Ticket, 8, 1, Gold, 1000, 1),
+			new ShopOffer(59, ItemTypes.Ticket, 14, 1, Gold, 2000, 1),
 			// boosters: exp, gold, rod, reel
 			new ShopOffer(61, ItemTypes.Boost, 1, 10, Gold, 500, 1),
 			new ShopOffer(62, ItemTypes.Boost, 3, 10, Gold, 500, 1),
