@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
@@ -232,6 +233,17 @@ namespace Player {
 					buttons.Add(go);
 				}
 			}
+			// A finger lands on the screen in front: buttons of the top screen come first, then those of
+			// the screens below it, then the rest (a stable sort keeps their order within each).
+			List<ViewController> stack = ScreenStack();
+			buttons = buttons.OrderBy(go => {
+				for (int i = stack.Count - 1; i >= 0; i--) {
+					if (go.transform.IsChildOf(stack[i].transform)) {
+						return stack.Count - 1 - i;
+					}
+				}
+				return stack.Count;
+			}).ToList();
 			if (buttons.Count < n) {
 				m_out.WriteLine("error: no active button '" + name + "' number " + n + " (found " + buttons.Count + ")");
 				return;
