@@ -34,7 +34,55 @@ namespace GameServerStandIn {
 		public const long PlatformLinkedElsewhere = 1009;
 		public const long NotEnoughGold = 2005;
 		public const long NotEnoughCash = 2006;
+		/// <summary>A cast without bait (the cast refusals: the client shows server_error_&lt;code&gt;, then reloads the spot).</summary>
+		public const long NoBait = 2013;
 		public const long BagFull = 2014;
+		/// <summary>Keeping a fish when no aquarium has room (the client checks first; it shows the default text).</summary>
+		public const long AquariumFull = 2015;
+		/// <summary>Keeping or selling a contest fish when the ticket's catches are used up.</summary>
+		public const long CatchesUsedUp = 2016;
+		public const long NoEvolutionMaterial = 2020;
+		/// <summary>A cast with a worn-out rod or reel.</summary>
+		public const long ToolBroken = 2022;
+		/// <summary>A reward claimed already: a fish book grade, a Facebook invite tier.</summary>
+		public const long RewardClaimed = 2025;
+		/// <summary>A cast without line.</summary>
+		public const long NoLine = 2033;
+		/// <summary>A cast without a hook.</summary>
+		public const long NoHook = 2034;
+		/// <summary>A fishing spot or contest group the player's level does not take.</summary>
+		public const long LevelTooLow = 2035;
+		/// <summary>The contest run is over (or was never entered).</summary>
+		public const long ContestEnded = 2036;
+		/// <summary>A gift the bag has no room for (UIMessageController offers the bag).</summary>
+		public const long BagFullForGift = 2041;
+		/// <summary>Entering a contest without the group's ticket (the client offers the shop's ticket tab).</summary>
+		public const long NoContestTicket = 2070;
+		/// <summary>An enchant without the pro (2071) or master (2072) tickets it takes.</summary>
+		public const long NoProTicket = 2071;
+		public const long NoMasterTicket = 2072;
+		/// <summary>An item with no next evolution step.</summary>
+		public const long CannotEvolve = 2074;
+		/// <summary>A bag extension past the largest bag.</summary>
+		public const long BagAtMax = 2088;
+		/// <summary>A package the player owns already (one each).</summary>
+		public const long SoldOut = 2089;
+		/// <summary>An offer the player is not offered (unknown, or below its level): shop_buy, vip_shop_buy, inapp_payment.</summary>
+		public const long NotOnSale = 2091;
+		/// <summary>A VIP shop offer above the player's VIP level.</summary>
+		public const long VipTooLow = 2092;
+		/// <summary>Today's attendance reward is claimed already.</summary>
+		public const long AttendanceClaimed = 2093;
+		/// <summary>A rewarded ad beyond the day's limit (TB_COMMON_ENV advertising_bonus_g_limit / _h_limit).</summary>
+		public const long AdsLimitReached = 2094;
+		/// <summary>A receipt that is not the store's (signature, product, order) or was paid out already.</summary>
+		public const long ReceiptRejected = 2095;
+		/// <summary>Already friends, or a request between the two is waiting.</summary>
+		public const long AlreadyFriendOrAsked = 2101;
+		/// <summary>One of the two has FriendHandlers.MaxFriends friends.</summary>
+		public const long FriendListFull = 2102;
+		/// <summary>The hook gift to this friend is cooling down.</summary>
+		public const long GiftCoolingDown = 2103;
 		/// <summary>Session unknown or expired: GameServer logs in again and resends.</summary>
 		public const long SessionExpired = 20001;
 	}
@@ -78,10 +126,6 @@ namespace GameServerStandIn {
 		public ServerSettings Settings { get; set; }
 		public DateTime Now { get; set; }
 		public Action<string> Log { get; set; }
-
-		public bool Has(string key) {
-			return Packet.ContainsKey(key) && Packet[key] != null;
-		}
 
 		/// <summary>A whole-number packet value; a missing or non-integer value is a bad packet.</summary>
 		public long Long(string key) {
@@ -132,14 +176,6 @@ namespace GameServerStandIn {
 					m_handlers.Add(call.SubUrl, handler);
 				}
 			}
-		}
-
-		public ICollection<string> SubUrls {
-			get { return m_handlers.Keys; }
-		}
-
-		public bool Has(string subUrl) {
-			return m_handlers.ContainsKey(subUrl);
 		}
 
 		/// <summary>Runs a call; the caller holds the state's lock.</summary>

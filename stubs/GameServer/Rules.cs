@@ -37,8 +37,13 @@ namespace GameServerStandIn {
 
 		/// <summary>VIP points needed for the next VIP level (TB_VIP need_exp of lv = vipLevel), 0 if none.</summary>
 		public static long VipMaxExp(GameTables tables, long vipLevel) {
+			return VipValue(tables, vipLevel, "need_exp");
+		}
+
+		/// <summary>A column of the VIP level's TB_VIP row (lv = vipLevel), 0 if none.</summary>
+		public static long VipValue(GameTables tables, long vipLevel, string column) {
 			var row = tables.Find("TB_VIP", "lv", vipLevel);
-			return row != null ? row.GetLong("need_exp") : 0;
+			return row != null ? row.GetLong(column) : 0;
 		}
 
 		/// <summary>A new player's level: the lowest lv of TB_GAME_LEVEL (1 without the table).</summary>
@@ -53,14 +58,12 @@ namespace GameServerStandIn {
 
 		/// <summary>Auto casts a VIP level gets (TB_VIP auto_count).</summary>
 		public static long MaxAutoCount(GameTables tables, long vipLevel) {
-			var row = tables.Find("TB_VIP", "lv", vipLevel);
-			return row != null ? row.GetLong("auto_count") : 0;
+			return VipValue(tables, vipLevel, "auto_count");
 		}
 
 		/// <summary>Retries a VIP level gets (TB_VIP retry_count).</summary>
 		public static long MaxRetryCount(GameTables tables, long vipLevel) {
-			var row = tables.Find("TB_VIP", "lv", vipLevel);
-			return row != null ? row.GetLong("retry_count") : 0;
+			return VipValue(tables, vipLevel, "retry_count");
 		}
 
 		/// <summary>Days a gift stays in the mailbox.</summary>
@@ -91,14 +94,7 @@ namespace GameServerStandIn {
 					if (string.IsNullOrEmpty(type) || count <= 0) {
 						continue;
 					}
-					var gift = new Gift();
-					gift.SenderName = string.Empty;
-					gift.Title = "level_up_reward|" + player.Level;
-					gift.ItemType = type;
-					gift.ItemIdx = next.GetLong("reward_idx_" + i);
-					gift.ItemCount = count;
-					gift.Expires = now.AddDays(GiftDays);
-					state.AddGift(player, gift);
+					MailHandlers.SendGift(state, player, "level_up_reward|" + player.Level, string.Empty, type, next.GetLong("reward_idx_" + i), count, now);
 				}
 			}
 			return gained;
@@ -174,6 +170,27 @@ namespace GameServerStandIn {
 			return true;
 		}
 
+		/// <summary>How many of the fish of a map's fish book (MapBookFish) the player has caught.</summary>
+		public static long BookFishCaught(GameTables tables, Player player, long mapIdx) {
+			return MapBookFish(tables, mapIdx).FindAll(x => player.Caught.ContainsKey(x)).Count;
+		}
+
+		/// <summary>The fish of a map's fish book collections (each once).</summary>
+		public static List<long> MapBookFish(GameTables tables, long mapIdx) {
+			var fish = new List<long>();
+			foreach (var book in tables.Rows("TB_FISH_BOOK")) {
+				if (book.GetLong("map_idx") != mapIdx) {
+					continue;
+				}
+				foreach (var fishIdx in FishBookFish(book)) {
+					if (!fish.Contains(fishIdx)) {
+						fish.Add(fishIdx);
+					}
+				}
+			}
+			return fish;
+		}
+
 		/// <summary>The fish a TB_FISH_BOOK row collects (fish_idx_0..2; 0 = an empty slot).</summary>
 		public static List<long> FishBookFish(ExcelTabText.TableRow book) {
 			var fish = new List<long>();
@@ -186,9 +203,25 @@ namespace GameServerStandIn {
 			return fish;
 		}
 
-		/// <summary>Brings the player's hooks up to now.</summary>
+		/// <summary>
+		/// Brings the player's hooks up to now: one per HookChargeSeconds since HookChargedAt, up to
+		/// MaxHook. At the cap the period restarts at now.
+		/// </summary>
 		public static void ChargeHooks(Player player, DateTime now) {
-			GameState.ChargeHooks(player, MaxHook, HookChargeSeconds, now);
+			if (player.Hook >= MaxHook) {
+				player.HookChargedAt = now;
+				return;
+			}
+			var periods = (long)((now - player.HookChargedAt).TotalSeconds / HookChargeSeconds);
+			if (periods <= 0) {
+				return;
+			}
+			player.Hook = Math.Min(MaxHook, player.Hook + periods);
+			if (player.Hook >= MaxHook) {
+				player.HookChargedAt = now;
+			} else {
+				player.HookChargedAt = player.HookChargedAt.AddSeconds(periods * HookChargeSeconds);
+			}
 		}
 
 		/// <summary>Seconds of the running hook charge period (0 at the cap).</summary>
@@ -224,6 +257,40 @@ namespace GameServerStandIn {
 				packages.Add(entry);
 			}
 			return packages;
+		}
+
+		/// <summary>Codes.Success when the player has the price ("c" cash, else gold), else Codes.NotEnoughCash / NotEnoughGold.</summary>
+		public static long CanPay(Player player, string priceType, long price) {
+			if (priceType == ShopCatalog.Cash) {
+				return player.Cash >= price ? Codes.Success : Codes.NotEnoughCash;
+			}
+			return player.Gold >= price ? Codes.Success : Codes.NotEnoughGold;
+		}
+
+		/// <summary>Takes a price the player can pay (CanPay).</summary>
+		public static void Pay(Player player, string priceType, long price) {
+			if (priceType == ShopCatalog.Cash) {
+				player.Cash -= price;
+			} else {
+				player.Gold -= price;
+			}
+		}
+
+		/// <summary>The lowest-level row of a tool's enchant table (TB_ROD_ENCHANT rod_idx / TB_REEL_ENCHANT reel_idx = toolIdx), or null.</summary>
+		public static ExcelTabText.TableRow LowestEnchant(GameTables tables, string enchantTable, string toolColumn, long toolIdx) {
+			ExcelTabText.TableRow lowest = null;
+			foreach (var row in tables.Rows(enchantTable)) {
+				if (row.GetLong(toolColumn) == toolIdx && (lowest == null || row.GetLong("level") < lowest.GetLong("level"))) {
+					lowest = row;
+				}
+			}
+			return lowest;
+		}
+
+		/// <summary>The TB_TICKET idx of the ticket of that type (TicketTypes) and value, 0 if none.</summary>
+		public static long TicketIdx(GameTables tables, long type, long value) {
+			var ticket = tables.Rows("TB_TICKET").Find(x => x.GetLong("type") == type && x.GetLong("value") == value);
+			return ticket != null ? ticket.GetLong("idx") : 0;
 		}
 
 		private static long LowestLv(GameTables tables, string table, long fallback) {

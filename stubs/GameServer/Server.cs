@@ -37,9 +37,6 @@ namespace GameServerStandIn {
 		public string StoreUrl { get; set; }
 
 		public int Port { get; private set; }
-		public bool IsRunning {
-			get { return m_listener != null; }
-		}
 		/// <summary>http://127.0.0.1:&lt;port&gt;/ (also the game_url of the version file).</summary>
 		public string BaseUrl {
 			get { return "http://127.0.0.1:" + Port + "/"; }
@@ -49,9 +46,6 @@ namespace GameServerStandIn {
 		}
 		public string PatchUrl {
 			get { return BaseUrl + "patch"; }
-		}
-		public string GameUrl {
-			get { return BaseUrl; }
 		}
 
 		/// <param name="port">The port to listen on; 0 = a free one (Program passes the port of the settings' version-server URL).</param>
@@ -151,9 +145,9 @@ namespace GameServerStandIn {
 			client["prev_version"] = PrevVersion;
 			client["cur_version"] = CurVersion;
 			client["review_version"] = ReviewVersion;
-			client["game_url"] = GameUrl;
+			client["game_url"] = BaseUrl;
 			client["patch_url"] = PatchUrl;
-			client["review_game_url"] = GameUrl;
+			client["review_game_url"] = BaseUrl;
 			client["review_patch_url"] = PatchUrl;
 			client["store_url"] = StoreUrl;
 			var clients = new List<object>();

@@ -6,10 +6,32 @@ namespace GameServerStandIn {
 	/// <summary>The reply shapes AppController's Recv* methods read (see jobs.md §4.5).</summary>
 	public static class Shapes {
 		/// <summary>cash, gold, hook (RecvCommonCurrency).</summary>
-		public static void Currency(Reply reply, Player player) {
+		public static void Currency(Dictionary<string, object> reply, Player player) {
 			reply["cash"] = player.Cash;
 			reply["gold"] = player.Gold;
 			reply["hook"] = player.Hook;
+		}
+
+		/// <summary>level, exp, max_exp (experience inside the level, and what the next level needs).</summary>
+		public static void Level(Dictionary<string, object> reply, GameTables tables, Player player) {
+			reply["level"] = player.Level;
+			reply["exp"] = player.Exp;
+			reply["max_exp"] = Rules.MaxExp(tables, player.Level);
+		}
+
+		/// <summary>vip_level, vip_exp, vip_max_exp.</summary>
+		public static void Vip(Dictionary<string, object> reply, GameTables tables, Player player) {
+			reply["vip_level"] = player.VipLevel;
+			reply["vip_exp"] = player.VipExp;
+			reply["vip_max_exp"] = Rules.VipMaxExp(tables, player.VipLevel);
+		}
+
+		/// <summary>An owned item: user_item_idx, item_idx, item_count, item_type (RecvItemBuy, RecvItemEquippedChange ...).</summary>
+		public static void Item(Dictionary<string, object> reply, UserItem item) {
+			reply["user_item_idx"] = item.UserItemIdx;
+			reply["item_idx"] = item.ItemIdx;
+			reply["item_count"] = item.ItemCount;
+			reply["item_type"] = item.ItemType;
 		}
 
 		/// <summary>The equipped tools: [{idx (user item idx), item_idx, item_count, item_type}].</summary>
@@ -35,10 +57,7 @@ namespace GameServerStandIn {
 			var list = new List<object>();
 			foreach (var item in player.EquippedBoosters()) {
 				var entry = new Dictionary<string, object>();
-				entry["user_item_idx"] = item.UserItemIdx;
-				entry["item_idx"] = item.ItemIdx;
-				entry["item_count"] = item.ItemCount;
-				entry["item_type"] = item.ItemType;
+				Item(entry, item);
 				list.Add(entry);
 			}
 			return list;

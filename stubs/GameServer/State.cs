@@ -115,7 +115,7 @@ namespace GameServerStandIn {
 		public long VipExp { get; set; }
 		public long Gold { get; set; }
 		public long Cash { get; set; }
-		/// <summary>Hooks as of HookChargedAt; see GameState.ChargeHooks.</summary>
+		/// <summary>Hooks as of HookChargedAt; see Rules.ChargeHooks.</summary>
 		public long Hook { get; set; }
 		/// <summary>Start of the running hook charge period.</summary>
 		public DateTime HookChargedAt { get; set; }
@@ -179,6 +179,11 @@ namespace GameServerStandIn {
 			return Items.Find(x => x.UserItemIdx == userItemIdx);
 		}
 
+		/// <summary>The first item of that type and idx (the stack more of it joins), or null.</summary>
+		public UserItem GetStack(string itemType, long itemIdx) {
+			return Items.Find(x => x.ItemType == itemType && x.ItemIdx == itemIdx);
+		}
+
 		/// <summary>The equipped item of a type (rod, reel, fish_line, fish_bait, ground_bait), or null.</summary>
 		public UserItem GetEquipped(string itemType) {
 			return Items.Find(x => x.Equipped && x.ItemType == itemType);
@@ -186,6 +191,24 @@ namespace GameServerStandIn {
 
 		public List<UserItem> EquippedBoosters() {
 			return Items.FindAll(x => x.Equipped && x.ItemType == ItemTypes.Boost);
+		}
+
+		/// <summary>Puts the item in its type's slot (the one there leaves it).</summary>
+		public void Equip(UserItem item) {
+			foreach (var other in Items) {
+				if (other.ItemType == item.ItemType) {
+					other.Equipped = false;
+				}
+			}
+			item.Equipped = true;
+		}
+
+		/// <summary>Uses one of the item (a ticket, a booster's use); a stack that runs out leaves the bag.</summary>
+		public void TakeOne(UserItem item) {
+			item.ItemCount--;
+			if (item.ItemCount <= 0) {
+				Items.Remove(item);
+			}
 		}
 
 		/// <summary>Space the aquarium's fish take.</summary>
@@ -219,6 +242,42 @@ namespace GameServerStandIn {
 		public const string Ticket = "ticket";
 		/// <summary>The five tool slots, in the order the lobby lists them.</summary>
 		public static readonly string[] Tools = { Rod, Reel, FishLine, FishBait, GroundBait };
+
+		/// <summary>Rods, reels and lines count their durability: each one is an item of its own (a bag slot each).</summary>
+		public static bool HasDurability(string itemType) {
+			return itemType == Rod || itemType == Reel || itemType == FishLine;
+		}
+
+		/// <summary>The table of an item's row (a rod or reel: its enchant row); null for a ticket or anything else.</summary>
+		public static string Table(string itemType) {
+			switch (itemType) {
+			case Rod: return "TB_ROD_ENCHANT";
+			case Reel: return "TB_REEL_ENCHANT";
+			case FishLine: return "TB_FISH_LINE";
+			case FishBait: return "TB_FISH_BAIT";
+			case GroundBait: return "TB_GROUND_BAIT";
+			case Boost: return "TB_BOOSTER";
+			default: return null;
+			}
+		}
+	}
+
+	/// <summary>TB_TICKET types (a ticket's value then tells which one of the type).</summary>
+	public static class TicketTypes {
+		/// <summary>Chest keys: value 1 normal, 2 luxury.</summary>
+		public const long TreasureKey = 2;
+		/// <summary>Value: the experience it gives.</summary>
+		public const long Exp = 3;
+		/// <summary>Value: the material (fish idx) it gives one of.</summary>
+		public const long BonusMaterial = 4;
+		/// <summary>Enchant tickets: value 1 pro, 2 master.</summary>
+		public const long Enchant = 5;
+		/// <summary>Growth tickets: value, how many times faster a fish grows.</summary>
+		public const long Growth = 6;
+		/// <summary>Contest tickets: value 1 normal, 2 premium.</summary>
+		public const long Contest = 7;
+		/// <summary>The time pass an auto-fishing run spends.</summary>
+		public const long TimePass = 8;
 	}
 
 	/// <summary>
@@ -252,6 +311,22 @@ namespace GameServerStandIn {
 		public Player Get(long uidx) {
 			Player player;
 			return Players.TryGetValue(uidx, out player) ? player : null;
+		}
+
+		/// <summary>A player or a made-up user, or null.</summary>
+		public Player Anyone(long uidx) {
+			Player player;
+			return Players.TryGetValue(uidx, out player) || MadeUpPlayers.TryGetValue(uidx, out player) ? player : null;
+		}
+
+		/// <summary>The players, then the made-up users.</summary>
+		public IEnumerable<Player> Everyone() {
+			foreach (var player in Players.Values) {
+				yield return player;
+			}
+			foreach (var player in MadeUpPlayers.Values) {
+				yield return player;
+			}
 		}
 
 		public Player FindByDevice(string deviceId) {
@@ -385,27 +460,6 @@ namespace GameServerStandIn {
 		/// <summary>Ends every session (each client's next call answers 20001 and it logs in again).</summary>
 		public void ExpireSessions() {
 			m_sessions.Clear();
-		}
-
-		/// <summary>
-		/// Adds the hooks charged since HookChargedAt, one per interval up to maxHook. At the cap the
-		/// period restarts at now.
-		/// </summary>
-		public static void ChargeHooks(Player player, long maxHook, long intervalSeconds, DateTime now) {
-			if (player.Hook >= maxHook || intervalSeconds <= 0) {
-				player.HookChargedAt = now;
-				return;
-			}
-			var periods = (long)((now - player.HookChargedAt).TotalSeconds / intervalSeconds);
-			if (periods <= 0) {
-				return;
-			}
-			player.Hook = Math.Min(maxHook, player.Hook + periods);
-			if (player.Hook >= maxHook) {
-				player.HookChargedAt = now;
-			} else {
-				player.HookChargedAt = player.HookChargedAt.AddSeconds(periods * intervalSeconds);
-			}
 		}
 	}
 }

@@ -5,106 +5,14 @@ using GameServerStandIn;
 using UnityEngine;
 using Xunit;
 using States = GameRootViewController.States;
+using static Game.Tests.Steps;
 
 namespace Game.Tests {
 	/// <summary>Issue 8: the world map, a fishing spot, a cast, its fight and result (J11-J15) and the checks they rest on.</summary>
 	public class FishingTests {
-		// ---- helpers ----
-
-		private static AppController App {
-			get { return GameRun.Find<AppController>(); }
-		}
-
-		private static GameRootViewController Root {
-			get { return GameRun.Find<GameRootViewController>(); }
-		}
-
-		private static States State {
-			get { return (States)Root.GetState(); }
-		}
-
-		private static GameServerStandIn.Player Me(GameRun game) {
-			return game.Server.WithState(s => s.Players.Values.Single());
-		}
-
-		private static string Top(string shown) {
-			return shown.Split('\n').First(x => x.StartsWith("screens:")).Split('>').Last().Trim();
-		}
-
 		/// <summary>A new user in the Lobby with the tutorial skipped; the server rolls high (a spot's last normal fish).</summary>
-		private static GameRun Lobby(Action<GameServerStandIn.Player> seed = null) {
-			var game = new GameRun();
-			game.Server.WithState(s => s.Random = new HighRoll());
-			game.ToLobby(seed);
-			game.Do("click Button(TutorialSkip)");
-			game.Frames(1f);
-			return game;
-		}
-
-		/// <summary>World map, then the n-th spot button (map n).</summary>
-		private static string ToSpot(GameRun game, int map) {
-			game.Do("tap OnStartWorldMapClick");
-			game.Until(() => game.Show().Contains("Label(FishingHoleName)"), 10f, "the world map");
-			game.Do("click WorldMapHoleButton " + map);
-			game.Frames(1f);
-			return game.Show();
-		}
-
-		private static void ToGame(GameRun game, int map = 1) {
-			Assert.Contains("UIFishingHoleEnter", Top(ToSpot(game, map)));
-			game.Do("click Sprite(StartButton)");
-			game.Until(() => game.Scene == "Game" && Root != null && Root.GetState() != null && State == States.Idle, 20f, "the Game scene");
-		}
-
-		/// <summary>Start, cast (press and let go), then wait for the bite.</summary>
-		private static void Cast(GameRun game) {
-			game.Do("click Sprite(StartButton)");
-			Assert.Equal(States.CastingUserInput, State);
-			game.Do("tap OnTapPressEvent");
-			game.Do("tap OnTapReleaseEvent");
-			game.Until(() => State == States.Hook || State == States.Idle, 20f, "the bite");
-		}
-
-		/// <summary>Hooks the bite and fights as a user watching the tension: reels while it is low, lets go when it is high.</summary>
-		private static void Fight(GameRun game) {
-			game.Do("tap OnTapPressEvent");
-			Assert.Equal(States.Fight, State);
-			var reeling = true;
-			game.Until(() => {
-				if (State != States.Fight) {
-					return true;
-				}
-				var tension = Root.GetTensionNormalizedAmount();
-				if (reeling && tension > Root.TensionNormalizedMax - 0.2f) {
-					game.Do("tap OnTapReleaseEvent");
-					reeling = false;
-				} else if (!reeling && tension < Root.TensionNormalizedMax - 0.35f) {
-					game.Do("tap OnTapPressEvent");
-					reeling = true;
-				}
-				return false;
-			}, 90f, "the end of the fight");
-			game.Do("tap OnTapReleaseEvent");
-		}
-
-		private static void Land(GameRun game) {
-			Cast(game);
-			Fight(game);
-			Assert.Equal(States.ResultSuccess, State);
-			game.Until(() => Root.m_resultSuccessController.gameObject.activeSelf, 20f, "the catch");
-		}
-
-		/// <summary>A click on a result button and the server's answer, back to the ready screen.</summary>
-		private static void Result(GameRun game, string button) {
-			game.Do("click " + button);
-			game.Until(() => State == States.Idle, 10f, "the ready screen");
-			game.Frames(0.5f);
-		}
-
-		private sealed class HighRoll : System.Random {
-			public override int Next(int maxValue) {
-				return maxValue - 1;
-			}
+		private static GameRun Lobby(Action<GameState, GameServerStandIn.Player> seed = null) {
+			return Steps.Lobby(seed, dice: new HighRoll(), skipTutorial: true);
 		}
 
 		// ---- jobs ----
@@ -143,7 +51,7 @@ namespace Game.Tests {
 				Assert.Equal(3, App.ShareCountMax);
 
 				game.Do("click Sprite(StartButton)");
-				game.Until(() => game.Scene == "Game" && Root != null && Root.GetState() != null && State == States.Idle, 20f, "the Game scene");
+				UntilReadyScreen(game);
 				Assert.Equal(GameMode.Tour, App.GameMode);
 				Assert.Equal(1, App.PlayMapIdx);
 				Assert.Equal(1, Me(game).FishingMapIdx);
@@ -204,11 +112,7 @@ namespace Game.Tests {
 				Assert.Equal(5000 + sold.Gold + bonus, Me(game).Gold);
 				Assert.Single(Me(game).Fishes);
 
-				game.Do("key Escape");
-				game.Frames(0.2f);
-				game.Do("tap OnOkClick");
-				game.Until(() => game.Scene == "Lobby" && GameRun.Find<LobbyRootViewController>() != null, 20f, "the Lobby");
-				game.Frames(2f);
+				BackToLobby(game);
 				Assert.Contains("Label(Gold): " + Util.GetComma(5000 + sold.Gold + bonus), game.Show());
 				Assert.Contains("Label(FishInfoCount): 1 / 5", ToSpot(game, 1));
 			}
@@ -276,7 +180,7 @@ namespace Game.Tests {
 
 		[Fact]
 		public void NoHooksLeft_StartOffersTheHookStore_ABrokenRodTheRepurchasePrompt() {
-			using (var game = Lobby(p => {
+			using (var game = Lobby((s, p) => {
 				p.Hook = 0;
 				p.HookChargedAt = DateTime.Now;
 			})) {

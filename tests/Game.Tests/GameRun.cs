@@ -145,11 +145,11 @@ namespace Game.Tests {
 		/// Start-up to the Lobby as a new user would: wait for "touch to start", touch. seed changes the
 		/// signed-in player on the server first (so the Lobby shows it).
 		/// </summary>
-		public void ToLobby(Action<GameServerStandIn.Player> seed = null) {
+		public void ToLobby(Action<GameState, GameServerStandIn.Player> seed = null) {
 			Until(TouchReady, 60f, "the Intro's touch to start");
 			if (seed != null) {
 				Server.WithState(s => {
-					seed(s.Get(Find<AppController>().UIdx));
+					seed(s, s.Get(Find<AppController>().UIdx));
 					return 0;
 				});
 			}

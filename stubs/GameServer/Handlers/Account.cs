@@ -28,13 +28,11 @@ namespace GameServerStandIn {
 			}
 
 			var player = c.State.FindByDevice(deviceId);
-			var social = Array.IndexOf(s_platforms, platform) >= 0 && pfId.Length > 0;
+			var social = IsSignInId(platform, pfId);
 			if (social) {
 				var linked = c.State.FindByPlatform(platform, pfId);
 				if (linked != null && player != null && linked != player) {
-					var conflict = Reply.Error(Codes.PlatformLinkedElsewhere);
-					conflict["level"] = linked.Level;
-					return conflict;
+					return LinkedElsewhere(linked);
 				}
 				if (linked != null) {
 					player = linked;
@@ -60,7 +58,7 @@ namespace GameServerStandIn {
 			reply["pf_img"] = player.PfImg;
 			reply["level"] = player.Level;
 			reply["tutorial_step"] = player.TutorialStep;
-			reply["attendance_flag"] = AttendanceFlag(player, c.Now);
+			reply["attendance_flag"] = AttendanceHandlers.AttendanceFlag(player, c.Now);
 			return reply;
 		}
 
@@ -74,14 +72,12 @@ namespace GameServerStandIn {
 			var pfId = c.String("pf_id");
 			var pfName = c.String("pf_name");
 			var pfImg = c.String("pf_img");
-			if (Array.IndexOf(s_platforms, platform) < 0 || pfId.Length == 0) {
+			if (!IsSignInId(platform, pfId)) {
 				throw new CallError(Codes.BadPacket, "link_platform: unknown platform '" + platform + "' or no id");
 			}
 			var linked = c.State.FindByPlatform(platform, pfId);
 			if (linked != null && linked != c.Player) {
-				var conflict = Reply.Error(Codes.PlatformLinkedElsewhere);
-				conflict["level"] = linked.Level;
-				return conflict;
+				return LinkedElsewhere(linked);
 			}
 			c.State.Link(c.Player, platform, pfId);
 			SetProfile(c.Player, pfName, pfImg);
@@ -118,16 +114,11 @@ namespace GameServerStandIn {
 			if (player == null) {
 				throw new CallError(Codes.NotFound, "user_use_cur: no player for device " + deviceId);
 			}
-			if (Array.IndexOf(s_platforms, platform) < 0 || pfId.Length == 0) {
+			if (!IsSignInId(platform, pfId)) {
 				throw new CallError(Codes.BadPacket, "user_use_cur: unknown platform '" + platform + "' or no id");
 			}
 			c.State.Link(player, platform, pfId);
 			return Reply.Ok();
-		}
-
-		/// <summary>1 when today's attendance reward is claimed, else 0 (the lobby then opens the attendance popup).</summary>
-		public static long AttendanceFlag(Player player, DateTime now) {
-			return player.AttendanceClaimed.HasValue && player.AttendanceClaimed.Value.Date == now.Date ? 1 : 0;
 		}
 
 		/// <summary>
@@ -187,18 +178,22 @@ namespace GameServerStandIn {
 			return player;
 		}
 
+		/// <summary>The lowest enchant row of the first tool of its table.</summary>
 		private static ExcelTabText.TableRow FirstEnchant(GameTables tables, string toolTable, string enchantTable, string toolColumn) {
 			var tool = tables.First(toolTable);
-			if (tool == null) {
-				return null;
-			}
-			ExcelTabText.TableRow best = null;
-			foreach (var row in tables.Rows(enchantTable)) {
-				if (row.GetLong(toolColumn) == tool.GetLong("idx") && (best == null || row.GetLong("level") < best.GetLong("level"))) {
-					best = row;
-				}
-			}
-			return best;
+			return tool != null ? Rules.LowestEnchant(tables, enchantTable, toolColumn, tool.GetLong("idx")) : null;
+		}
+
+		/// <summary>A sign-in id: a known platform ("f", "g", "a") and an id.</summary>
+		private static bool IsSignInId(string platform, string pfId) {
+			return Array.IndexOf(s_platforms, platform) >= 0 && pfId.Length > 0;
+		}
+
+		/// <summary>1009 with the level of the player the sign-in id is linked to.</summary>
+		private static Reply LinkedElsewhere(Player linked) {
+			var conflict = Reply.Error(Codes.PlatformLinkedElsewhere);
+			conflict["level"] = linked.Level;
+			return conflict;
 		}
 
 		private static void SetProfile(Player player, string pfName, string pfImg) {

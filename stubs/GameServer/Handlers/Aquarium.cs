@@ -13,11 +13,9 @@ namespace GameServerStandIn {
 	public static class AquariumHandlers {
 		/// <summary>Space one extension adds (the client's extend button reads "+5"), up to max_scale.</summary>
 		public const long ExtendScale = 5;
-		/// <summary>TB_TICKET type of the growth tickets.</summary>
-		public const long GrowthTicketType = 6;
-		/// <summary>A growth ticket is sold one at a time, for cash.</summary>
+		/// <summary>A growth ticket (TicketTypes.Growth) is sold one at a time, for cash.</summary>
 		public const long GrowthTicketSellCount = 1;
-		public const string GrowthTicketPriceType = "c";
+		public const string GrowthTicketPriceType = ShopCatalog.Cash;
 
 		/// <summary>The cash price of a growth ticket: its speed (TB_TICKET value) / 5, at least 1.</summary>
 		public static long GrowthTicketPrice(ExcelTabText.TableRow ticket) {
@@ -57,7 +55,7 @@ namespace GameServerStandIn {
 			if (player.Aquariums.Exists(x => x.AquariumIdx == aquariumIdx)) {
 				throw new CallError(Codes.BadPacket, "aquarium_buy: aquarium " + aquariumIdx + " is owned already");
 			}
-			Pay(player, row.GetString("price_type"), row.GetLong("price"));
+			Pay(c, row.GetString("price_type"), row.GetLong("price"));
 			c.State.AddAquarium(player, aquariumIdx, row.GetLong("default_scale"));
 			return AquariumsReply(player);
 		}
@@ -72,7 +70,7 @@ namespace GameServerStandIn {
 			if (aquarium.Scale >= maxScale) {
 				throw new CallError(Codes.BadPacket, "aquarium_extend: aquarium " + aquarium.Idx + " is at its largest (" + maxScale + ")");
 			}
-			Pay(player, row.GetString("add_price_type"), row.GetLong("add_price"));
+			Pay(c, row.GetString("add_price_type"), row.GetLong("add_price"));
 			aquarium.Scale = Math.Min(maxScale, aquarium.Scale + ExtendScale);
 			return AquariumsReply(player);
 		}
@@ -133,7 +131,7 @@ namespace GameServerStandIn {
 		}
 
 		/// <summary>
-		/// Packet.WaterTankItemGrowup: one entry per growth ticket (TB_TICKET type 6): the owned
+		/// Packet.WaterTankItemGrowup: one entry per growth ticket (TicketTypes.Growth): the owned
 		/// stack (user_item_idx of a stack, 0 when none; item_count over all stacks) and how it is
 		/// sold (sell_count tickets for price_type/price, see GrowthTicketPrice).
 		/// </summary>
@@ -141,7 +139,7 @@ namespace GameServerStandIn {
 		public static Reply WaterTankItemGrowup(CallContext c) {
 			var items = new List<object>();
 			foreach (var ticket in c.Tables.Rows("TB_TICKET")) {
-				if (ticket.GetLong("type") != GrowthTicketType) {
+				if (ticket.GetLong("type") != TicketTypes.Growth) {
 					continue;
 				}
 				var ticketIdx = ticket.GetLong("idx");
@@ -173,7 +171,7 @@ namespace GameServerStandIn {
 			var userFishIdx = c.Long("user_fish_idx");
 			var item = player.GetItem(userItemIdx);
 			var ticket = item != null && item.ItemType == ItemTypes.Ticket ? c.Tables.ByIdx("TB_TICKET", item.ItemIdx) : null;
-			if (ticket == null || ticket.GetLong("type") != GrowthTicketType || item.ItemCount <= 0) {
+			if (ticket == null || ticket.GetLong("type") != TicketTypes.Growth || item.ItemCount <= 0) {
 				throw new CallError(Codes.NotFound, "water_tank_item_use_growup: no growth ticket " + userItemIdx);
 			}
 			var fish = player.Fishes.Find(x => x.UserFishIdx == userFishIdx);
@@ -188,10 +186,7 @@ namespace GameServerStandIn {
 			var growthLeft = (fish.GrownAt - c.Now).TotalSeconds * fish.Speed;
 			fish.Speed = speed;
 			fish.GrownAt = c.Now.AddSeconds(Math.Ceiling(growthLeft / speed));
-			item.ItemCount--;
-			if (item.ItemCount <= 0) {
-				player.Items.Remove(item);
-			}
+			player.TakeOne(item);
 			return Reply.Ok();
 		}
 
@@ -269,19 +264,13 @@ namespace GameServerStandIn {
 			c.Player.Fishes.Remove(fish);
 		}
 
-		/// <summary>Takes a price ("g" gold, "c" cash); 2005 / 2006 when the player has too little.</summary>
-		private static void Pay(Player player, string priceType, long price) {
-			if (priceType == "c") {
-				if (player.Cash < price) {
-					throw new CallError(Codes.NotEnoughCash, "price " + price + " cash, the player has " + player.Cash);
-				}
-				player.Cash -= price;
-			} else {
-				if (player.Gold < price) {
-					throw new CallError(Codes.NotEnoughGold, "price " + price + " gold, the player has " + player.Gold);
-				}
-				player.Gold -= price;
+		/// <summary>Takes a price ("g" gold, "c" cash); 2005 / 2006 when the player has too little (Rules.CanPay).</summary>
+		private static void Pay(CallContext c, string priceType, long price) {
+			var canPay = Rules.CanPay(c.Player, priceType, price);
+			if (canPay != Codes.Success) {
+				throw new CallError(canPay, c.SubUrl + ": price " + price + priceType + ", the player has " + c.Player.Gold + "g " + c.Player.Cash + "c");
 			}
+			Rules.Pay(c.Player, priceType, price);
 		}
 	}
 }

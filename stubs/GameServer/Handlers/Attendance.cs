@@ -9,9 +9,6 @@ namespace GameServerStandIn {
 	/// the next claim starts a new week at day 1. A reward goes to the mailbox ("attendance_reward").
 	/// </summary>
 	public static class AttendanceHandlers {
-		/// <summary>Today's reward is claimed already.</summary>
-		public const long AlreadyClaimed = 2093;
-
 		private class DayReward {
 			public string m_itemType;
 			public long m_itemIdx;
@@ -52,7 +49,7 @@ namespace GameServerStandIn {
 			}
 			var reply = Reply.Ok();
 			reply["login_count"] = DaysClaimed(c.Player, c.Now);
-			reply["attendance_flag"] = AccountHandlers.AttendanceFlag(c.Player, c.Now);
+			reply["attendance_flag"] = AttendanceFlag(c.Player, c.Now);
 			reply["roll_book"] = rollBook;
 			return reply;
 		}
@@ -65,30 +62,28 @@ namespace GameServerStandIn {
 		public static Reply EventAttendanceReward(CallContext c) {
 			var player = c.Player;
 			var day = c.Long("attendance_count");
-			if (AccountHandlers.AttendanceFlag(player, c.Now) == 1) {
-				return Reply.Error(AlreadyClaimed);
+			if (AttendanceFlag(player, c.Now) == 1) {
+				return Reply.Error(Codes.AttendanceClaimed);
 			}
 			var next = DaysClaimed(player, c.Now) + 1;
 			if (day != next) {
 				throw new CallError(Codes.BadPacket, "event_attendance_reward: day " + day + " is not the day to claim (" + next + ")");
 			}
 			var reward = s_rollBook[next - 1];
-			var gift = new Gift();
-			gift.SenderName = string.Empty;
-			gift.Title = "attendance_reward";
-			gift.ItemType = reward.m_itemType;
-			gift.ItemIdx = reward.m_itemIdx;
-			gift.ItemCount = reward.m_itemCount;
-			gift.Expires = c.Now.AddDays(Rules.GiftDays);
-			c.State.AddGift(player, gift);
+			MailHandlers.SendGift(c.State, player, "attendance_reward", string.Empty, reward.m_itemType, reward.m_itemIdx, reward.m_itemCount, c.Now);
 			player.AttendanceCount = next;
 			player.AttendanceClaimed = c.Now;
 			return Reply.Ok();
 		}
 
+		/// <summary>1 when today's attendance reward is claimed, else 0 (the lobby then opens the attendance popup).</summary>
+		public static long AttendanceFlag(Player player, DateTime now) {
+			return player.AttendanceClaimed.HasValue && player.AttendanceClaimed.Value.Date == now.Date ? 1 : 0;
+		}
+
 		/// <summary>Days claimed this week: a finished week counts as 0 from the day after its last claim.</summary>
 		private static long DaysClaimed(Player player, DateTime now) {
-			if (player.AttendanceCount >= s_rollBook.Length && AccountHandlers.AttendanceFlag(player, now) == 0) {
+			if (player.AttendanceCount >= s_rollBook.Length && AttendanceFlag(player, now) == 0) {
 				return 0;
 			}
 			return player.AttendanceCount;

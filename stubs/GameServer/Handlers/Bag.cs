@@ -16,20 +16,9 @@ namespace GameServerStandIn {
 		/// <summary>Booster slots every player has; TB_VIP boost_slot adds to them (as the client counts).</summary>
 		public const long BaseBoosterSlots = 2;
 
-		/// <summary>TB_TICKET types the bag uses.</summary>
-		public const long TicketTreasureKey = 2;
-		public const long TicketExp = 3;
-		public const long TicketBonusMaterial = 4;
-		public const long TicketEnchant = 5;
-		/// <summary>TB_TICKET value of the enchant tickets: pro ("p") and master ("m").</summary>
+		/// <summary>TB_TICKET value of the enchant tickets (TicketTypes.Enchant): pro ("p") and master ("m").</summary>
 		public const long EnchantPro = 1;
 		public const long EnchantMaster = 2;
-
-		public const long NoProTicket = 2071;
-		public const long NoMasterTicket = 2072;
-		public const long NoEvolutionMaterial = 2020;
-		public const long CannotEvolve = 2074;
-		public const long BagAtMax = 2088;
 
 		/// <summary>Packet.ItemBag: every item, the bag size and what one extension adds and costs.</summary>
 		[Call("item_bag")]
@@ -37,10 +26,7 @@ namespace GameServerStandIn {
 			var items = new List<object>();
 			foreach (var item in c.Player.Items) {
 				var entry = new Dictionary<string, object>();
-				entry["user_item_idx"] = item.UserItemIdx;
-				entry["item_type"] = item.ItemType;
-				entry["item_idx"] = item.ItemIdx;
-				entry["item_count"] = item.ItemCount;
+				Shapes.Item(entry, item);
 				entry["equipped"] = item.Equipped ? "y" : "n";
 				items.Add(entry);
 			}
@@ -57,7 +43,7 @@ namespace GameServerStandIn {
 		public static Reply BagExtend(CallContext c) {
 			var player = c.Player;
 			if (player.BagSize + ExtendSize > MaxBagSize) {
-				return Reply.Error(BagAtMax);
+				return Reply.Error(Codes.BagAtMax);
 			}
 			if (player.Cash < ExtendPrice) {
 				return Reply.Error(Codes.NotEnoughCash);
@@ -76,17 +62,9 @@ namespace GameServerStandIn {
 			if (Array.IndexOf(ItemTypes.Tools, item.ItemType) < 0) {
 				throw new CallError(Codes.BadPacket, "item_equip: a " + item.ItemType + " is not worn");
 			}
-			foreach (var other in c.Player.Items) {
-				if (other.ItemType == item.ItemType) {
-					other.Equipped = false;
-				}
-			}
-			item.Equipped = true;
+			c.Player.Equip(item);
 			var reply = Reply.Ok();
-			reply["user_item_idx"] = item.UserItemIdx;
-			reply["item_idx"] = item.ItemIdx;
-			reply["item_count"] = item.ItemCount;
-			reply["item_type"] = item.ItemType;
+			Shapes.Item(reply, item);
 			return reply;
 		}
 
@@ -111,8 +89,7 @@ namespace GameServerStandIn {
 			var player = c.Player;
 			var item = OwnItem(c, c.Long("user_item_idx"), ItemTypes.Boost);
 			if (!item.Equipped) {
-				var vip = c.Tables.Find("TB_VIP", "lv", player.VipLevel);
-				var slots = BaseBoosterSlots + (vip != null ? vip.GetLong("boost_slot") : 0);
+				var slots = BaseBoosterSlots + Rules.VipValue(c.Tables, player.VipLevel, "boost_slot");
 				if (player.EquippedBoosters().Count >= slots) {
 					throw new CallError(Codes.BadPacket, "item_equip_booster: all " + slots + " booster slots are in use");
 				}
@@ -146,23 +123,19 @@ namespace GameServerStandIn {
 		[Call("item_use_exp")]
 		public static Reply ItemUseExp(CallContext c) {
 			var player = c.Player;
-			var ticket = UseTicket(c, TicketExp);
+			var ticket = UseTicket(c, TicketTypes.Exp);
 			Rules.AddExp(c.State, c.Tables, player, ticket.GetLong("value"), c.Now);
 			var reply = Reply.Ok();
 			Shapes.Currency(reply, player);
-			reply["level"] = player.Level;
-			reply["exp"] = player.Exp;
-			reply["max_exp"] = Rules.MaxExp(c.Tables, player.Level);
-			reply["vip_level"] = player.VipLevel;
-			reply["vip_exp"] = player.VipExp;
-			reply["vip_max_exp"] = Rules.VipMaxExp(c.Tables, player.VipLevel);
+			Shapes.Level(reply, c.Tables, player);
+			Shapes.Vip(reply, c.Tables, player);
 			return reply;
 		}
 
 		/// <summary>Packet.ItemUseMaterial(userItemIdx): one bonus-material ticket gives one of the material its TB_TICKET value names.</summary>
 		[Call("item_use_material")]
 		public static Reply ItemUseMaterial(CallContext c) {
-			var ticket = UseTicket(c, TicketBonusMaterial);
+			var ticket = UseTicket(c, TicketTypes.BonusMaterial);
 			AddMaterial(c.Player, ticket.GetLong("value"), 1);
 			return Reply.Ok();
 		}
@@ -174,7 +147,7 @@ namespace GameServerStandIn {
 			long master = 0;
 			foreach (var item in c.Player.Items) {
 				var ticket = item.ItemType == ItemTypes.Ticket ? c.Tables.ByIdx("TB_TICKET", item.ItemIdx) : null;
-				if (ticket == null || ticket.GetLong("type") != TicketEnchant) {
+				if (ticket == null || ticket.GetLong("type") != TicketTypes.Enchant) {
 					continue;
 				}
 				if (ticket.GetLong("value") == EnchantPro) {
@@ -215,7 +188,7 @@ namespace GameServerStandIn {
 				var ticketIdx = row.GetLong(kind + "_mat_idx");
 				var count = row.GetLong(kind + "_mat_count");
 				if (CountItems(player, ItemTypes.Ticket, ticketIdx) < count) {
-					return Reply.Error(kind == "p" ? NoProTicket : NoMasterTicket);
+					return Reply.Error(kind == "p" ? Codes.NoProTicket : Codes.NoMasterTicket);
 				}
 				TakeItems(player, ItemTypes.Ticket, ticketIdx, count);
 			} else {
@@ -273,20 +246,20 @@ namespace GameServerStandIn {
 			var row = EvolutionRow(c.Tables, item);
 			var next = row != null && row.GetLong("next_idx") > 0 ? c.Tables.ByIdx(EnchantTable(item.ItemType), row.GetLong("next_idx")) : null;
 			if (next == null) {
-				return Reply.Error(CannotEvolve);
+				return Reply.Error(Codes.CannotEvolve);
 			}
 			for (var i = 1; i <= 4; i++) {
 				long owned;
 				player.Materials.TryGetValue(row.GetLong("material_idx_" + i), out owned);
 				if (row.GetLong("material_idx_" + i) > 0 && owned < row.GetLong("material_count_" + i)) {
-					return Reply.Error(NoEvolutionMaterial);
+					return Reply.Error(Codes.NoEvolutionMaterial);
 				}
 			}
 			var itemType = row.GetString("material_item_type");
 			var itemIdx = row.GetLong("material_item_idx");
 			var itemCount = row.GetLong("material_item_count");
 			if (itemType.Length > 0 && CountItems(player, itemType, itemIdx) < itemCount) {
-				return Reply.Error(NoEvolutionMaterial);
+				return Reply.Error(Codes.NoEvolutionMaterial);
 			}
 			for (var i = 1; i <= 4; i++) {
 				if (row.GetLong("material_idx_" + i) > 0) {
@@ -322,10 +295,7 @@ namespace GameServerStandIn {
 			item.ItemCount = Math.Max(item.ItemCount, durability);
 			var reply = Reply.Ok();
 			Shapes.Currency(reply, player);
-			reply["user_item_idx"] = item.UserItemIdx;
-			reply["item_idx"] = item.ItemIdx;
-			reply["item_count"] = item.ItemCount;
-			reply["item_type"] = item.ItemType;
+			Shapes.Item(reply, item);
 			return reply;
 		}
 
@@ -342,10 +312,7 @@ namespace GameServerStandIn {
 
 		/// <summary>TB_ROD_ENCHANT / TB_REEL_ENCHANT for a rod / reel, else null.</summary>
 		private static string EnchantTable(string itemType) {
-			if (itemType == ItemTypes.Rod) {
-				return "TB_ROD_ENCHANT";
-			}
-			return itemType == ItemTypes.Reel ? "TB_REEL_ENCHANT" : null;
+			return itemType == ItemTypes.Rod || itemType == ItemTypes.Reel ? ItemTypes.Table(itemType) : null;
 		}
 
 		private static ExcelTabText.TableRow EnchantRow(GameTables tables, UserItem item) {
@@ -363,19 +330,10 @@ namespace GameServerStandIn {
 			return null;
 		}
 
-		/// <summary>The sell_price of the item's table row (a ticket sells for nothing).</summary>
+		/// <summary>The sell_price of the item's row (ItemTypes.Table; a ticket sells for nothing).</summary>
 		private static long SellPrice(GameTables tables, UserItem item) {
-			string table;
-			switch (item.ItemType) {
-			case ItemTypes.Rod: table = "TB_ROD_ENCHANT"; break;
-			case ItemTypes.Reel: table = "TB_REEL_ENCHANT"; break;
-			case ItemTypes.FishLine: table = "TB_FISH_LINE"; break;
-			case ItemTypes.FishBait: table = "TB_FISH_BAIT"; break;
-			case ItemTypes.GroundBait: table = "TB_GROUND_BAIT"; break;
-			case ItemTypes.Boost: table = "TB_BOOSTER"; break;
-			default: return 0;
-			}
-			var row = tables.ByIdx(table, item.ItemIdx);
+			var table = ItemTypes.Table(item.ItemType);
+			var row = table != null ? tables.ByIdx(table, item.ItemIdx) : null;
 			return row != null ? row.GetLong("sell_price") : 0;
 		}
 
@@ -386,10 +344,7 @@ namespace GameServerStandIn {
 			if (ticket == null || ticket.GetLong("type") != ticketType || item.ItemCount <= 0) {
 				throw new CallError(Codes.BadPacket, c.SubUrl + ": item " + item.UserItemIdx + " is no ticket of type " + ticketType);
 			}
-			item.ItemCount--;
-			if (item.ItemCount <= 0) {
-				c.Player.Items.Remove(item);
-			}
+			c.Player.TakeOne(item);
 			return ticket;
 		}
 

@@ -5,13 +5,13 @@ using System.Collections.Generic;
 namespace GameServerStandIn {
 	/// <summary>
 	/// chest_enter, chest_normal, chest_luxury, chest_continuous_normal, chest_continuous_luxury.
-	/// A chest is opened with a key (TB_TICKET type 2: value 1 normal, value 2 luxury); it holds one
+	/// A chest is opened with a key (TicketTypes.TreasureKey: value 1 normal, value 2 luxury); it holds one
 	/// TB_TREASURE_CHEST row of its chest_type ("n" / "l"), each row as likely as the others. What a
 	/// chest gives is mailed to the gift box ("normal_treasure_chest_reward" /
 	/// "luxury_treasure_chest_reward").
 	/// </summary>
 	public static class ChestHandlers {
-		public const long KeyTicketType = 2;
+		/// <summary>TB_TICKET values of the keys (TicketTypes.TreasureKey).</summary>
 		public const long NormalKey = 1;
 		public const long LuxuryKey = 2;
 		/// <summary>Chests a continuous open opens at once (the client asks for nine keys).</summary>
@@ -75,12 +75,11 @@ namespace GameServerStandIn {
 
 		/// <summary>Takes `count` keys, draws `count` chest rows and mails each one; the rows drawn.</summary>
 		private static List<ExcelTabText.TableRow> Open(CallContext c, long keyValue, string chestType, string giftTitle, int count) {
-			var key = KeyRow(c, keyValue);
+			var keyIdx = Rules.TicketIdx(c.Tables, TicketTypes.TreasureKey, keyValue);
 			var contents = c.Tables.Rows("TB_TREASURE_CHEST").FindAll(x => x.GetString("chest_type") == chestType);
-			if (key == null || contents.Count == 0) {
+			if (keyIdx == 0 || contents.Count == 0) {
 				throw new CallError(Codes.NotFound, c.SubUrl + ": no key ticket or no chest contents for '" + chestType + "'");
 			}
-			var keyIdx = key.GetLong("idx");
 			if (BagHandlers.CountItems(c.Player, ItemTypes.Ticket, keyIdx) < count) {
 				throw new CallError(Codes.NotFound, c.SubUrl + ": fewer than " + count + " keys (ticket " + keyIdx + ")");
 			}
@@ -88,26 +87,15 @@ namespace GameServerStandIn {
 			var drawn = new List<ExcelTabText.TableRow>();
 			for (var i = 0; i < count; i++) {
 				var row = contents[c.State.Random.Next(contents.Count)];
-				var gift = new Gift();
-				gift.SenderName = string.Empty;
-				gift.Title = giftTitle;
-				gift.ItemType = row.GetString("item_type");
-				gift.ItemIdx = row.GetLong("item_idx");
-				gift.ItemCount = row.GetLong("item_count");
-				gift.Expires = c.Now.AddDays(Rules.GiftDays);
-				c.State.AddGift(c.Player, gift);
+				MailHandlers.SendGift(c.State, c.Player, giftTitle, string.Empty, row.GetString("item_type"), row.GetLong("item_idx"), row.GetLong("item_count"), c.Now);
 				drawn.Add(row);
 			}
 			return drawn;
 		}
 
-		private static ExcelTabText.TableRow KeyRow(CallContext c, long keyValue) {
-			return c.Tables.Rows("TB_TICKET").Find(x => x.GetLong("type") == KeyTicketType && x.GetLong("value") == keyValue);
-		}
-
 		private static long KeyCount(CallContext c, long keyValue) {
-			var key = KeyRow(c, keyValue);
-			return key != null ? BagHandlers.CountItems(c.Player, ItemTypes.Ticket, key.GetLong("idx")) : 0;
+			var keyIdx = Rules.TicketIdx(c.Tables, TicketTypes.TreasureKey, keyValue);
+			return keyIdx != 0 ? BagHandlers.CountItems(c.Player, ItemTypes.Ticket, keyIdx) : 0;
 		}
 	}
 }

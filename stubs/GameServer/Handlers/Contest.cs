@@ -14,12 +14,9 @@ namespace GameServerStandIn {
 	/// in the group's ranking (biggest for "max", number for "many").
 	/// </summary>
 	public static class ContestHandlers {
-		/// <summary>Keeping or selling a fish when the ticket's catches are used up.</summary>
-		public const long CatchesUsedUp = 2016;
-		/// <summary>Entering without the group's ticket (the client offers the shop's ticket tab).</summary>
-		public const long NoTicket = 2070;
-		/// <summary>The contest run is over (or was never entered): entering or casting answers it.</summary>
-		public const long ContestEnded = 2036;
+		/// <summary>Codes.CatchesUsedUp and ContestEnded, by the names the tests use.</summary>
+		public const long CatchesUsedUp = Codes.CatchesUsedUp;
+		public const long ContestEnded = Codes.ContestEnded;
 		/// <summary>Rankers in a contest_rank reply, and in a cast's best list.</summary>
 		public const int RankCount = 100;
 		public const int BestCount = 3;
@@ -78,8 +75,8 @@ namespace GameServerStandIn {
 
 		/// <summary>
 		/// Packet.ContestEnter(groupIdx): the player fishes in the group from now on. The group must be
-		/// running (ContestEnded) and take the player's level (FishingHandlers.LevelTooLow); unless the
-		/// player is entered already, ticket_count tickets of its ticket_type are spent (NoTicket when
+		/// running (ContestEnded) and take the player's level (LevelTooLow); unless the player is
+		/// entered already, ticket_count tickets of its ticket_type are spent (NoContestTicket when
 		/// short) for CatchesPerTicket catches in this run.
 		/// </summary>
 		[Call("contest_enter")]
@@ -89,16 +86,16 @@ namespace GameServerStandIn {
 			var groupIdx = group.GetLong("idx");
 			var run = ContestRules.Run(group, c.Now);
 			if (run == null || run.Item1 > c.Now) {
-				throw new CallError(ContestEnded, "contest_enter: group " + groupIdx + " is not running");
+				throw new CallError(Codes.ContestEnded, "contest_enter: group " + groupIdx + " is not running");
 			}
 			if (player.Level < group.GetLong("min_level") || player.Level > group.GetLong("max_level")) {
-				throw new CallError(FishingHandlers.LevelTooLow, "contest_enter: level " + player.Level + " is outside group " + groupIdx + "'s levels");
+				throw new CallError(Codes.LevelTooLow, "contest_enter: level " + player.Level + " is outside group " + groupIdx + "'s levels");
 			}
 			if (ContestRules.Entered(player, group, c.Now) == null) {
 				var ticketIdx = ContestRules.TicketIdx(c.Tables, group.GetString("ticket_type"));
 				var count = group.GetLong("ticket_count");
 				if (ticketIdx == 0 || BagHandlers.CountItems(player, ItemTypes.Ticket, ticketIdx) < count) {
-					return Reply.Error(NoTicket);
+					return Reply.Error(Codes.NoContestTicket);
 				}
 				BagHandlers.TakeItems(player, ItemTypes.Ticket, ticketIdx, count);
 				var entry = ContestRules.Entry(player, groupIdx);
@@ -158,39 +155,19 @@ namespace GameServerStandIn {
 		/// </summary>
 		[Call("contest_throw_retry")]
 		public static Reply ContestThrowRetry(CallContext c) {
-			var player = c.Player;
 			var group = CastGroup(c);
-			if (player.Catch == null) {
-				throw new CallError(Codes.NotFound, "contest_throw_retry: no fish to retry");
-			}
-			if (player.RetryCount <= 0) {
-				throw new CallError(Codes.NotFound, "contest_throw_retry: no retry left for this fish");
-			}
-			var price = c.Tables.Global("retry_fishing_price", 0);
-			if (player.Cash < price) {
-				return Reply.Error(Codes.NotEnoughCash);
-			}
-			FishingHandlers.CheckGear(c);
-			player.Cash -= price;
-			player.RetryCount--;
-			return CastReply(c, group, FishingRules.Wear(player, false));
+			return CastReply(c, group, FishingHandlers.RetryWear(c));
 		}
 
 		/// <summary>Packet.ContestWaterTank: the landed fish counts in the contest (Landed), then is kept as fishing_water_tank keeps it.</summary>
 		[Call("contest_water_tank")]
 		public static Reply ContestWaterTank(CallContext c) {
-			var player = c.Player;
 			var entry = CountedEntry(c);
 			var fish = FishingHandlers.TakeCatch(c);
-			if (fish.FishType == FishingRules.Material) {
-				BagHandlers.AddMaterial(player, fish.FishIdx, 1);
-			} else if (Rules.KeepFish(c.State, c.Tables, player, fish.FishGradeIdx, fish.Size, fish.MapIdx, c.Now) == null) {
-				player.Catch = fish;
-				throw new CallError(FishingHandlers.AquariumFull, "contest_water_tank: no aquarium has room");
-			}
+			FishingHandlers.Keep(c, fish);
 			Landed(c, entry, fish, false);
 			var reply = FishingHandlers.ResultReply(c);
-			reply["aquarium_space"] = player.AquariumSpace();
+			reply["aquarium_space"] = c.Player.AquariumSpace();
 			return reply;
 		}
 
@@ -199,10 +176,7 @@ namespace GameServerStandIn {
 		public static Reply ContestSell(CallContext c) {
 			var entry = CountedEntry(c);
 			var fish = FishingHandlers.TakeCatch(c);
-			if (fish.FishType == FishingRules.Material) {
-				c.Player.Catch = fish;
-				throw new CallError(Codes.BadPacket, "contest_sell: a material fish is not sold");
-			}
+			FishingHandlers.CheckSellable(c, fish);
 			Landed(c, entry, fish, true);
 			return FishingHandlers.ResultReply(c);
 		}
@@ -220,7 +194,7 @@ namespace GameServerStandIn {
 		private static ExcelTabText.TableRow CastGroup(CallContext c) {
 			var group = c.Tables.ByIdx("TB_CONTEST_GROUP", c.Player.ContestGroupIdx);
 			if (group == null || ContestRules.Entered(c.Player, group, c.Now) == null) {
-				throw new CallError(ContestEnded, c.SubUrl + ": not in a running contest (group " + c.Player.ContestGroupIdx + ")");
+				throw new CallError(Codes.ContestEnded, c.SubUrl + ": not in a running contest (group " + c.Player.ContestGroupIdx + ")");
 			}
 			return group;
 		}
@@ -237,16 +211,13 @@ namespace GameServerStandIn {
 			if (fishes.Count == 0) {
 				throw new CallError(Codes.NotFound, c.SubUrl + ": no fish in contest group " + group.GetLong("idx"));
 			}
-			FishingHandlers.CheckGear(c);
-			var groundBait = player.GetEquipped(ItemTypes.GroundBait);
-			var usesGroundBait = groundBait != null && groundBait.ItemCount > 0;
-			var groundBaitRow = usesGroundBait ? c.Tables.ByIdx("TB_GROUND_BAIT", groundBait.ItemIdx) : null;
-			var boosters = FishingRules.Wear(player, usesGroundBait);
+			ExcelTabText.TableRow groundBait;
+			var boosters = FishingHandlers.CastWear(c, out groundBait);
 			if (auto) {
 				player.AutoCount--;
 			}
 			var fishIdx = fishes[c.State.Random.Next(fishes.Count)];
-			player.Catch = FishingRules.RollFish(c.Tables, c.State.Random, player, fishIdx, 0, mul, usesGroundBait ? tide : "m", groundBaitRow, boosters);
+			player.Catch = FishingRules.RollFish(c.Tables, c.State.Random, player, fishIdx, 0, mul, tide, groundBait, boosters);
 			player.RetryCount = Rules.MaxRetryCount(c.Tables, player.VipLevel);
 			return CastReply(c, group, boosters);
 		}
@@ -276,7 +247,7 @@ namespace GameServerStandIn {
 				throw new CallError(Codes.NotFound, c.SubUrl + ": not entered in a contest");
 			}
 			if (entry.Catches >= ContestRules.CatchesPerTicket) {
-				throw new CallError(CatchesUsedUp, c.SubUrl + ": the ticket's " + ContestRules.CatchesPerTicket + " catches are used up");
+				throw new CallError(Codes.CatchesUsedUp, c.SubUrl + ": the ticket's " + ContestRules.CatchesPerTicket + " catches are used up");
 			}
 			return entry;
 		}
@@ -345,20 +316,14 @@ namespace GameServerStandIn {
 	public static class ContestRules {
 		/// <summary>Fish a ticket lets the player land in one run of a group.</summary>
 		public const long CatchesPerTicket = 10;
-		/// <summary>TB_CONTEST_GROUP ticket_type values, and the TB_TICKET type of contest tickets (value 1 normal, 2 premium).</summary>
+		/// <summary>TB_CONTEST_GROUP ticket_type values (their TicketTypes.Contest tickets: value 1 normal, 2 premium).</summary>
 		public const string NormalTicket = "normal";
 		public const string PremiumTicket = "premium";
-		public const long ContestTicketType = 7;
 
 		/// <summary>The TB_TICKET idx of a ticket_type's ticket, 0 if none.</summary>
 		public static long TicketIdx(GameTables tables, string ticketType) {
 			var value = ticketType == NormalTicket ? 1 : ticketType == PremiumTicket ? 2 : 0;
-			foreach (var ticket in tables.Rows("TB_TICKET")) {
-				if (ticket.GetLong("type") == ContestTicketType && ticket.GetLong("value") == value) {
-					return ticket.GetLong("idx");
-				}
-			}
-			return 0;
+			return Rules.TicketIdx(tables, TicketTypes.Contest, value);
 		}
 
 		/// <summary>
@@ -443,12 +408,10 @@ namespace GameServerStandIn {
 			var groupIdx = group.GetLong("idx");
 			var bySize = group.GetString("group_type") != "many";
 			var ranking = new List<Tuple<Player, ContestEntry>>();
-			foreach (var players in new[] { state.Players.Values, state.MadeUpPlayers.Values }) {
-				foreach (var player in players) {
-					ContestEntry entry;
-					if (player.Contests.TryGetValue(groupIdx, out entry) && entry.Count > 0) {
-						ranking.Add(Tuple.Create(player, entry));
-					}
+			foreach (var player in state.Everyone()) {
+				ContestEntry entry;
+				if (player.Contests.TryGetValue(groupIdx, out entry) && entry.Count > 0) {
+					ranking.Add(Tuple.Create(player, entry));
 				}
 			}
 			ranking.Sort((a, b) => {

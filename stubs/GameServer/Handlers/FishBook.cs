@@ -11,8 +11,6 @@ namespace GameServerStandIn {
 	/// </summary>
 	public static class FishBookHandlers {
 		public const long TopGrade = 7;
-		/// <summary>A reward grade claimed already (server_error_2025).</summary>
-		public const long AlreadyClaimed = 2025;
 
 		/// <summary>Packet.FishBook: fish_count [{map_idx, fish_count}]: the maps where the player caught fish of the map's collections, and how many of them.</summary>
 		[Call("fish_book")]
@@ -25,12 +23,7 @@ namespace GameServerStandIn {
 					continue;
 				}
 				maps.Add(mapIdx);
-				long caught = 0;
-				foreach (var fishIdx in MapFish(c.Tables, mapIdx)) {
-					if (c.Player.Caught.ContainsKey(fishIdx)) {
-						caught++;
-					}
-				}
+				var caught = Rules.BookFishCaught(c.Tables, c.Player, mapIdx);
 				if (caught > 0) {
 					var entry = new Dictionary<string, object>();
 					entry["map_idx"] = mapIdx;
@@ -63,7 +56,7 @@ namespace GameServerStandIn {
 				}
 			}
 			var fishes = new List<object>();
-			foreach (var fishIdx in MapFish(c.Tables, mapIdx)) {
+			foreach (var fishIdx in Rules.MapBookFish(c.Tables, mapIdx)) {
 				long grade;
 				if (player.Caught.TryGetValue(fishIdx, out grade)) {
 					var entry = new Dictionary<string, object>();
@@ -96,7 +89,7 @@ namespace GameServerStandIn {
 			long claimed;
 			player.FishBookRewards.TryGetValue(fishBookIdx, out claimed);
 			if (grade <= claimed) {
-				throw new CallError(AlreadyClaimed, "fish_book_reward: collection " + fishBookIdx + " grade " + grade + " is claimed already");
+				throw new CallError(Codes.RewardClaimed, "fish_book_reward: collection " + fishBookIdx + " grade " + grade + " is claimed already");
 			}
 			if (grade != claimed + 1) {
 				throw new CallError(Codes.BadPacket, "fish_book_reward: collection " + fishBookIdx + " grade " + (claimed + 1) + " comes first");
@@ -108,35 +101,12 @@ namespace GameServerStandIn {
 				}
 			}
 			player.FishBookRewards[fishBookIdx] = grade;
-			var gift = new Gift();
-			gift.SenderName = string.Empty;
-			gift.Title = "fish_book_reward|" + fishBookIdx;
-			gift.ItemType = book.GetString("reward_type_" + grade);
-			gift.ItemIdx = book.GetLong("reward_idx_" + grade);
-			gift.ItemCount = book.GetLong("reward_count_" + grade);
-			gift.Expires = c.Now.AddDays(Rules.GiftDays);
-			c.State.AddGift(player, gift);
+			var gift = MailHandlers.SendGift(c.State, player, "fish_book_reward|" + fishBookIdx, string.Empty, book.GetString("reward_type_" + grade), book.GetLong("reward_idx_" + grade), book.GetLong("reward_count_" + grade), c.Now);
 
 			var reply = Reply.Ok();
 			reply["reward_type"] = gift.ItemType;
 			reply["reward_idx"] = gift.ItemIdx;
 			return reply;
-		}
-
-		/// <summary>The fish of the map's collections.</summary>
-		private static List<long> MapFish(GameTables tables, long mapIdx) {
-			var fish = new List<long>();
-			foreach (var book in tables.Rows("TB_FISH_BOOK")) {
-				if (book.GetLong("map_idx") != mapIdx) {
-					continue;
-				}
-				foreach (var fishIdx in Rules.FishBookFish(book)) {
-					if (!fish.Contains(fishIdx)) {
-						fish.Add(fishIdx);
-					}
-				}
-			}
-			return fish;
 		}
 	}
 }

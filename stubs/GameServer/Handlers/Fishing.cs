@@ -12,14 +12,9 @@ namespace GameServerStandIn {
 	/// (fishing_throw_retry).
 	/// </summary>
 	public static class FishingHandlers {
-		/// <summary>Cast refusals the client shows (server_error_&lt;code&gt;), then it reloads the spot.</summary>
-		public const long NoBait = 2013;
-		public const long ToolBroken = 2022;
-		public const long NoLine = 2033;
-		public const long NoHook = 2034;
-		public const long LevelTooLow = 2035;
-		/// <summary>Keeping a fish when no aquarium has room (the client checks first; it shows the default text).</summary>
-		public const long AquariumFull = 2015;
+		/// <summary>Codes.NoBait and NoHook, by the names the tests use.</summary>
+		public const long NoBait = Codes.NoBait;
+		public const long NoHook = Codes.NoHook;
 
 		/// <summary>Packet.FishingGo: map_idx, the last spot open to the player's level (spots open in idx order); mailbox counts and the fish book's new entries.</summary>
 		[Call("fishing_go")]
@@ -29,7 +24,7 @@ namespace GameServerStandIn {
 			reply["map_idx"] = FishingRules.OpenMapIdx(c.Tables, player);
 			reply["gift_count"] = Shapes.GiftCount(player, c.Now);
 			reply["message_count"] = Shapes.MessageCount(player);
-			reply["fishBook"] = new List<object>(player.FishBookNew.ConvertAll(x => (object)x));
+			reply["fishBook"] = player.FishBookNew.ConvertAll(x => (object)x);
 			return reply;
 		}
 
@@ -46,22 +41,11 @@ namespace GameServerStandIn {
 				throw new CallError(Codes.NotFound, "fishing_ground: no map " + mapIdx);
 			}
 			if (mapIdx > FishingRules.OpenMapIdx(c.Tables, player)) {
-				throw new CallError(LevelTooLow, "fishing_ground: map " + mapIdx + " needs level " + map.GetLong("limit_level"));
+				throw new CallError(Codes.LevelTooLow, "fishing_ground: map " + mapIdx + " needs level " + map.GetLong("limit_level"));
 			}
 			player.FishingMapIdx = mapIdx;
-			long caught = 0;
-			foreach (var book in c.Tables.Rows("TB_FISH_BOOK")) {
-				if (book.GetLong("map_idx") != mapIdx) {
-					continue;
-				}
-				foreach (var fishIdx in Rules.FishBookFish(book)) {
-					if (player.Caught.ContainsKey(fishIdx)) {
-						++caught;
-					}
-				}
-			}
 			var reply = Reply.Ok();
-			reply["caught_fish"] = caught;
+			reply["caught_fish"] = Rules.BookFishCaught(c.Tables, player, mapIdx);
 			reply["auto_count"] = player.AutoCount;
 			reply["retry_count"] = player.RetryCount;
 			reply["used_time"] = FishingRules.AutoUsedTime(player, c.Now);
@@ -119,11 +103,9 @@ namespace GameServerStandIn {
 			var mul = c.String("mul");
 			var tide = c.String("tide");
 			var victoryCount = c.Long("victory_count");
-			CheckGear(c);
-			var groundBait = player.GetEquipped(ItemTypes.GroundBait);
-			var usesGroundBait = groundBait != null && groundBait.ItemCount > 0;
-			var boosters = FishingRules.Wear(player, usesGroundBait);
-			player.Catch = FishingRules.Roll(c.Tables, c.State.Random, player, mapIdx, mul, usesGroundBait ? tide : "m", usesGroundBait ? groundBait.ItemIdx : 0, victoryCount, boosters);
+			ExcelTabText.TableRow groundBait;
+			var boosters = CastWear(c, out groundBait);
+			player.Catch = FishingRules.Roll(c.Tables, c.State.Random, player, mapIdx, mul, tide, groundBait, victoryCount, boosters);
 			player.RetryCount = Rules.MaxRetryCount(c.Tables, player.VipLevel);
 			return ThrowReply(c, boosters);
 		}
@@ -135,23 +117,8 @@ namespace GameServerStandIn {
 		/// </summary>
 		[Call("fishing_throw_retry")]
 		public static Reply FishingThrowRetry(CallContext c) {
-			var player = c.Player;
 			CheckSpot(c);
-			if (player.Catch == null) {
-				throw new CallError(Codes.NotFound, "fishing_throw_retry: no fish to retry");
-			}
-			if (player.RetryCount <= 0) {
-				throw new CallError(Codes.NotFound, "fishing_throw_retry: no retry left for this fish");
-			}
-			var price = c.Tables.Global("retry_fishing_price", 0);
-			if (player.Cash < price) {
-				return Reply.Error(Codes.NotEnoughCash);
-			}
-			CheckGear(c);
-			player.Cash -= price;
-			player.RetryCount--;
-			var boosters = FishingRules.Wear(player, false);
-			return ThrowReply(c, boosters);
+			return ThrowReply(c, RetryWear(c));
 		}
 
 		/// <summary>
@@ -162,17 +129,11 @@ namespace GameServerStandIn {
 		/// </summary>
 		[Call("fishing_water_tank")]
 		public static Reply FishingWaterTank(CallContext c) {
-			var player = c.Player;
 			var fish = TakeCatch(c);
-			if (fish.FishType == FishingRules.Material) {
-				BagHandlers.AddMaterial(player, fish.FishIdx, 1);
-			} else if (Rules.KeepFish(c.State, c.Tables, player, fish.FishGradeIdx, fish.Size, fish.MapIdx, c.Now) == null) {
-				player.Catch = fish;
-				throw new CallError(AquariumFull, "fishing_water_tank: no aquarium has room");
-			}
+			Keep(c, fish);
 			Landed(c, fish, false);
 			var reply = ResultReply(c);
-			reply["aquarium_space"] = player.AquariumSpace();
+			reply["aquarium_space"] = c.Player.AquariumSpace();
 			return reply;
 		}
 
@@ -180,10 +141,7 @@ namespace GameServerStandIn {
 		[Call("fishing_sell")]
 		public static Reply FishingSell(CallContext c) {
 			var fish = TakeCatch(c);
-			if (fish.FishType == FishingRules.Material) {
-				c.Player.Catch = fish;
-				throw new CallError(Codes.BadPacket, "fishing_sell: a material fish is not sold");
-			}
+			CheckSellable(c, fish);
 			Landed(c, fish, true);
 			return ResultReply(c);
 		}
@@ -194,7 +152,7 @@ namespace GameServerStandIn {
 				throw new CallError(Codes.NotFound, c.SubUrl + ": no fishing spot entered");
 			}
 			if (mapIdx > FishingRules.OpenMapIdx(c.Tables, c.Player)) {
-				throw new CallError(LevelTooLow, c.SubUrl + ": map " + mapIdx + " is above the player's level");
+				throw new CallError(Codes.LevelTooLow, c.SubUrl + ": map " + mapIdx + " is above the player's level");
 			}
 			return mapIdx;
 		}
@@ -208,17 +166,49 @@ namespace GameServerStandIn {
 			var line = player.GetEquipped(ItemTypes.FishLine);
 			var bait = player.GetEquipped(ItemTypes.FishBait);
 			if (rod == null || rod.ItemCount <= 0 || reel == null || reel.ItemCount <= 0) {
-				throw new CallError(ToolBroken, c.SubUrl + ": the rod or reel is broken");
+				throw new CallError(Codes.ToolBroken, c.SubUrl + ": the rod or reel is broken");
 			}
 			if (line == null || line.ItemCount <= 0) {
-				throw new CallError(NoLine, c.SubUrl + ": no line left");
+				throw new CallError(Codes.NoLine, c.SubUrl + ": no line left");
 			}
 			if (bait == null || bait.ItemCount <= 0) {
-				throw new CallError(NoBait, c.SubUrl + ": no bait left");
+				throw new CallError(Codes.NoBait, c.SubUrl + ": no bait left");
 			}
 			if (player.Hook <= 0) {
-				throw new CallError(NoHook, c.SubUrl + ": no hook left");
+				throw new CallError(Codes.NoHook, c.SubUrl + ": no hook left");
 			}
+		}
+
+		// A cast's gear: checked (CheckGear) and worn (FishingRules.Wear), the equipped ground bait thrown
+		// when it has any left; groundBait: its TB_GROUND_BAIT row (null when none is thrown). The
+		// boosters in use.
+		internal static List<UserItem> CastWear(CallContext c, out ExcelTabText.TableRow groundBait) {
+			CheckGear(c);
+			var item = c.Player.GetEquipped(ItemTypes.GroundBait);
+			var thrown = item != null && item.ItemCount > 0;
+			groundBait = thrown ? c.Tables.ByIdx("TB_GROUND_BAIT", item.ItemIdx) : null;
+			return FishingRules.Wear(c.Player, thrown);
+		}
+
+		// A retry of the last cast's fish (it got away): one of the player's retries for TB_COMMON_ENV
+		// retry_fishing_price cash (2006 when short); the gear checked and worn as for a cast, without
+		// ground bait. The boosters in use.
+		internal static List<UserItem> RetryWear(CallContext c) {
+			var player = c.Player;
+			if (player.Catch == null) {
+				throw new CallError(Codes.NotFound, c.SubUrl + ": no fish to retry");
+			}
+			if (player.RetryCount <= 0) {
+				throw new CallError(Codes.NotFound, c.SubUrl + ": no retry left for this fish");
+			}
+			var price = c.Tables.Global("retry_fishing_price", 0);
+			if (player.Cash < price) {
+				throw new CallError(Codes.NotEnoughCash, c.SubUrl + ": the retry costs " + price + " cash");
+			}
+			CheckGear(c);
+			player.Cash -= price;
+			player.RetryCount--;
+			return FishingRules.Wear(player, false);
 		}
 
 		// The cast's reply: the fish, the fish's best records of all players, the gear left (equipped)
@@ -256,9 +246,7 @@ namespace GameServerStandIn {
 				equipped[type] = item != null ? item.ItemCount : 0L;
 			}
 			equipped["used_time"] = FishingRules.AutoUsedTime(player, c.Now);
-			equipped["cash"] = player.Cash;
-			equipped["gold"] = player.Gold;
-			equipped["hook"] = player.Hook;
+			Shapes.Currency(equipped, player);
 
 			var reply = Reply.Ok();
 			reply["fish"] = fishReply;
@@ -275,6 +263,25 @@ namespace GameServerStandIn {
 			}
 			c.Player.Catch = null;
 			return fish;
+		}
+
+		// Keeps a landed fish: a material fish into the materials, another into an aquarium with room
+		// (Rules.KeepFish; when none has, the fish stays the catch and the call answers AquariumFull).
+		internal static void Keep(CallContext c, Catch fish) {
+			if (fish.FishType == FishingRules.Material) {
+				BagHandlers.AddMaterial(c.Player, fish.FishIdx, 1);
+			} else if (Rules.KeepFish(c.State, c.Tables, c.Player, fish.FishGradeIdx, fish.Size, fish.MapIdx, c.Now) == null) {
+				c.Player.Catch = fish;
+				throw new CallError(Codes.AquariumFull, c.SubUrl + ": no aquarium has room");
+			}
+		}
+
+		// A material fish is not sold (it stays the catch).
+		internal static void CheckSellable(CallContext c, Catch fish) {
+			if (fish.FishType == FishingRules.Material) {
+				c.Player.Catch = fish;
+				throw new CallError(Codes.BadPacket, c.SubUrl + ": a material fish is not sold");
+			}
 		}
 
 		// A landed fish: its experience (and gold when sold) with the reel's bonus, the fish book, the
@@ -317,15 +324,9 @@ namespace GameServerStandIn {
 			var player = c.Player;
 			Rules.ChargeHooks(player, c.Now);
 			var reply = Reply.Ok();
-			reply["level"] = player.Level;
-			reply["exp"] = player.Exp;
-			reply["max_exp"] = Rules.MaxExp(c.Tables, player.Level);
-			reply["hook"] = player.Hook;
-			reply["gold"] = player.Gold;
-			reply["cash"] = player.Cash;
-			reply["vip_level"] = player.VipLevel;
-			reply["vip_exp"] = player.VipExp;
-			reply["vip_max_exp"] = Rules.VipMaxExp(c.Tables, player.VipLevel);
+			Shapes.Level(reply, c.Tables, player);
+			Shapes.Currency(reply, player);
+			Shapes.Vip(reply, c.Tables, player);
 			reply["auto_count"] = player.AutoCount;
 			reply["retry_count"] = player.RetryCount;
 			return reply;
@@ -401,10 +402,7 @@ namespace GameServerStandIn {
 			player.Hook--;
 			var boosters = player.EquippedBoosters();
 			foreach (var booster in boosters) {
-				booster.ItemCount--;
-				if (booster.ItemCount <= 0) {
-					player.Items.Remove(booster);
-				}
+				player.TakeOne(booster);
 			}
 			return boosters;
 		}
@@ -429,10 +427,10 @@ namespace GameServerStandIn {
 		/// bait's option_grade "g|p" makes it at least g with p %; the cast score (TB_COMMON_ENV
 		/// casting_miss/good/perfect %), the ground-bait throw's score and the ground bait's grade_up
 		/// add up to the chance of one grade more. Its size: between the grade's min_size and max_size.
-		/// Experience and gold: the grade's, plus the experience and gold boosters' percent.
+		/// Experience and gold: the grade's, plus the experience and gold boosters' percent. groundBait:
+		/// the TB_GROUND_BAIT row thrown, or null (then the throw's score, tide, does not count).
 		/// </summary>
-		public static Catch Roll(GameTables tables, Random random, Player player, long mapIdx, string mul, string tide, long groundBaitIdx, long victoryCount, List<UserItem> boosters) {
-			var groundBait = groundBaitIdx > 0 ? tables.ByIdx("TB_GROUND_BAIT", groundBaitIdx) : null;
+		public static Catch Roll(GameTables tables, Random random, Player player, long mapIdx, string mul, string tide, ExcelTabText.TableRow groundBait, long victoryCount, List<UserItem> boosters) {
 			var normal = GroupFish(tables, mapIdx, NormalGroup);
 			var boss = GroupFish(tables, mapIdx, BossGroup);
 			var material = GroupFish(tables, mapIdx, MaterialGroup);

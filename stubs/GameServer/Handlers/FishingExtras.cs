@@ -6,15 +6,12 @@ namespace GameServerStandIn {
 	/// <summary>
 	/// item_clear_count, fishing_auto, item_buy_info. Auto-fishing spends one of the player's auto
 	/// casts (auto_count, TB_VIP auto_count, refilled every FishingRules.AutoPeriodSeconds from
-	/// sign-up) per cast, and one time pass (TB_TICKET type TimePassType) per run: a run starts when
+	/// sign-up) per cast, and one time pass (TicketTypes.TimePass) per run: a run starts when
 	/// the player turns auto on (item_clear_count), and its first cast spends the pass. A worn-out
 	/// rod or reel is repaired (tool_repair), a used-up line or bait bought again at the item shop's
 	/// price (item_buy_info, item_buy).
 	/// </summary>
 	public static class FishingExtrasHandlers {
-		/// <summary>TB_TICKET type of a time pass (the auto-fishing ticket).</summary>
-		public const long TimePassType = 8;
-
 		/// <summary>
 		/// Packet.ItemClearCount: time_pass, the time passes the player owns; asked when the player
 		/// turns auto-fishing on, so the next auto cast starts a new run (and spends a pass).
@@ -96,7 +93,7 @@ namespace GameServerStandIn {
 
 		/// <summary>The TB_TICKET idx of the time pass (0 without one).</summary>
 		public static long TimePassIdx(GameTables tables) {
-			var row = tables.Find("TB_TICKET", "type", FishingExtrasHandlers.TimePassType);
+			var row = tables.Find("TB_TICKET", "type", TicketTypes.TimePass);
 			return row != null ? row.GetLong("idx") : 0;
 		}
 

@@ -21,12 +21,10 @@ namespace GameServerStandIn {
 		public const long GiftCoolDownHours = 24;
 		public const int RecommendCount = 10;
 		public const int SearchCount = 20;
-		/// <summary>Already friends, or a request between the two is waiting.</summary>
-		public const long AlreadyFriendOrAsked = 2101;
-		/// <summary>One of the two has MaxFriends friends.</summary>
-		public const long FriendListFull = 2102;
-		/// <summary>The hook gift to this friend is cooling down.</summary>
-		public const long GiftCoolingDown = 2103;
+		/// <summary>Codes.AlreadyFriendOrAsked, FriendListFull, GiftCoolingDown, by the names the tests use.</summary>
+		public const long AlreadyFriendOrAsked = Codes.AlreadyFriendOrAsked;
+		public const long FriendListFull = Codes.FriendListFull;
+		public const long GiftCoolingDown = Codes.GiftCoolingDown;
 
 		private class MadeUp {
 			public string m_name;
@@ -72,12 +70,6 @@ namespace GameServerStandIn {
 			MakeFriends(state.MadeUpPlayers[102], state.MadeUpPlayers[105]);
 		}
 
-		/// <summary>A player or a made-up user, or null.</summary>
-		public static Player Anyone(GameState state, long uidx) {
-			Player player;
-			return state.Players.TryGetValue(uidx, out player) || state.MadeUpPlayers.TryGetValue(uidx, out player) ? player : null;
-		}
-
 		/// <summary>Puts a friend request from one player into another's mailbox.</summary>
 		public static Message SendRequest(GameState state, Player from, Player to, DateTime now) {
 			var message = new Message();
@@ -94,7 +86,7 @@ namespace GameServerStandIn {
 			var player = c.Player;
 			var friends = new List<object>();
 			foreach (var friendIdx in player.Friends) {
-				var friend = Anyone(c.State, friendIdx);
+				var friend = c.State.Anyone(friendIdx);
 				if (friend == null) {
 					continue;
 				}
@@ -118,7 +110,7 @@ namespace GameServerStandIn {
 			var player = c.Player;
 			var friend = Friend(c, "friend_gift");
 			if (GiftWait(player, friend.Uidx, c.Now) > 0) {
-				return Reply.Error(GiftCoolingDown);
+				return Reply.Error(Codes.GiftCoolingDown);
 			}
 			SendHooks(c.State, player, friend, c.Now);
 			if (c.State.MadeUpPlayers.ContainsKey(friend.Uidx) && GiftWait(friend, player.Uidx, c.Now) <= 0) {
@@ -144,7 +136,7 @@ namespace GameServerStandIn {
 		public static Reply FriendRecommend(CallContext c) {
 			var player = c.Player;
 			var candidates = new List<Player>();
-			foreach (var other in Everyone(c.State)) {
+			foreach (var other in c.State.Everyone()) {
 				if (Askable(player, other)) {
 					candidates.Add(other);
 				}
@@ -168,7 +160,7 @@ namespace GameServerStandIn {
 			var name = c.String("name").Trim();
 			var users = new List<object>();
 			if (name.Length > 0) {
-				foreach (var other in Everyone(c.State)) {
+				foreach (var other in c.State.Everyone()) {
 					if (other != c.Player && users.Count < SearchCount && other.PfName.IndexOf(name, StringComparison.OrdinalIgnoreCase) >= 0) {
 						users.Add(UserEntry(other, true));
 					}
@@ -184,15 +176,15 @@ namespace GameServerStandIn {
 		public static Reply FriendRequest(CallContext c) {
 			var player = c.Player;
 			var friendIdx = c.Long("friend_idx");
-			var other = Anyone(c.State, friendIdx);
+			var other = c.State.Anyone(friendIdx);
 			if (other == null || other == player) {
 				throw new CallError(Codes.NotFound, "friend_request: no other player " + friendIdx);
 			}
 			if (!Askable(player, other)) {
-				return Reply.Error(AlreadyFriendOrAsked);
+				return Reply.Error(Codes.AlreadyFriendOrAsked);
 			}
 			if (player.Friends.Count >= MaxFriends || other.Friends.Count >= MaxFriends) {
-				return Reply.Error(FriendListFull);
+				return Reply.Error(Codes.FriendListFull);
 			}
 			SendRequest(c.State, player, other, c.Now);
 			return Reply.Ok();
@@ -203,13 +195,13 @@ namespace GameServerStandIn {
 		public static Reply FriendAllow(CallContext c) {
 			var player = c.Player;
 			var message = Request(c, "friend_allow");
-			var sender = Anyone(c.State, message.SenderIdx);
+			var sender = c.State.Anyone(message.SenderIdx);
 			if (sender == null) {
 				player.Messages.Remove(message);
 				throw new CallError(Codes.NotFound, "friend_allow: the sender " + message.SenderIdx + " no longer plays");
 			}
 			if (!player.Friends.Contains(sender.Uidx) && (player.Friends.Count >= MaxFriends || sender.Friends.Count >= MaxFriends)) {
-				return Reply.Error(FriendListFull);
+				return Reply.Error(Codes.FriendListFull);
 			}
 			MakeFriends(player, sender);
 			player.Messages.Remove(message);
@@ -246,20 +238,11 @@ namespace GameServerStandIn {
 				throw new CallError(Codes.NotFound, "face_book_reward: no reward for " + friendCount + " friends");
 			}
 			if (player.FacebookRewards.Contains(friendCount)) {
-				return Reply.Error(2025);
+				return Reply.Error(Codes.RewardClaimed);
 			}
 			player.FacebookRewards.Add(friendCount);
 			MailHandlers.SendGift(c.State, player, "facebook_invitation", string.Empty, tier.GetString("reward_type"), tier.GetLong("reward_idx"), tier.GetLong("reward_count"), c.Now);
 			return Reply.Ok();
-		}
-
-		private static IEnumerable<Player> Everyone(GameState state) {
-			foreach (var player in state.Players.Values) {
-				yield return player;
-			}
-			foreach (var player in state.MadeUpPlayers.Values) {
-				yield return player;
-			}
 		}
 
 		/// <summary>Not the player, not a friend, and no request waiting between the two.</summary>
@@ -292,7 +275,7 @@ namespace GameServerStandIn {
 		/// <summary>The packet's friend_idx as one of the player's friends.</summary>
 		private static Player Friend(CallContext c, string call) {
 			var friendIdx = c.Long("friend_idx");
-			var friend = c.Player.Friends.Contains(friendIdx) ? Anyone(c.State, friendIdx) : null;
+			var friend = c.Player.Friends.Contains(friendIdx) ? c.State.Anyone(friendIdx) : null;
 			if (friend == null) {
 				throw new CallError(Codes.NotFound, call + ": " + friendIdx + " is not a friend");
 			}
@@ -320,7 +303,7 @@ namespace GameServerStandIn {
 		}
 
 		private static void SendHooks(GameState state, Player from, Player to, DateTime now) {
-			MailHandlers.SendGift(state, to, "friend_gift", from.PfName, "currency", 3, GiftHooks, now);
+			MailHandlers.SendGift(state, to, "friend_gift", from.PfName, ShopCatalog.Currency, ShopCatalog.CurrencyHook, GiftHooks, now);
 			from.FriendGiftsSent[to.Uidx] = now;
 		}
 
@@ -334,13 +317,8 @@ namespace GameServerStandIn {
 		}
 
 		private static long LowestEnchant(GameTables tables, string enchantTable, string toolColumn, long toolIdx) {
-			ExcelTabText.TableRow best = null;
-			foreach (var row in tables.Rows(enchantTable)) {
-				if (row.GetLong(toolColumn) == toolIdx && (best == null || row.GetLong("level") < best.GetLong("level"))) {
-					best = row;
-				}
-			}
-			return best != null ? best.GetLong("idx") : 0;
+			var row = Rules.LowestEnchant(tables, enchantTable, toolColumn, toolIdx);
+			return row != null ? row.GetLong("idx") : 0;
 		}
 
 		/// <summary>An equipped item of a made-up user at full durability (numbered apart: their items never reach a client).</summary>

@@ -13,7 +13,7 @@ namespace GameServerStandIn {
 		public static ShopOffer Offer(GameTables tables, string itemType, long itemIdx) {
 			if (itemType == ItemTypes.Ticket) {
 				var ticket = tables.ByIdx("TB_TICKET", itemIdx);
-				if (ticket != null && ticket.GetLong("type") == AquariumHandlers.GrowthTicketType) {
+				if (ticket != null && ticket.GetLong("type") == TicketTypes.Growth) {
 					return new ShopOffer(0, itemType, itemIdx, AquariumHandlers.GrowthTicketSellCount, AquariumHandlers.GrowthTicketPriceType, AquariumHandlers.GrowthTicketPrice(ticket));
 				}
 			}
@@ -35,34 +35,20 @@ namespace GameServerStandIn {
 			if (offer == null) {
 				throw new CallError(Codes.NotFound, "item_buy: " + itemType + " " + itemIdx + " is not sold");
 			}
-			var cash = offer.PriceType == ShopCatalog.Cash;
-			if (cash ? player.Cash < offer.Price : player.Gold < offer.Price) {
-				return Reply.Error(cash ? Codes.NotEnoughCash : Codes.NotEnoughGold);
-			}
-			if (!ShopHandlers.BagTakes(player, itemType, itemIdx, offer.ItemCount)) {
-				return Reply.Error(Codes.BagFull);
-			}
-			if (cash) {
-				player.Cash -= offer.Price;
-			} else {
-				player.Gold -= offer.Price;
-			}
 			var before = new List<UserItem>(player.Items);
-			ShopHandlers.Give(c.State, c.Tables, player, itemType, itemIdx, offer.ItemCount, c.Now);
-			var bought = player.Items.Find(x => !before.Contains(x)) ?? player.Items.Find(x => x.ItemType == itemType && x.ItemIdx == itemIdx);
+			var code = ShopHandlers.Purchase(c, offer, offer.Price);
+			if (code != Codes.Success) {
+				return Reply.Error(code);
+			}
+			var bought = player.Items.Find(x => !before.Contains(x)) ?? player.GetStack(itemType, itemIdx);
 			if (Array.IndexOf(ItemTypes.Tools, itemType) >= 0) {
-				foreach (var item in player.Items) {
-					item.Equipped = item.ItemType == itemType ? item == bought : item.Equipped;
-				}
+				player.Equip(bought);
 			}
 
 			var reply = Reply.Ok();
 			reply["cash"] = player.Cash;
 			reply["gold"] = player.Gold;
-			reply["user_item_idx"] = bought.UserItemIdx;
-			reply["item_idx"] = bought.ItemIdx;
-			reply["item_count"] = bought.ItemCount;
-			reply["item_type"] = bought.ItemType;
+			Shapes.Item(reply, bought);
 			return reply;
 		}
 	}

@@ -16,17 +16,11 @@ namespace GameServerStandIn {
 			Rules.ChargeHooks(player, c.Now);
 
 			var game = new Dictionary<string, object>();
-			game["level"] = player.Level;
-			game["exp"] = player.Exp;
-			game["max_exp"] = Rules.MaxExp(c.Tables, player.Level);
-			game["hook"] = player.Hook;
+			Shapes.Level(game, c.Tables, player);
+			Shapes.Currency(game, player);
 			game["max_hook"] = Rules.MaxHook;
-			game["gold"] = player.Gold;
-			game["cash"] = player.Cash;
 			game["bag_size"] = player.BagSize;
-			game["vip_level"] = player.VipLevel;
-			game["vip_exp"] = player.VipExp;
-			game["vip_max_exp"] = Rules.VipMaxExp(c.Tables, player.VipLevel);
+			Shapes.Vip(game, c.Tables, player);
 			game["auto_count"] = player.AutoCount;
 			game["retry_count"] = player.RetryCount;
 			game["diff_time"] = Rules.HookDiffTime(player, c.Now);
@@ -41,8 +35,8 @@ namespace GameServerStandIn {
 			reply["max_fish"] = Shapes.GrownFishCount(player, c.Now);
 			reply["user_item_count"] = (long)player.Items.Count;
 			reply["equipped"] = Shapes.Equipped(player);
-			reply["fishBook"] = new List<object>(player.FishBookNew.ConvertAll(x => (object)x));
-			reply["packages"] = new List<object>(player.Packages.ConvertAll(x => (object)x));
+			reply["fishBook"] = player.FishBookNew.ConvertAll(x => (object)x);
+			reply["packages"] = player.Packages.ConvertAll(x => (object)x);
 			reply["boosters"] = Shapes.Boosters(player);
 			return reply;
 		}

@@ -12,8 +12,6 @@ namespace GameServerStandIn {
 	/// </summary>
 	public static class MailHandlers {
 		public const long MessageDays = 7;
-		/// <summary>A gift the bag has no room for (UIMessageController offers the bag).</summary>
-		public const long BagFullForGift = 2041;
 		/// <summary>The welcome gift of a new player (operator_gift): TB_CURRENCY 1 (gold).</summary>
 		public const long WelcomeGold = 1000;
 		public const string FriendRequestTitle = "FRIEND_REQUEST";
@@ -68,10 +66,10 @@ namespace GameServerStandIn {
 		[Call("messages")]
 		public static Reply Messages(CallContext c) {
 			var player = c.Player;
-			player.Messages.RemoveAll(x => x.Sent.AddDays(MessageDays) <= c.Now || FriendHandlers.Anyone(c.State, x.SenderIdx) == null);
+			player.Messages.RemoveAll(x => x.Sent.AddDays(MessageDays) <= c.Now || c.State.Anyone(x.SenderIdx) == null);
 			var messages = new List<object>();
 			foreach (var message in player.Messages) {
-				var sender = FriendHandlers.Anyone(c.State, message.SenderIdx);
+				var sender = c.State.Anyone(message.SenderIdx);
 				var entry = new Dictionary<string, object>();
 				entry["message_idx"] = message.MessageIdx;
 				entry["sender_idx"] = message.SenderIdx;
@@ -106,7 +104,7 @@ namespace GameServerStandIn {
 		/// the made-up user closest to the player's level (the stand-in's other players are active).
 		/// </summary>
 		public static void Welcome(CallContext c, Player player) {
-			SendGift(c.State, player, "operator_gift", string.Empty, "currency", 1, WelcomeGold, c.Now);
+			SendGift(c.State, player, "operator_gift", string.Empty, ShopCatalog.Currency, ShopCatalog.CurrencyGold, WelcomeGold, c.Now);
 			Player closest = null;
 			foreach (var other in c.State.MadeUpPlayers.Values) {
 				if (closest == null || Math.Abs(other.Level - player.Level) < Math.Abs(closest.Level - player.Level)) {
@@ -122,7 +120,7 @@ namespace GameServerStandIn {
 		private static Reply Claim(CallContext c, List<Gift> gifts) {
 			var player = c.Player;
 			if (player.Items.Count + SlotsNeeded(player, gifts) > player.BagSize) {
-				return Reply.Error(BagFullForGift);
+				return Reply.Error(Codes.BagFullForGift);
 			}
 			foreach (var gift in gifts) {
 				ShopHandlers.Give(c.State, c.Tables, player, gift.ItemType, gift.ItemIdx, gift.ItemCount, c.Now);
@@ -134,29 +132,18 @@ namespace GameServerStandIn {
 			return reply;
 		}
 
-		/// <summary>Bag slots the gifts take: a slot per rod, reel or line, one per new stack (see ShopHandlers.BagTakes).</summary>
+		/// <summary>Bag slots the gifts take (ShopHandlers.Slots each; gifts onto the same new stack share its slot).</summary>
 		private static long SlotsNeeded(Player player, List<Gift> gifts) {
 			long slots = 0;
-			var newStacks = new List<string>();
+			var counted = new List<Gift>();
 			foreach (var gift in gifts) {
-				if (gift.ItemType == "currency") {
+				if (!ItemTypes.HasDurability(gift.ItemType) && counted.Exists(x => x.ItemType == gift.ItemType && x.ItemIdx == gift.ItemIdx)) {
 					continue;
 				}
-				if (gift.ItemType == ItemTypes.Rod || gift.ItemType == ItemTypes.Reel || gift.ItemType == ItemTypes.FishLine) {
-					slots += gift.ItemCount;
-					continue;
-				}
-				var key = gift.ItemType + "|" + gift.ItemIdx;
-				if (Stack(player, gift.ItemType, gift.ItemIdx) == null && !newStacks.Contains(key)) {
-					newStacks.Add(key);
-					++slots;
-				}
+				slots += ShopHandlers.Slots(player, gift.ItemType, gift.ItemIdx, gift.ItemCount);
+				counted.Add(gift);
 			}
 			return slots;
-		}
-
-		private static UserItem Stack(Player player, string itemType, long itemIdx) {
-			return player.Items.Find(x => x.ItemType == itemType && x.ItemIdx == itemIdx);
 		}
 	}
 }

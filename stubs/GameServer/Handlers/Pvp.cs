@@ -20,9 +20,8 @@ namespace GameServerStandIn {
 			public long Uidx { get; set; }
 			public long OpponentUidx { get; set; }
 			public long Admission { get; set; }
-			/// <summary>null while it runs; then "w" (won by Winner), "l" (lost to the bot) or "d".</summary>
+			/// <summary>null while it runs; then "w" (won by the player who reported it), "l" (lost to the bot) or "d".</summary>
 			public string Result { get; set; }
-			public long Winner { get; set; }
 		}
 
 		public class Match {
@@ -160,7 +159,6 @@ namespace GameServerStandIn {
 
 		private static void Settle(CallContext c, Duel duel, string result, long winner) {
 			duel.Result = result;
-			duel.Winner = winner;
 			if (result == "w") {
 				c.State.Get(winner).Gold += Prize(c.Tables, duel.Admission);
 			} else if (result == "d") {

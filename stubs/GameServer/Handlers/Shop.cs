@@ -139,10 +139,6 @@ namespace GameServerStandIn {
 
 	/// <summary>shop, vip_shop, shop_buy, vip_shop_buy, shop_hook, ads_hook_reward.</summary>
 	public static class ShopHandlers {
-		/// <summary>A rewarded ad beyond the day's limit (TB_COMMON_ENV advertising_bonus_g_limit / _h_limit).</summary>
-		public const long AdsLimitReached = 2094;
-		public const long NotOnSale = 2091;
-		public const long VipTooLow = 2092;
 		/// <summary>Hooks a watched ad gives: a roll from this range.</summary>
 		public const long MinAdsHook = 1;
 		public const long MaxAdsHook = 5;
@@ -191,7 +187,7 @@ namespace GameServerStandIn {
 			var shopIdx = c.Long("shop_idx");
 			var offer = ShopCatalog.Find(ShopCatalog.Items, shopIdx) ?? ShopCatalog.Find(ShopCatalog.Hooks, shopIdx);
 			if (offer == null || c.Player.Level < offer.LimitLevel) {
-				return Reply.Error(NotOnSale);
+				return Reply.Error(Codes.NotOnSale);
 			}
 			var salePoint = ShopCatalog.SalePoint(c.Tables, c.Player, offer.ItemType, offer.ItemIdx, c.Now);
 			return Buy(c, offer, ShopCatalog.SalePrice(offer.Price, salePoint));
@@ -202,10 +198,10 @@ namespace GameServerStandIn {
 		public static Reply VipShopBuy(CallContext c) {
 			var offer = ShopCatalog.Find(ShopCatalog.VipItems, c.Long("shop_idx"));
 			if (offer == null) {
-				return Reply.Error(NotOnSale);
+				return Reply.Error(Codes.NotOnSale);
 			}
 			if (c.Player.VipLevel < offer.LimitVip) {
-				return Reply.Error(VipTooLow);
+				return Reply.Error(Codes.VipTooLow);
 			}
 			return Buy(c, offer, offer.Price);
 		}
@@ -238,12 +234,11 @@ namespace GameServerStandIn {
 			var player = c.Player;
 			ResetAdsDay(player, c.Now);
 			if (player.AdsHookCount >= c.Tables.Global("advertising_bonus_h_limit", 0)) {
-				return Reply.Error(AdsLimitReached);
+				return Reply.Error(Codes.AdsLimitReached);
 			}
-			Rules.ChargeHooks(player, c.Now);
 			var reward = c.State.Random.NextInt64(MinAdsHook, MaxAdsHook + 1);
 			player.AdsHookCount++;
-			player.Hook += reward;
+			Give(c.State, c.Tables, player, ShopCatalog.Currency, ShopCatalog.CurrencyHook, reward, c.Now);
 			var reply = Reply.Ok();
 			reply["reward_count"] = reward;
 			Shapes.Currency(reply, player);
@@ -260,15 +255,22 @@ namespace GameServerStandIn {
 		}
 
 		/// <summary>
-		/// Whether the bag takes the item: rods, reels and lines take a slot each; other items stack on
-		/// an owned one of the same idx, else take a slot; currencies take none.
+		/// Bag slots an item takes when given (Give): rods, reels and lines a slot each; other items
+		/// stack on an owned one of the same idx, else take a slot; currencies none.
 		/// </summary>
-		public static bool BagTakes(Player player, string itemType, long itemIdx, long itemCount) {
+		public static long Slots(Player player, string itemType, long itemIdx, long itemCount) {
 			if (itemType == ShopCatalog.Currency) {
-				return true;
+				return 0;
 			}
-			var slots = IsTool(itemType) ? itemCount : (FindStack(player, itemType, itemIdx) != null ? 0 : 1);
-			return player.Items.Count + slots <= player.BagSize;
+			if (ItemTypes.HasDurability(itemType)) {
+				return itemCount;
+			}
+			return player.GetStack(itemType, itemIdx) != null ? 0 : 1;
+		}
+
+		/// <summary>Whether the bag has room for the item (Slots).</summary>
+		public static bool BagTakes(Player player, string itemType, long itemIdx, long itemCount) {
+			return player.Items.Count + Slots(player, itemType, itemIdx, itemCount) <= player.BagSize;
 		}
 
 		/// <summary>
@@ -287,13 +289,13 @@ namespace GameServerStandIn {
 				}
 				return;
 			}
-			if (IsTool(itemType)) {
+			if (ItemTypes.HasDurability(itemType)) {
 				for (var i = 0; i < itemCount; i++) {
 					state.AddItem(player, itemType, itemIdx, Durability(tables, itemType, itemIdx), false);
 				}
 				return;
 			}
-			var stack = FindStack(player, itemType, itemIdx);
+			var stack = player.GetStack(itemType, itemIdx);
 			if (stack != null) {
 				stack.ItemCount += itemCount;
 			} else {
@@ -301,22 +303,31 @@ namespace GameServerStandIn {
 			}
 		}
 
-		private static Reply Buy(CallContext c, ShopOffer offer, long price) {
+		/// <summary>
+		/// Buys an offer at a price: Codes.Success when it is paid and given (Give), else
+		/// NotEnoughGold / NotEnoughCash or BagFull, and nothing changes.
+		/// </summary>
+		public static long Purchase(CallContext c, ShopOffer offer, long price) {
 			var player = c.Player;
-			if (offer.PriceType == ShopCatalog.Cash ? player.Cash < price : player.Gold < price) {
-				return Reply.Error(offer.PriceType == ShopCatalog.Cash ? Codes.NotEnoughCash : Codes.NotEnoughGold);
+			var canPay = Rules.CanPay(player, offer.PriceType, price);
+			if (canPay != Codes.Success) {
+				return canPay;
 			}
 			if (!BagTakes(player, offer.ItemType, offer.ItemIdx, offer.ItemCount)) {
-				return Reply.Error(Codes.BagFull);
+				return Codes.BagFull;
 			}
-			if (offer.PriceType == ShopCatalog.Cash) {
-				player.Cash -= price;
-			} else {
-				player.Gold -= price;
-			}
+			Rules.Pay(player, offer.PriceType, price);
 			Give(c.State, c.Tables, player, offer.ItemType, offer.ItemIdx, offer.ItemCount, c.Now);
-			c.Log("game server: player " + player.Uidx + " bought shop offer " + offer.Idx + " (" + offer.ItemType + " " + offer.ItemIdx + " x" + offer.ItemCount + ") for " + price + offer.PriceType);
+			c.Log("game server: player " + player.Uidx + " bought " + offer.ItemType + " " + offer.ItemIdx + " x" + offer.ItemCount + " (shop offer " + offer.Idx + ") for " + price + offer.PriceType);
+			return Codes.Success;
+		}
 
+		private static Reply Buy(CallContext c, ShopOffer offer, long price) {
+			var player = c.Player;
+			var code = Purchase(c, offer, price);
+			if (code != Codes.Success) {
+				return Reply.Error(code);
+			}
 			var reply = Reply.Ok();
 			Shapes.Currency(reply, player);
 			reply["user_item_count"] = (long)player.Items.Count;
@@ -336,18 +347,9 @@ namespace GameServerStandIn {
 			return entry;
 		}
 
-		private static bool IsTool(string itemType) {
-			return itemType == ItemTypes.Rod || itemType == ItemTypes.Reel || itemType == ItemTypes.FishLine;
-		}
-
-		private static UserItem FindStack(Player player, string itemType, long itemIdx) {
-			return player.Items.Find(x => x.ItemType == itemType && x.ItemIdx == itemIdx);
-		}
-
-		/// <summary>A new tool's durability: TB_ROD_ENCHANT / TB_REEL_ENCHANT / TB_FISH_LINE durability.</summary>
+		/// <summary>A new rod's, reel's or line's durability: its row's (ItemTypes.Table).</summary>
 		private static long Durability(GameTables tables, string itemType, long itemIdx) {
-			var table = itemType == ItemTypes.Rod ? "TB_ROD_ENCHANT" : itemType == ItemTypes.Reel ? "TB_REEL_ENCHANT" : "TB_FISH_LINE";
-			var row = tables.ByIdx(table, itemIdx);
+			var row = tables.ByIdx(ItemTypes.Table(itemType), itemIdx);
 			return row != null ? row.GetLong("durability") : 0;
 		}
 	}

@@ -21,10 +21,8 @@ namespace GameServerStandIn {
 		public const long MaxAdsGold = 1000;
 		/// <summary>VIP points a paid purchase gives.</summary>
 		public const long VipPointsPerPayment = 100;
-		/// <summary>A receipt that is not the store's (signature, product, order) or was paid out already.</summary>
-		public const long ReceiptRejected = 2095;
-		/// <summary>A package the player owns already (one each).</summary>
-		public const long SoldOut = 2089;
+		/// <summary>Codes.ReceiptRejected, by the name the tests use.</summary>
+		public const long ReceiptRejected = Codes.ReceiptRejected;
 
 		/// <summary>Packet.StoreGold: the gold packs (TB_STORE idx), the gold ads watched today and the range an ad gives.</summary>
 		[Call("store_gold")]
@@ -74,7 +72,7 @@ namespace GameServerStandIn {
 			var player = c.Player;
 			ShopHandlers.ResetAdsDay(player, c.Now);
 			if (player.AdsGoldCount >= c.Tables.Global("advertising_bonus_g_limit", 0)) {
-				return Reply.Error(ShopHandlers.AdsLimitReached);
+				return Reply.Error(Codes.AdsLimitReached);
 			}
 			var reward = c.State.Random.NextInt64(MinAdsGold, MaxAdsGold + 1);
 			player.AdsGoldCount++;
@@ -100,32 +98,24 @@ namespace GameServerStandIn {
 			var productId = c.String("product_id");
 			var purchaseData = c.String("purchase_data");
 			if (store == null) {
-				return Reply.Error(ShopHandlers.NotOnSale);
+				return Reply.Error(Codes.NotOnSale);
 			}
 			var orderId = CheckReceipt(c, store.GetString("google_product_id"), productId, purchaseData);
 			if (orderId == null) {
-				return Reply.Error(ReceiptRejected);
+				return Reply.Error(Codes.ReceiptRejected);
 			}
 
 			var idx = store.GetLong("idx");
 			var packageIdx = store.GetLong("package_idx");
 			if (packageIdx > 0) {
 				if (player.Packages.Contains(packageIdx)) {
-					return Reply.Error(SoldOut);
+					return Reply.Error(Codes.SoldOut);
 				}
 				player.Packages.Add(packageIdx);
 				foreach (var row in c.Tables.Rows("TB_PACKAGE")) {
-					if (row.GetLong("package_idx") != packageIdx) {
-						continue;
+					if (row.GetLong("package_idx") == packageIdx) {
+						MailHandlers.SendGift(c.State, player, "in_app_package_item|" + idx, string.Empty, row.GetString("item_type"), row.GetLong("item_idx"), row.GetLong("item_count"), c.Now);
 					}
-					var gift = new Gift();
-					gift.SenderName = string.Empty;
-					gift.Title = "in_app_package_item|" + idx;
-					gift.ItemType = row.GetString("item_type");
-					gift.ItemIdx = row.GetLong("item_idx");
-					gift.ItemCount = row.GetLong("item_count");
-					gift.Expires = c.Now.AddDays(Rules.GiftDays);
-					c.State.AddGift(player, gift);
 				}
 			} else {
 				var count = store.GetLong("item_count");
@@ -146,9 +136,7 @@ namespace GameServerStandIn {
 
 			var reply = Reply.Ok();
 			Shapes.Currency(reply, player);
-			reply["vip_level"] = player.VipLevel;
-			reply["vip_exp"] = player.VipExp;
-			reply["vip_max_exp"] = Rules.VipMaxExp(c.Tables, player.VipLevel);
+			Shapes.Vip(reply, c.Tables, player);
 			reply["auto_count"] = player.AutoCount;
 			reply["retry_count"] = player.RetryCount;
 			return reply;

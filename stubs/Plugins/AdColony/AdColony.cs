@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using PluginStandIns;
 
 /// <summary>
 /// Rewarded video (V4VC) as on a phone where every configured zone has a video: ShowV4VC starts
@@ -22,7 +21,7 @@ public class AdColony : MonoBehaviour {
 	}
 
 	private static State Current {
-		get { return PluginSession.State<State>(); }
+		get { return EngineServices.State<State>(); }
 	}
 
 	public static void Configure(string app_version, string app_id, params string[] zone_ids) {
@@ -34,7 +33,7 @@ public class AdColony : MonoBehaviour {
 				}
 			}
 		}
-		PluginSession.Log("AdColony (stand-in): configured app " + app_id + " version " + app_version + " zones " + string.Join(", ", state.m_zones));
+		Debug.Log("AdColony (stand-in): configured app " + app_id + " version " + app_version + " zones " + string.Join(", ", state.m_zones));
 	}
 
 	public static bool IsV4VCAvailable(string zone_id) {
@@ -45,13 +44,13 @@ public class AdColony : MonoBehaviour {
 		if (!IsV4VCAvailable(zone_id)) {
 			return false;
 		}
-		PluginSession.Log("AdColony (stand-in): showing a rewarded video of zone " + zone_id);
-		PluginSession.Later(() => {
+		Debug.Log("AdColony (stand-in): showing a rewarded video of zone " + zone_id);
+		EngineServices.Later(() => {
 			if (OnVideoStarted != null) {
 				OnVideoStarted();
 			}
-			PluginSession.Later(() => {
-				PluginSession.Log("AdColony (stand-in): the video of zone " + zone_id + " finished");
+			EngineServices.Later(() => {
+				Debug.Log("AdColony (stand-in): the video of zone " + zone_id + " finished");
 				if (OnVideoFinished != null) {
 					OnVideoFinished(true);
 				}

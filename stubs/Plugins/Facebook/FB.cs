@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using PluginStandIns;
 
 namespace Facebook.Unity {
 	/// <summary>
@@ -23,7 +22,7 @@ namespace Facebook.Unity {
 		}
 
 		private static State Current {
-			get { return PluginSession.State<State>(); }
+			get { return EngineServices.State<State>(); }
 		}
 
 		public static bool IsInitialized {
@@ -39,7 +38,7 @@ namespace Facebook.Unity {
 
 		public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null) {
 			// The stand-in shows no UI of its own, so onHideUnity is never called.
-			PluginSession.Later(() => {
+			EngineServices.Later(() => {
 				State state = Current;
 				state.m_initialized = true;
 				// A user who signed in on an earlier run is still signed in.
@@ -61,14 +60,14 @@ namespace Facebook.Unity {
 					granted.Add(permission);
 				}
 			}
-			PluginSession.Later(() => {
+			EngineServices.Later(() => {
 				State state = Current;
 				StandInResult result;
 				if (!state.m_initialized) {
 					result = StandInResult.Failure("FB.Init has not completed");
 				} else {
-					state.m_userId = "fb_" + PluginSession.DeviceHash("facebook-user", 16);
-					state.m_accessToken = "standin_" + PluginSession.DeviceHash("facebook-token", 32);
+					state.m_userId = "fb_" + EngineServices.DeviceHash("facebook-user", 16);
+					state.m_accessToken = "standin_" + EngineServices.DeviceHash("facebook-token", 32);
 					PlayerPrefs.SetString(PREFS_USER_ID, state.m_userId);
 					PlayerPrefs.SetString(PREFS_ACCESS_TOKEN, state.m_accessToken);
 					PlayerPrefs.Save();
@@ -78,7 +77,7 @@ namespace Facebook.Unity {
 					answer["granted_permissions"] = granted;
 					answer["declined_permissions"] = new List<object>();
 					result = StandInResult.Success(answer);
-					PluginSession.Log("Facebook (stand-in): signed in as " + state.m_userId);
+					Debug.Log("Facebook (stand-in): signed in as " + state.m_userId);
 				}
 				if (callback != null) {
 					callback(result);
@@ -88,7 +87,7 @@ namespace Facebook.Unity {
 
 		/// <summary>Graph API: "/me" (id, name, picture) and "/me/friends" (no friends).</summary>
 		public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null) {
-			PluginSession.Later(() => {
+			EngineServices.Later(() => {
 				StandInResult result = Graph(query ?? string.Empty);
 				if (callback != null) {
 					callback(result);
@@ -136,35 +135,30 @@ namespace Facebook.Unity {
 					recipients.Add(id);
 				}
 			}
-			PluginSession.Later(() => {
-				StandInResult result;
-				if (!IsLoggedIn) {
-					result = StandInResult.Failure("Not logged in");
-				} else {
-					var answer = new Dictionary<string, object>();
-					answer["request"] = NextId("request");
-					answer["to"] = recipients;
-					result = StandInResult.Success(answer);
-				}
-				if (callback != null) {
-					callback(result);
-				}
+			AnswerSignedIn(callback, answer => {
+				answer["request"] = NextId("request");
+				answer["to"] = recipients;
 			});
 		}
 
 		/// <summary>Share dialog: answers the id of the post made.</summary>
 		public static void ShareLink(Uri contentURL = null, string contentTitle = "", string contentDescription = "", Uri photoURL = null, FacebookDelegate<IShareResult> callback = null) {
-			PluginSession.Later(() => {
+			AnswerSignedIn(callback, answer => answer["postId"] = Current.m_userId + "_" + NextId("post"));
+		}
+
+		// A dialog's answer on a later frame: filled in by `fill` when the user is signed in, else "Not logged in".
+		private static void AnswerSignedIn<T>(FacebookDelegate<T> callback, Action<Dictionary<string, object>> fill) where T : IResult {
+			EngineServices.Later(() => {
 				StandInResult result;
 				if (!IsLoggedIn) {
 					result = StandInResult.Failure("Not logged in");
 				} else {
 					var answer = new Dictionary<string, object>();
-					answer["postId"] = Current.m_userId + "_" + NextId("post");
+					fill(answer);
 					result = StandInResult.Success(answer);
 				}
 				if (callback != null) {
-					callback(result);
+					callback((T)(IResult)result);
 				}
 			});
 		}
@@ -172,30 +166,18 @@ namespace Facebook.Unity {
 		private static string NextId(string kind) {
 			State state = Current;
 			state.m_requestCount++;
-			return PluginSession.DeviceHash("facebook-" + kind + "-" + DateTime.UtcNow.Ticks + "-" + state.m_requestCount, 15);
+			return EngineServices.DeviceHash("facebook-" + kind + "-" + DateTime.UtcNow.Ticks + "-" + state.m_requestCount, 15);
 		}
 
 		public static class Mobile {
 			/// <summary>App invite dialog: answers that it completed.</summary>
 			public static void AppInvite(Uri appLinkUrl, Uri previewImageUrl = null, FacebookDelegate<IAppInviteResult> callback = null) {
-				PluginSession.Later(() => {
-					StandInResult result;
-					if (!IsLoggedIn) {
-						result = StandInResult.Failure("Not logged in");
-					} else {
-						var answer = new Dictionary<string, object>();
-						answer["didComplete"] = true;
-						result = StandInResult.Success(answer);
-					}
-					if (callback != null) {
-						callback(result);
-					}
-				});
+				AnswerSignedIn(callback, answer => answer["didComplete"] = true);
 			}
 
 			/// <summary>No app link opened this install, so the answer carries no link.</summary>
 			public static void FetchDeferredAppLinkData(FacebookDelegate<IAppLinkResult> callback = null) {
-				PluginSession.Later(() => {
+				EngineServices.Later(() => {
 					if (callback != null) {
 						callback(StandInResult.Success(new Dictionary<string, object>()));
 					}

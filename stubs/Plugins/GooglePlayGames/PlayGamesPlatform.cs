@@ -3,7 +3,6 @@ using System;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 using GooglePlayGames.BasicApi;
-using PluginStandIns;
 
 namespace GooglePlayGames {
 	/// <summary>Play Games as Unity's social platform: Activate makes it Social.Active.</summary>
@@ -20,7 +19,7 @@ namespace GooglePlayGames {
 		}
 
 		internal static State Current {
-			get { return PluginSession.State<State>(); }
+			get { return EngineServices.State<State>(); }
 		}
 
 		public ILocalUser localUser {
@@ -32,7 +31,7 @@ namespace GooglePlayGames {
 			if (state.m_instance == null) {
 				state.m_instance = new PlayGamesPlatform();
 			}
-			PluginSession.Log("GooglePlayGames: InitializeInstance()");
+			Debug.Log("GooglePlayGames: InitializeInstance()");
 			return state.m_instance;
 		}
 
@@ -44,7 +43,7 @@ namespace GooglePlayGames {
 			}
 			state.m_triedSignIn = false;
 			Social.Active = state.m_instance;
-			PluginSession.Log("GooglePlayGames: Activate()");
+			Debug.Log("GooglePlayGames: Activate()");
 			return state.m_instance;
 		}
 	}
@@ -105,23 +104,23 @@ namespace GooglePlayGames {
 		/// call is the user's sign-in: it signs in the device's stand-in player and remembers it.
 		/// </summary>
 		public void Authenticate(Action<bool> callback) {
-			PluginSession.Log("GooglePlayGames: Authenticate()");
+			Debug.Log("GooglePlayGames: Authenticate()");
 			bool silent = !PlayGamesPlatform.Current.m_triedSignIn;
 			PlayGamesPlatform.Current.m_triedSignIn = true;
-			PluginSession.Later(() => {
+			EngineServices.Later(() => {
 				if (silent && string.IsNullOrEmpty(PlayerPrefs.GetString(PREFS_PLAYER_ID, string.Empty))) {
-					PluginSession.Log("GooglePlayGames: not signed in");
+					Debug.Log("GooglePlayGames: not signed in");
 					if (callback != null) {
 						callback(false);
 					}
 					return;
 				}
 				if (string.IsNullOrEmpty(PlayerPrefs.GetString(PREFS_PLAYER_ID, string.Empty))) {
-					PlayerPrefs.SetString(PREFS_PLAYER_ID, "g_" + PluginSession.DeviceHash("googleplaygames-player", 16));
+					PlayerPrefs.SetString(PREFS_PLAYER_ID, "g_" + EngineServices.DeviceHash("googleplaygames-player", 16));
 					PlayerPrefs.Save();
 				}
 				PlayGamesPlatform.Current.m_signedIn = true;
-				PluginSession.Log("GooglePlayGames: signed in as " + id);
+				Debug.Log("GooglePlayGames: signed in as " + id);
 				if (callback != null) {
 					callback(true);
 				}

@@ -1,6 +1,6 @@
 // Stand-in for the IgaWorks Android plug-in (analytics/push stand-in: each call is logged; the coupon dialog answers that no coupon was redeemed; see README).
 using System;
-using PluginStandIns;
+using UnityEngine;
 
 namespace IgaworksUnityAOS {
 	/// <summary>
@@ -22,7 +22,7 @@ namespace IgaworksUnityAOS {
 		}
 
 		private static void LogCall(string call) {
-			PluginSession.Log("IgaWorks: " + call);
+			Debug.Log("IgaWorks: " + call);
 		}
 
 		public static class Common {
@@ -97,7 +97,7 @@ namespace IgaworksUnityAOS {
 		public static class Coupon {
 			public static void showCouponDialog(bool isMessageShow) {
 				LogCall("Coupon.showCouponDialog(" + isMessageShow + ")");
-				PluginSession.Later(() => {
+				EngineServices.Later(() => {
 					LogCall("coupon not accepted (no coupon service)");
 					if (OnSendCouponFailed != null) {
 						OnSendCouponFailed("The coupon could not be redeemed: no coupon service is available");

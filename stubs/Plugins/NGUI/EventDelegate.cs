@@ -28,36 +28,6 @@ public class EventDelegate {
 		Set(target, methodName);
 	}
 
-	public MonoBehaviour target {
-		get { return m_target; }
-		set { m_target = value; m_callback = null; }
-	}
-
-	public string methodName {
-		get { return m_methodName; }
-		set { m_methodName = value; m_callback = null; }
-	}
-
-	// A callback on a MonoBehaviour that has been destroyed is no longer valid (it is skipped).
-	public bool isValid {
-		get {
-			if (m_callback != null) {
-				return IsAlive(m_callback.Target);
-			}
-			return m_target != null && !string.IsNullOrEmpty(m_methodName);
-		}
-	}
-
-	public bool isEnabled {
-		get {
-			if (m_callback != null) {
-				Behaviour b = m_callback.Target as Behaviour;
-				return b == null || b.enabled;
-			}
-			return m_target != null && m_target.enabled;
-		}
-	}
-
 	void Set(Callback call) {
 		m_callback = call;
 		m_target = call != null ? call.Target as MonoBehaviour : null;
@@ -68,12 +38,6 @@ public class EventDelegate {
 		m_callback = null;
 		m_target = target;
 		m_methodName = methodName;
-	}
-
-	public void Clear() {
-		m_callback = null;
-		m_target = null;
-		m_methodName = null;
 	}
 
 	// Runs the callback (or the target's method); false when there is nothing valid to run.
@@ -160,36 +124,6 @@ public class EventDelegate {
 		}
 	}
 
-	public static bool IsValid(List<EventDelegate> list) {
-		if (list == null) {
-			return false;
-		}
-		for (int i = 0; i < list.Count; i++) {
-			if (list[i] != null && list[i].isValid) {
-				return true;
-			}
-		}
-		return false;
-	}
-
-	public static EventDelegate Set(List<EventDelegate> list, Callback callback) {
-		if (list == null) {
-			return null;
-		}
-		list.Clear();
-		EventDelegate del = new EventDelegate(callback);
-		list.Add(del);
-		return del;
-	}
-
-	public static void Set(List<EventDelegate> list, EventDelegate del) {
-		if (list == null) {
-			return;
-		}
-		list.Clear();
-		list.Add(del);
-	}
-
 	public static EventDelegate Add(List<EventDelegate> list, Callback callback) {
 		return Add(list, callback, false);
 	}
@@ -209,53 +143,6 @@ public class EventDelegate {
 		del.oneShot = oneShot;
 		list.Add(del);
 		return del;
-	}
-
-	public static void Add(List<EventDelegate> list, EventDelegate ev) {
-		Add(list, ev, ev != null && ev.oneShot);
-	}
-
-	public static void Add(List<EventDelegate> list, EventDelegate ev, bool oneShot) {
-		if (list == null || ev == null) {
-			return;
-		}
-		for (int i = 0; i < list.Count; i++) {
-			if (list[i] != null && list[i].Equals(ev)) {
-				return;
-			}
-		}
-		EventDelegate copy = new EventDelegate();
-		copy.m_callback = ev.m_callback;
-		copy.m_target = ev.m_target;
-		copy.m_methodName = ev.m_methodName;
-		copy.oneShot = oneShot;
-		list.Add(copy);
-	}
-
-	public static bool Remove(List<EventDelegate> list, Callback callback) {
-		if (list == null) {
-			return false;
-		}
-		for (int i = 0; i < list.Count; i++) {
-			if (list[i] != null && list[i].Equals(callback)) {
-				list.RemoveAt(i);
-				return true;
-			}
-		}
-		return false;
-	}
-
-	public static bool Remove(List<EventDelegate> list, EventDelegate ev) {
-		if (list == null) {
-			return false;
-		}
-		for (int i = 0; i < list.Count; i++) {
-			if (list[i] != null && list[i].Equals(ev)) {
-				list.RemoveAt(i);
-				return true;
-			}
-		}
-		return false;
 	}
 
 	static bool IsAlive(object target) {

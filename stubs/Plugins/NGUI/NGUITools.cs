@@ -12,21 +12,6 @@ public static class NGUITools {
 		return go;
 	}
 
-	// A new empty child of parent.
-	public static GameObject AddChild(GameObject parent) {
-		GameObject go = new GameObject("GameObject");
-		if (parent != null) {
-			Attach(parent, go);
-		}
-		return go;
-	}
-
-	public static void SetActive(GameObject go, bool state) {
-		if (go != null) {
-			go.SetActive(state);
-		}
-	}
-
 	// Destroys at once (as NGUI does in the editor, where the game was made and tried).
 	public static void DestroyImmediate(Object obj) {
 		if (obj != null) {

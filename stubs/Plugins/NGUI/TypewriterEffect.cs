@@ -25,10 +25,6 @@ public class TypewriterEffect : MonoBehaviour {
 	float m_carry;
 	bool m_active;
 
-	public bool isActive {
-		get { return m_active; }
-	}
-
 	UILabel label {
 		get {
 			if (m_label == null) {

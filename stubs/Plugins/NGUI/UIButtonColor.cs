@@ -13,11 +13,6 @@ public class UIButtonColor : UIWidgetContainer {
 
 	protected State m_state = State.Normal;
 
-	public State state {
-		get { return m_state; }
-		set { SetState(value, false); }
-	}
-
 	public virtual void SetState(State state, bool immediate) {
 		m_state = state;
 	}

@@ -141,7 +141,8 @@ public abstract class UITweener : MonoBehaviour {
 		}
 	}
 
-	static float Bounce(float t) {
+	// The bounce-out curve (iTween's easeOutBounce too).
+	internal static float Bounce(float t) {
 		const float n = 7.5625f;
 		const float d = 2.75f;
 		if (t < 1f / d) {

@@ -23,11 +23,6 @@ public class UIWidget : UIRect {
 		set { m_color.a = value; }
 	}
 
-	public int depth {
-		get { return m_depth; }
-		set { m_depth = value; }
-	}
-
 	public int width {
 		get { return m_width; }
 		set { m_width = value; }

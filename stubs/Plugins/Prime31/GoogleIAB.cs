@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Security.Cryptography;
 using System.Text;
-using PluginStandIns;
+using UnityEngine;
 
 namespace Prime31 {
 	/// <summary>
@@ -34,7 +34,7 @@ namespace Prime31 {
 		}
 
 		private static State Current {
-			get { return PluginSession.State<State>(); }
+			get { return EngineServices.State<State>(); }
 		}
 
 		/// <summary>The handlers the game attached to GoogleIABManager's events in this run.</summary>
@@ -49,7 +49,7 @@ namespace Prime31 {
 		/// </summary>
 		public static void TestApprovePurchases(bool approve) {
 			Current.m_approvePurchases = approve;
-			PluginSession.Log("GoogleIAB (stand-in): purchases " + (approve ? "approved by the test" : "answer unpaid"));
+			Debug.Log("GoogleIAB (stand-in): purchases " + (approve ? "approved by the test" : "answer unpaid"));
 		}
 
 		public static void enableLogging(bool shouldEnable) {
@@ -65,7 +65,7 @@ namespace Prime31 {
 			State state = Current;
 			state.m_publicKey = publicKey ?? string.Empty;
 			LogCall("init");
-			PluginSession.Later(() => {
+			EngineServices.Later(() => {
 				if (string.IsNullOrEmpty(state.m_publicKey)) {
 					Events.billingNotSupported?.Invoke("Billing not set up: no public key was given to init");
 					return;
@@ -79,7 +79,7 @@ namespace Prime31 {
 			State state = Current;
 			var asked = new List<string>(skus ?? new string[0]);
 			LogCall("queryInventory(" + string.Join(", ", asked) + ")");
-			PluginSession.Later(() => {
+			EngineServices.Later(() => {
 				if (!state.m_initialized) {
 					Events.queryInventoryFailed?.Invoke("Billing not set up: call init first");
 					return;
@@ -99,7 +99,7 @@ namespace Prime31 {
 		public static void purchaseProduct(string sku) {
 			State state = Current;
 			LogCall("purchaseProduct(" + sku + ")");
-			PluginSession.Later(() => {
+			EngineServices.Later(() => {
 				if (!state.m_initialized) {
 					Fail("Billing not set up: call init first", RESPONSE_BILLING_UNAVAILABLE);
 				} else if (string.IsNullOrEmpty(sku)) {
@@ -120,7 +120,7 @@ namespace Prime31 {
 		public static void consumeProduct(string sku) {
 			State state = Current;
 			LogCall("consumeProduct(" + sku + ")");
-			PluginSession.Later(() => {
+			EngineServices.Later(() => {
 				GooglePurchase purchase = FindOwned(state, sku);
 				if (purchase == null) {
 					Events.consumePurchaseFailed?.Invoke("Item not owned: " + sku);
@@ -188,7 +188,7 @@ namespace Prime31 {
 
 		private static void LogCall(string call) {
 			if (Current.m_logging) {
-				PluginSession.Log("GoogleIAB: " + call);
+				Debug.Log("GoogleIAB: " + call);
 			}
 		}
 	}

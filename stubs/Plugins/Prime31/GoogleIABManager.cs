@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using PluginStandIns;
 
 namespace Prime31 {
 	/// <summary>
@@ -23,7 +22,7 @@ namespace Prime31 {
 		}
 
 		internal static Handlers Current {
-			get { return PluginSession.State<Handlers>(); }
+			get { return EngineServices.State<Handlers>(); }
 		}
 
 		public static event Action billingSupportedEvent {

@@ -92,18 +92,6 @@ public class iTween : MonoBehaviour {
 		Launch(target, args, Kind.ShakeRotation);
 	}
 
-	// Stops and removes every iTween on target.
-	public static void Stop(GameObject target) {
-		if (target == null) {
-			return;
-		}
-		iTween[] tweens = target.GetComponents<iTween>();
-		for (int i = 0; i < tweens.Length; i++) {
-			tweens[i].enabled = false;
-			Destroy(tweens[i]);
-		}
-	}
-
 	static void Launch(GameObject target, Hashtable args, Kind kind) {
 		if (target == null) {
 			return;
@@ -427,23 +415,8 @@ public class iTween : MonoBehaviour {
 				float u = t - 1f;
 				return u * u * ((s + 1f) * u + s) + 1f;
 			}
-		case EaseType.easeOutBounce: {
-				const float n = 7.5625f;
-				const float d = 2.75f;
-				if (t < 1f / d) {
-					return n * t * t;
-				}
-				if (t < 2f / d) {
-					t -= 1.5f / d;
-					return n * t * t + 0.75f;
-				}
-				if (t < 2.5f / d) {
-					t -= 2.25f / d;
-					return n * t * t + 0.9375f;
-				}
-				t -= 2.625f / d;
-				return n * t * t + 0.984375f;
-			}
+		case EaseType.easeOutBounce:
+			return UITweener.Bounce(t);
 		case EaseType.easeOutElastic:
 			if (t <= 0f) {
 				return 0f;

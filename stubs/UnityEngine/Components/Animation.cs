@@ -70,7 +70,6 @@ namespace UnityEngine {
 
 	public class AnimationState : TrackedReference {
 		private readonly AnimationClip m_clip;
-		private readonly string m_name;
 		private WrapMode m_wrapMode = WrapMode.Default;
 		private float m_speed = 1f;
 		private bool m_playing;
@@ -79,13 +78,8 @@ namespace UnityEngine {
 		private float m_sampledAt;
 
 		internal AnimationState(string name) {
-			m_name = name;
 			m_clip = new AnimationClip();
 			m_clip.name = name;
-		}
-
-		public string name {
-			get { return m_name; }
 		}
 
 		public AnimationClip clip {

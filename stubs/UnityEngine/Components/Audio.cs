@@ -2,10 +2,6 @@
 namespace UnityEngine {
 	public class AudioClip : Object {
 		private float m_length = 1f;
-		private bool m_loaded = true;
-
-		public AudioClip() {
-		}
 
 		/// <summary>Seconds; a blank clip (missing sound) lasts 1 s.</summary>
 		public float length {
@@ -13,7 +9,6 @@ namespace UnityEngine {
 		}
 
 		public bool UnloadAudioData() {
-			m_loaded = false;
 			return true;
 		}
 	}
@@ -21,8 +16,6 @@ namespace UnityEngine {
 	public class AudioSource : Behaviour {
 		[SerializeField] private AudioClip m_clip;
 		[SerializeField] private bool m_loop;
-		[SerializeField] private float m_volume = 1f;
-		[SerializeField] private bool m_mute;
 		private bool m_playing;
 		// Game-clock times at which the clip started by Play and the latest one-shot end.
 		private float m_playStarted;
@@ -31,21 +24,6 @@ namespace UnityEngine {
 		public AudioClip clip {
 			get { return m_clip; }
 			set { m_clip = value; }
-		}
-
-		public bool loop {
-			get { return m_loop; }
-			set { m_loop = value; }
-		}
-
-		public float volume {
-			get { return m_volume; }
-			set { m_volume = Mathf.Clamp(value, 0f, 1f); }
-		}
-
-		public bool mute {
-			get { return m_mute; }
-			set { m_mute = value; }
 		}
 
 		/// <summary>True while the clip started by Play, or a one-shot, has not run its length (a looping clip until Stop).</summary>

@@ -39,12 +39,6 @@ namespace UnityEngine {
 	}
 
 	public class Collider : Component {
-		[SerializeField] private bool m_enabled = true;
-
-		public bool enabled {
-			get { return m_enabled; }
-			set { m_enabled = value; }
-		}
 	}
 
 	public class SphereCollider : Collider {
@@ -58,10 +52,6 @@ namespace UnityEngine {
 
 	public struct RaycastHit {
 		private Collider m_collider;
-
-		public Collider collider {
-			get { return m_collider; }
-		}
 
 		public Transform transform {
 			get { return m_collider != null ? m_collider.transform : null; }

@@ -1,6 +1,8 @@
-// Stand-in helper (no Unity counterpart): a hidden object on which the service stand-ins (the engine's Social sign-in and Unity Ads, and the plug-ins' SDKs) answer on a later frame, as the device's callbacks arrive in Unity (engine stand-in; see README).
+// Stand-in helper (no Unity counterpart): a hidden object on which the service stand-ins (the engine's Social sign-in, Unity Ads, UNet and the Android permission answer, and the plug-ins' SDKs) keep their state and answer on a later frame, as the device's callbacks arrive in Unity (engine stand-in; see README).
 using System;
 using System.Collections.Generic;
+using System.Security.Cryptography;
+using System.Text;
 
 namespace UnityEngine {
 	/// <summary>
@@ -79,6 +81,13 @@ namespace UnityEngine {
 		/// <summary>Runs the action on a later frame.</summary>
 		public static void Later(Action action) {
 			Runner.Enqueue(action);
+		}
+
+		/// <summary>A stable id for a stand-in user of this device: the first hex digits of SHA-256 over purpose and device id.</summary>
+		public static string DeviceHash(string purpose, int length) {
+			byte[] bytes = Encoding.UTF8.GetBytes(purpose + ":" + SystemInfo.deviceUniqueIdentifier);
+			string hex = Convert.ToHexString(SHA256.HashData(bytes)).ToLowerInvariant();
+			return hex.Substring(0, Math.Min(length, hex.Length));
 		}
 	}
 }

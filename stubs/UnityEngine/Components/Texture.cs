@@ -13,30 +13,15 @@ namespace UnityEngine {
 	}
 
 	public class Texture : Object {
-		protected int m_width;
-		protected int m_height;
-
-		public Texture() {
-		}
-
-		public int width {
-			get { return m_width; }
-		}
-
-		public int height {
-			get { return m_height; }
-		}
 	}
 
 	public class Texture2D : Texture {
+		private readonly int m_width;
+		private readonly int m_height;
 		private readonly TextureFormat m_format;
 		private readonly bool m_mipmap;
 		// RGBA, bottom row first (Unity's order); blank pixels are transparent black.
 		private readonly byte[] m_pixels;
-
-		/// <summary>A blank 2x2 texture (what the engine gives for missing art).</summary>
-		public Texture2D() : this(2, 2) {
-		}
 
 		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) {
 		}

@@ -34,16 +34,10 @@ namespace UnityEngine {
 
 	public class AsyncOperation : YieldInstruction {
 		bool m_isDone;
-		float m_progress;
-
-		public AsyncOperation() {
-		}
 
 		public bool isDone { get { return m_isDone; } }
-		public float progress { get { return m_progress; } }
 
 		internal void Complete() {
-			m_progress = 1f;
 			m_isDone = true;
 		}
 	}
@@ -60,7 +54,6 @@ namespace UnityEngine {
 		}
 
 		internal MonoBehaviour m_owner;
-		internal IEnumerator m_routine;
 		internal string m_methodName;
 		internal readonly Stack<IEnumerator> m_stack = new Stack<IEnumerator>();
 		internal bool m_done;

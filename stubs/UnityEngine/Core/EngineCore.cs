@@ -1,5 +1,5 @@
 // Engine stand-in internals (no public Unity counterpart): the world of live objects, the player loop,
-// messages, coroutines, Invoke, Destroy and Instantiate (engine stand-in; see README).
+// messages, coroutines, Destroy and Instantiate (engine stand-in; see README).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -18,13 +18,6 @@ namespace UnityEngine {
 			SceneLoad
 		}
 
-		struct InvokeEntry {
-			public MonoBehaviour m_owner;
-			public string m_method;
-			public float m_time;
-			public float m_repeat;
-		}
-
 		struct TimedDestroy {
 			public Object m_obj;
 			public float m_time;
@@ -35,10 +28,8 @@ namespace UnityEngine {
 		static readonly List<MonoBehaviour> s_behaviours = new List<MonoBehaviour>();
 		static readonly List<MonoBehaviour> s_pendingStart = new List<MonoBehaviour>();
 		static readonly List<Coroutine> s_coroutines = new List<Coroutine>();
-		static readonly List<InvokeEntry> s_invokes = new List<InvokeEntry>();
 		static readonly List<Object> s_destroyQueue = new List<Object>();
 		static readonly List<TimedDestroy> s_timedDestroy = new List<TimedDestroy>();
-		static readonly List<Action> s_nextFrame = new List<Action>();
 		static readonly Dictionary<(Type, string, int), MethodInfo> s_methodCache = new Dictionary<(Type, string, int), MethodInfo>();
 		static readonly object s_lock = new object();
 
@@ -87,11 +78,7 @@ namespace UnityEngine {
 			return roots;
 		}
 
-		internal static int RootIndex(GameObject go) {
-			return LiveRoots().IndexOf(go);
-		}
-
-		internal static IEnumerable<Object> FindObjects(Type type, bool firstOnly) {
+		internal static IEnumerable<Object> FindObjects(Type type) {
 			bool wantsObjects = type.IsAssignableFrom(typeof(GameObject));
 			foreach (GameObject go in LiveObjects()) {
 				if (!go.activeInHierarchy) {
@@ -104,41 +91,9 @@ namespace UnityEngine {
 				foreach (Component c in go.m_components.ToArray()) {
 					if (!c.m_destroyed && type.IsInstanceOfType(c)) {
 						yield return c;
-						if (firstOnly) {
-							yield break;
-						}
 					}
 				}
 			}
-		}
-
-		internal static GameObject FindGameObject(string name) {
-			if (name == null) {
-				return null;
-			}
-			if (name.IndexOf('/') >= 0) {
-				bool rootOnly = name.StartsWith("/");
-				string path = name.TrimStart('/');
-				int slash = path.IndexOf('/');
-				string first = slash < 0 ? path : path.Substring(0, slash);
-				string rest = slash < 0 ? "" : path.Substring(slash + 1);
-				foreach (GameObject go in LiveObjects()) {
-					if (go.name != first || (rootOnly && go.m_transform.m_parent != null)) {
-						continue;
-					}
-					Transform found = go.m_transform.Find(rest);
-					if (found != null && found.m_gameObject.activeInHierarchy) {
-						return found.m_gameObject;
-					}
-				}
-				return null;
-			}
-			foreach (GameObject go in LiveObjects()) {
-				if (go.name == name && go.activeInHierarchy) {
-					return go;
-				}
-			}
-			return null;
 		}
 
 		// ---- components and messages ----
@@ -220,9 +175,9 @@ namespace UnityEngine {
 			return Invoke(mb, m, null);
 		}
 
-		internal static object Invoke(MonoBehaviour mb, MethodInfo m, object[] args) {
+		internal static object Invoke(Object target, MethodInfo m, object[] args) {
 			try {
-				return m.Invoke(mb, args);
+				return m.Invoke(target, args);
 			} catch (TargetInvocationException e) {
 				Debug.LogException(e.InnerException ?? e);
 			} catch (ArgumentException e) {
@@ -252,15 +207,11 @@ namespace UnityEngine {
 			return received;
 		}
 
-		// Sends the message to every live MonoBehaviour (OnApplicationPause, OnApplicationQuit).
-		internal static void SendToAll(string methodName, object value) {
+		// Sends the message (with no argument) to every live, awoken MonoBehaviour (OnApplicationQuit).
+		internal static void SendToAll(string methodName) {
 			foreach (MonoBehaviour mb in s_behaviours.ToArray()) {
-				if (mb.m_destroyed || !mb.m_awoken) {
-					continue;
-				}
-				MethodInfo m = FindMethodWithParams(mb.GetType(), methodName, value != null ? 1 : 0);
-				if (m != null) {
-					Invoke(mb, m, value != null ? new object[] { value } : null);
+				if (!mb.m_destroyed && mb.m_awoken) {
+					Call(mb, methodName);
 				}
 			}
 		}
@@ -427,7 +378,6 @@ namespace UnityEngine {
 						MonoBehaviour mb = c as MonoBehaviour;
 						if (mb != null && !mb.m_destroyed) {
 							StopCoroutines(mb, null);
-							CancelInvokes(mb, null);
 							Disable(mb);
 						}
 					}
@@ -451,7 +401,6 @@ namespace UnityEngine {
 					MonoBehaviour mb = c as MonoBehaviour;
 					if (mb != null) {
 						StopCoroutines(mb, null);
-						CancelInvokes(mb, null);
 					}
 				}
 				g.m_destroyed = true;
@@ -463,7 +412,6 @@ namespace UnityEngine {
 			MonoBehaviour mb = c as MonoBehaviour;
 			if (mb != null) {
 				StopCoroutines(mb, null);
-				CancelInvokes(mb, null);
 				Disable(mb);
 				if (mb.m_awoken && !mb.m_destroyed) {
 					Call(mb, "OnDestroy");
@@ -510,7 +458,6 @@ namespace UnityEngine {
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName) {
 			var co = new Coroutine();
 			co.m_owner = owner;
-			co.m_routine = routine;
 			co.m_methodName = methodName;
 			co.m_stack.Push(routine);
 			s_coroutines.Add(co);
@@ -695,78 +642,7 @@ namespace UnityEngine {
 			}
 		}
 
-		// ---- Invoke ----
-
-		internal static void AddInvoke(MonoBehaviour owner, string methodName, float time, float repeat) {
-			s_invokes.Add(new InvokeEntry { m_owner = owner, m_method = methodName, m_time = Time.time + time, m_repeat = repeat });
-		}
-
-		internal static void CancelInvokes(MonoBehaviour owner, string methodName) {
-			s_invokes.RemoveAll(e => ReferenceEquals(e.m_owner, owner) && (methodName == null || e.m_method == methodName));
-		}
-
-		internal static bool IsInvoking(MonoBehaviour owner, string methodName) {
-			return s_invokes.Exists(e => ReferenceEquals(e.m_owner, owner) && (methodName == null || e.m_method == methodName));
-		}
-
-		static void RunInvokes() {
-			if (s_invokes.Count == 0) {
-				return;
-			}
-			float now = Time.time;
-			InvokeEntry[] entries = s_invokes.ToArray();
-			foreach (InvokeEntry e in entries) {
-				if (e.m_time > now) {
-					continue;
-				}
-				int index = s_invokes.IndexOf(e);
-				if (index < 0) {
-					continue;
-				}
-				s_invokes.RemoveAt(index);
-				if (e.m_owner.m_destroyed) {
-					continue;
-				}
-				if (e.m_repeat > 0f) {
-					InvokeEntry again = e;
-					again.m_time = e.m_time + e.m_repeat;
-					s_invokes.Add(again);
-				}
-				MethodInfo m = FindMethodWithParams(e.m_owner.GetType(), e.m_method, 0);
-				if (m == null) {
-					Debug.LogError("Trying to Invoke method: " + e.m_owner.GetType().Name + "." + e.m_method + " couldn't be called.");
-					continue;
-				}
-				Invoke(e.m_owner, m, null);
-			}
-		}
-
 		// ---- the player loop ----
-
-		// Runs the action at the start of the next frame (the device's answers arrive so).
-		internal static void NextFrame(Action action) {
-			lock (s_lock) {
-				s_nextFrame.Add(action);
-			}
-		}
-
-		static void RunNextFrameActions() {
-			Action[] actions;
-			lock (s_lock) {
-				if (s_nextFrame.Count == 0) {
-					return;
-				}
-				actions = s_nextFrame.ToArray();
-				s_nextFrame.Clear();
-			}
-			foreach (Action a in actions) {
-				try {
-					a();
-				} catch (Exception e) {
-					Debug.LogException(e);
-				}
-			}
-		}
 
 		static void RunStarts() {
 			while (s_pendingStart.Count > 0) {
@@ -802,13 +678,11 @@ namespace UnityEngine {
 		internal static void Step(float deltaTime) {
 			Time.Advance(deltaTime);
 			Input.BeginFrame();
-			RunNextFrameActions();
 			s_phase = Phase.Start;
 			RunStarts();
 			s_phase = Phase.Update;
 			RunMessage("Update");
 			s_phase = Phase.Coroutines;
-			RunInvokes();
 			RunCoroutines();
 			s_phase = Phase.LateUpdate;
 			RunMessage("LateUpdate");
@@ -840,15 +714,11 @@ namespace UnityEngine {
 				co.m_stack.Clear();
 			}
 			s_coroutines.Clear();
-			s_invokes.Clear();
 			foreach (Object obj in s_destroyQueue) {
 				obj.m_destroyPending = false;
 			}
 			s_destroyQueue.Clear();
 			s_timedDestroy.Clear();
-			lock (s_lock) {
-				s_nextFrame.Clear();
-			}
 			s_phase = Phase.Idle;
 		}
 

@@ -61,7 +61,7 @@ namespace UnityEngine {
 
 		// Builds the first scene at once; the first Step then runs its Start and Update calls.
 		public static void Boot(string firstScene = "Entry") {
-			SceneManagement.SceneManager.LoadNow(firstScene, null);
+			SceneManagement.SceneManager.LoadNow(firstScene);
 		}
 
 		public static void Step(float deltaTime) {

@@ -13,18 +13,7 @@ namespace UnityEngine {
 		internal bool m_live;
 		internal bool m_dontDestroyOnLoad;
 
-		public GameObject() : this("New Game Object") {
-		}
-
 		public GameObject(string name) : this(name, true) {
-		}
-
-		public GameObject(string name, params Type[] components) : this(name, true) {
-			if (components != null) {
-				foreach (Type type in components) {
-					AddComponent(type);
-				}
-			}
 		}
 
 		internal GameObject(string name, bool live) {
@@ -128,16 +117,6 @@ namespace UnityEngine {
 			return (T)(object)c;
 		}
 
-		public Component GetComponent(string type) {
-			CheckAlive();
-			foreach (Component c in m_components) {
-				if (!c.m_destroyed && (c.GetType().Name == type || c.GetType().FullName == type)) {
-					return c;
-				}
-			}
-			return null;
-		}
-
 		public Component[] GetComponents(Type type) {
 			CheckAlive();
 			var list = new List<Component>();
@@ -151,15 +130,6 @@ namespace UnityEngine {
 
 		public T[] GetComponents<T>() {
 			return Cast<T>(GetComponents(typeof(T)));
-		}
-
-		public void GetComponents<T>(List<T> results) {
-			results.Clear();
-			results.AddRange(GetComponents<T>());
-		}
-
-		public Component GetComponentInChildren(Type type) {
-			return GetComponentInChildren(type, false);
 		}
 
 		public Component GetComponentInChildren(Type type, bool includeInactive) {
@@ -197,10 +167,6 @@ namespace UnityEngine {
 			return (T)(object)c;
 		}
 
-		public Component[] GetComponentsInChildren(Type type) {
-			return GetComponentsInChildren(type, false);
-		}
-
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive) {
 			CheckAlive();
 			var list = new List<Component>();
@@ -231,15 +197,6 @@ namespace UnityEngine {
 			return Cast<T>(GetComponentsInChildren(typeof(T), includeInactive));
 		}
 
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) {
-			results.Clear();
-			results.AddRange(GetComponentsInChildren<T>(includeInactive));
-		}
-
-		public void GetComponentsInChildren<T>(List<T> results) {
-			GetComponentsInChildren<T>(false, results);
-		}
-
 		public Component GetComponentInParent(Type type) {
 			CheckAlive();
 			Transform t = m_transform;
@@ -265,10 +222,6 @@ namespace UnityEngine {
 			return (T)(object)c;
 		}
 
-		public Component[] GetComponentsInParent(Type type) {
-			return GetComponentsInParent(type, false);
-		}
-
 		public Component[] GetComponentsInParent(Type type, bool includeInactive) {
 			CheckAlive();
 			var list = new List<Component>();
@@ -285,14 +238,6 @@ namespace UnityEngine {
 				t = t.m_parent;
 			}
 			return list.ToArray();
-		}
-
-		public T[] GetComponentsInParent<T>() {
-			return GetComponentsInParent<T>(false);
-		}
-
-		public T[] GetComponentsInParent<T>(bool includeInactive) {
-			return Cast<T>(GetComponentsInParent(typeof(T), includeInactive));
 		}
 
 		internal static T[] Cast<T>(Component[] components) {
@@ -313,10 +258,6 @@ namespace UnityEngine {
 			SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
 		}
 
-		public void SendMessage(string methodName, SendMessageOptions options) {
-			SendMessage(methodName, null, options);
-		}
-
 		public void SendMessage(string methodName, object value, SendMessageOptions options) {
 			CheckAlive();
 			bool received = EngineCore.SendMessageTo(this, methodName, value);
@@ -327,10 +268,6 @@ namespace UnityEngine {
 
 		// ---- finding ----
 
-		public static GameObject Find(string name) {
-			return EngineCore.FindGameObject(name);
-		}
-
 		public static GameObject FindGameObjectWithTag(string tag) {
 			foreach (GameObject go in EngineCore.LiveObjects()) {
 				if (go.m_tag == tag && go.activeInHierarchy) {
@@ -338,20 +275,6 @@ namespace UnityEngine {
 				}
 			}
 			return null;
-		}
-
-		public static GameObject FindWithTag(string tag) {
-			return FindGameObjectWithTag(tag);
-		}
-
-		public static GameObject[] FindGameObjectsWithTag(string tag) {
-			var list = new List<GameObject>();
-			foreach (GameObject go in EngineCore.LiveObjects()) {
-				if (go.m_tag == tag && go.activeInHierarchy) {
-					list.Add(go);
-				}
-			}
-			return list.ToArray();
 		}
 	}
 

@@ -7,29 +7,12 @@ namespace UnityEngine {
 		static readonly string[] s_names = new string[32];
 		static readonly object s_lock = new object();
 
-		int m_Mask;
-
 		static LayerMask() {
 			s_names[0] = "Default";
 			s_names[1] = "TransparentFX";
 			s_names[2] = "Ignore Raycast";
 			s_names[4] = "Water";
 			s_names[5] = "UI";
-		}
-
-		public int value {
-			get { return m_Mask; }
-			set { m_Mask = value; }
-		}
-
-		public static implicit operator int(LayerMask mask) {
-			return mask.m_Mask;
-		}
-
-		public static implicit operator LayerMask(int intVal) {
-			LayerMask mask;
-			mask.m_Mask = intVal;
-			return mask;
 		}
 
 		public static int NameToLayer(string layerName) {
@@ -50,26 +33,6 @@ namespace UnityEngine {
 				}
 				return -1;
 			}
-		}
-
-		public static string LayerToName(int layer) {
-			if (layer < 0 || layer >= 32) {
-				return "";
-			}
-			lock (s_lock) {
-				return s_names[layer] ?? "";
-			}
-		}
-
-		public static int GetMask(params string[] layerNames) {
-			int mask = 0;
-			foreach (string n in layerNames) {
-				int layer = NameToLayer(n);
-				if (layer >= 0) {
-					mask |= 1 << layer;
-				}
-			}
-			return mask;
 		}
 	}
 }

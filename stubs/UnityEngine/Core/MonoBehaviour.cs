@@ -11,9 +11,6 @@ namespace UnityEngine {
 		internal bool m_started;
 		internal bool m_startQueued;
 
-		public MonoBehaviour() {
-		}
-
 		// ---- coroutines ----
 
 		public Coroutine StartCoroutine(IEnumerator routine) {
@@ -34,11 +31,8 @@ namespace UnityEngine {
 				return null;
 			}
 			object[] args = method.GetParameters().Length == 1 ? new object[] { value } : null;
-			IEnumerator routine;
-			try {
-				routine = (IEnumerator)method.Invoke(this, args);
-			} catch (TargetInvocationException e) {
-				Debug.LogException(e.InnerException ?? e);
+			IEnumerator routine = EngineCore.Invoke(this, method, args) as IEnumerator;
+			if (routine == null) {
 				return null;
 			}
 			return StartRoutine(routine, methodName);
@@ -56,48 +50,8 @@ namespace UnityEngine {
 			EngineCore.StopCoroutines(this, c => c.m_methodName != null && c.m_methodName == methodName);
 		}
 
-		public void StopCoroutine(IEnumerator routine) {
-			if (routine == null) {
-				return;
-			}
-			EngineCore.StopCoroutines(this, c => ReferenceEquals(c.m_routine, routine));
-		}
-
-		public void StopCoroutine(Coroutine routine) {
-			if (routine == null) {
-				return;
-			}
-			EngineCore.StopCoroutines(this, c => ReferenceEquals(c, routine));
-		}
-
 		public void StopAllCoroutines() {
 			EngineCore.StopCoroutines(this, c => true);
-		}
-
-		// ---- Invoke ----
-
-		public void Invoke(string methodName, float time) {
-			EngineCore.AddInvoke(this, methodName, time, -1f);
-		}
-
-		public void InvokeRepeating(string methodName, float time, float repeatRate) {
-			EngineCore.AddInvoke(this, methodName, time, repeatRate);
-		}
-
-		public void CancelInvoke() {
-			EngineCore.CancelInvokes(this, null);
-		}
-
-		public void CancelInvoke(string methodName) {
-			EngineCore.CancelInvokes(this, methodName);
-		}
-
-		public bool IsInvoking() {
-			return EngineCore.IsInvoking(this, null);
-		}
-
-		public bool IsInvoking(string methodName) {
-			return EngineCore.IsInvoking(this, methodName);
 		}
 	}
 }

@@ -1,6 +1,5 @@
 // Stand-in for Unity's UnityEngine.Object (engine stand-in; see README).
 using System;
-using System.Collections.Generic;
 using System.Threading;
 
 namespace UnityEngine {
@@ -44,10 +43,6 @@ namespace UnityEngine {
 			copy.m_destroyed = false;
 			copy.m_destroyPending = false;
 			return copy;
-		}
-
-		public int GetInstanceID() {
-			return m_instanceId;
 		}
 
 		public override string ToString() {
@@ -102,40 +97,16 @@ namespace UnityEngine {
 			return EngineCore.Instantiate(original, null, false, Vector3.zero, Quaternion.identity, false);
 		}
 
-		public static Object Instantiate(Object original, Transform parent) {
-			return Instantiate(original, parent, false);
-		}
-
-		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) {
-			return EngineCore.Instantiate(original, parent, instantiateInWorldSpace, Vector3.zero, Quaternion.identity, false);
-		}
-
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) {
 			return EngineCore.Instantiate(original, null, false, position, rotation, true);
-		}
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) {
-			return EngineCore.Instantiate(original, parent, false, position, rotation, true);
 		}
 
 		public static T Instantiate<T>(T original) where T : Object {
 			return (T)Instantiate((Object)original);
 		}
 
-		public static T Instantiate<T>(T original, Transform parent) where T : Object {
-			return (T)Instantiate((Object)original, parent);
-		}
-
-		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object {
-			return (T)Instantiate((Object)original, parent, worldPositionStays);
-		}
-
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object {
 			return (T)Instantiate((Object)original, position, rotation);
-		}
-
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object {
-			return (T)Instantiate((Object)original, position, rotation, parent);
 		}
 
 		// ---- Destroy ----
@@ -169,7 +140,7 @@ namespace UnityEngine {
 		// ---- Find ----
 
 		public static Object FindObjectOfType(Type type) {
-			foreach (Object obj in EngineCore.FindObjects(type, true)) {
+			foreach (Object obj in EngineCore.FindObjects(type)) {
 				return obj;
 			}
 			return null;
@@ -178,32 +149,14 @@ namespace UnityEngine {
 		public static T FindObjectOfType<T>() where T : Object {
 			return (T)FindObjectOfType(typeof(T));
 		}
-
-		public static Object[] FindObjectsOfType(Type type) {
-			return new List<Object>(EngineCore.FindObjects(type, false)).ToArray();
-		}
-
-		public static T[] FindObjectsOfType<T>() where T : Object {
-			var list = new List<T>();
-			foreach (Object obj in EngineCore.FindObjects(typeof(T), false)) {
-				list.Add((T)obj);
-			}
-			return list.ToArray();
-		}
 	}
 
 	public class UnityException : SystemException {
-		public UnityException() {
-		}
-
 		public UnityException(string message) : base(message) {
 		}
 	}
 
 	public class MissingReferenceException : SystemException {
-		public MissingReferenceException() {
-		}
-
 		public MissingReferenceException(string message) : base(message) {
 		}
 	}

@@ -20,10 +20,6 @@ namespace UnityEngine {
 			return LoadAsset(path, typeof(Object));
 		}
 
-		public static T Load<T>(string path) where T : Object {
-			return LoadAsset(path, typeof(T)) as T;
-		}
-
 		public static Object Load(string path, Type systemTypeInstance) {
 			return LoadAsset(path, systemTypeInstance ?? typeof(Object));
 		}
@@ -32,9 +28,6 @@ namespace UnityEngine {
 			var op = new AsyncOperation();
 			op.Complete();
 			return op;
-		}
-
-		public static void UnloadAsset(Object assetToUnload) {
 		}
 
 		internal static void ClearCache() {

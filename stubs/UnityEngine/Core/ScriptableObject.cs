@@ -4,28 +4,6 @@ using System.Reflection;
 
 namespace UnityEngine {
 	public class ScriptableObject : Object {
-		public ScriptableObject() {
-		}
-
-		public static ScriptableObject CreateInstance(string className) {
-			foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies()) {
-				foreach (Type t in SafeTypes(assembly)) {
-					if (t.Name == className && typeof(ScriptableObject).IsAssignableFrom(t)) {
-						return CreateInstance(t);
-					}
-				}
-			}
-			return null;
-		}
-
-		static Type[] SafeTypes(Assembly assembly) {
-			try {
-				return assembly.GetTypes();
-			} catch (ReflectionTypeLoadException e) {
-				return Array.FindAll(e.Types, t => t != null);
-			}
-		}
-
 		// Awake and OnEnable run at once, as in Unity.
 		public static ScriptableObject CreateInstance(Type type) {
 			if (type == null || !typeof(ScriptableObject).IsAssignableFrom(type) || type.IsAbstract) {
@@ -42,16 +20,9 @@ namespace UnityEngine {
 		}
 
 		static void Message(ScriptableObject obj, string name) {
-			for (Type t = obj.GetType(); t != null && t != typeof(ScriptableObject); t = t.BaseType) {
-				MethodInfo m = t.GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
-				if (m != null) {
-					try {
-						m.Invoke(obj, null);
-					} catch (TargetInvocationException e) {
-						Debug.LogException(e.InnerException ?? e);
-					}
-					return;
-				}
+			MethodInfo m = EngineCore.FindMethodWithParams(obj.GetType(), name, 0);
+			if (m != null) {
+				EngineCore.Invoke(obj, m, null);
 			}
 		}
 	}

@@ -8,20 +8,13 @@ namespace UnityEngine {
 		internal static float s_smoothDeltaTime;
 		internal static float s_timeScale = 1f;
 		internal static int s_frameCount;
-		internal static float s_timeSinceLevelLoad0;
 
 		public static float time { get { return s_time; } }
 		public static float unscaledTime { get { return s_unscaledTime; } }
 		public static float deltaTime { get { return s_deltaTime; } }
 		public static float unscaledDeltaTime { get { return s_unscaledDeltaTime; } }
 		public static float smoothDeltaTime { get { return s_smoothDeltaTime; } }
-		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static float fixedTime { get { return s_time; } }
-		public static float maximumDeltaTime { get; set; } = 0.3333333f;
 		public static int frameCount { get { return s_frameCount; } }
-		// The host's clock: the sum of the unscaled frame times.
-		public static float realtimeSinceStartup { get { return s_unscaledTime; } }
-		public static float timeSinceLevelLoad { get { return s_time - s_timeSinceLevelLoad0; } }
 
 		public static float timeScale {
 			get { return s_timeScale; }
@@ -45,7 +38,6 @@ namespace UnityEngine {
 			s_smoothDeltaTime = 0f;
 			s_timeScale = 1f;
 			s_frameCount = 0;
-			s_timeSinceLevelLoad0 = 0f;
 		}
 	}
 }

@@ -16,26 +16,17 @@ namespace UnityEngine {
 
 		public Vector3 localPosition {
 			get { return m_localPosition; }
-			set {
-				m_localPosition = value;
-				hasChanged = true;
-			}
+			set { m_localPosition = value; }
 		}
 
 		public Quaternion localRotation {
 			get { return m_localRotation; }
-			set {
-				m_localRotation = Quaternion.Normalize(value);
-				hasChanged = true;
-			}
+			set { m_localRotation = Quaternion.Normalize(value); }
 		}
 
 		public Vector3 localScale {
 			get { return m_localScale; }
-			set {
-				m_localScale = value;
-				hasChanged = true;
-			}
+			set { m_localScale = value; }
 		}
 
 		public Vector3 position {
@@ -86,38 +77,12 @@ namespace UnityEngine {
 			set { rotation = Quaternion.LookRotation(value); }
 		}
 
-		public Vector3 right {
-			get { return rotation * Vector3.right; }
-			set { rotation = Quaternion.FromToRotation(Vector3.right, value); }
-		}
-
-		public Vector3 up {
-			get { return rotation * Vector3.up; }
-			set { rotation = Quaternion.FromToRotation(Vector3.up, value); }
-		}
-
-		public bool hasChanged { get; set; }
-
 		public Transform parent {
 			get { return m_parent; }
 			set { SetParent(value, true); }
 		}
 
-		public Transform root {
-			get {
-				Transform t = this;
-				while (t.m_parent != null) {
-					t = t.m_parent;
-				}
-				return t;
-			}
-		}
-
 		public int childCount { get { return m_children.Count; } }
-
-		public void SetParent(Transform parent) {
-			SetParent(parent, true);
-		}
 
 		public void SetParent(Transform parent, bool worldPositionStays) {
 			if (ReferenceEquals(parent, m_parent)) {
@@ -151,7 +116,6 @@ namespace UnityEngine {
 					m_localScale = worldScale;
 				}
 			}
-			hasChanged = true;
 			EngineCore.ParentChanged(go, wasActive);
 		}
 
@@ -159,49 +123,11 @@ namespace UnityEngine {
 			return b == 0f ? 0f : a / b;
 		}
 
-		public void SetPositionAndRotation(Vector3 position, Quaternion rotation) {
-			this.position = position;
-			this.rotation = rotation;
-		}
-
 		public Transform GetChild(int index) {
 			if (index < 0 || index >= m_children.Count) {
 				throw new UnityException("Transform child out of bounds");
 			}
 			return m_children[index];
-		}
-
-		public int GetSiblingIndex() {
-			return m_parent == null ? EngineCore.RootIndex(m_gameObject) : m_parent.m_children.IndexOf(this);
-		}
-
-		public void SetSiblingIndex(int index) {
-			if (m_parent == null) {
-				return;
-			}
-			List<Transform> siblings = m_parent.m_children;
-			siblings.Remove(this);
-			if (index < 0) {
-				index = 0;
-			}
-			if (index > siblings.Count) {
-				index = siblings.Count;
-			}
-			siblings.Insert(index, this);
-		}
-
-		public void SetAsFirstSibling() {
-			SetSiblingIndex(0);
-		}
-
-		public void SetAsLastSibling() {
-			SetSiblingIndex(int.MaxValue);
-		}
-
-		public void DetachChildren() {
-			foreach (Transform child in m_children.ToArray()) {
-				child.SetParent(null, true);
-			}
 		}
 
 		public bool IsChildOf(Transform parent) {
@@ -254,114 +180,15 @@ namespace UnityEngine {
 			return p;
 		}
 
-		public Vector3 TransformPoint(float x, float y, float z) {
-			return TransformPoint(new Vector3(x, y, z));
-		}
-
 		public Vector3 InverseTransformPoint(Vector3 position) {
 			Vector3 local = Quaternion.Inverse(rotation) * (position - this.position);
 			Vector3 s = lossyScale;
 			return new Vector3(Div(local.x, s.x), Div(local.y, s.y), Div(local.z, s.z));
 		}
 
-		public Vector3 InverseTransformPoint(float x, float y, float z) {
-			return InverseTransformPoint(new Vector3(x, y, z));
-		}
-
-		public Vector3 TransformDirection(Vector3 direction) {
-			return rotation * direction;
-		}
-
-		public Vector3 InverseTransformDirection(Vector3 direction) {
-			return Quaternion.Inverse(rotation) * direction;
-		}
-
-		public Vector3 TransformVector(Vector3 vector) {
-			return rotation * Vector3.Scale(lossyScale, vector);
-		}
-
-		public Vector3 InverseTransformVector(Vector3 vector) {
-			Vector3 local = Quaternion.Inverse(rotation) * vector;
-			Vector3 s = lossyScale;
-			return new Vector3(Div(local.x, s.x), Div(local.y, s.y), Div(local.z, s.z));
-		}
-
-		public void Translate(Vector3 translation) {
-			position += TransformDirection(translation);
-		}
-
-		public void Translate(float x, float y, float z) {
-			Translate(new Vector3(x, y, z));
-		}
-
-		public void Translate(Vector3 translation, Transform relativeTo) {
-			if (relativeTo != null) {
-				position += relativeTo.TransformDirection(translation);
-			} else {
-				position += translation;
-			}
-		}
-
-		public void Translate(Vector3 translation, Space relativeTo) {
-			if (relativeTo == Space.World) {
-				position += translation;
-			} else {
-				position += TransformDirection(translation);
-			}
-		}
-
-		public void Translate(float x, float y, float z, Space relativeTo) {
-			Translate(new Vector3(x, y, z), relativeTo);
-		}
-
-		public void Rotate(Vector3 eulers) {
-			Rotate(eulers, Space.Self);
-		}
-
-		public void Rotate(Vector3 eulers, Space relativeTo) {
-			Quaternion q = Quaternion.Euler(eulers);
-			if (relativeTo == Space.Self) {
-				localRotation = m_localRotation * q;
-			} else {
-				rotation = q * rotation;
-			}
-		}
-
-		public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo) {
-			Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo);
-		}
-
-		public void Rotate(Vector3 axis, float angle, Space relativeTo) {
-			if (relativeTo == Space.Self) {
-				localRotation = m_localRotation * Quaternion.AngleAxis(angle, axis);
-			} else {
-				rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-			}
-		}
-
-		public void Rotate(float xAngle, float yAngle, float zAngle) {
-			Rotate(new Vector3(xAngle, yAngle, zAngle));
-		}
-
-		public void Rotate(Vector3 axis, float angle) {
-			localRotation = m_localRotation * Quaternion.AngleAxis(angle, axis);
-		}
-
-		public void RotateAround(Vector3 point, Vector3 axis, float angle) {
-			Quaternion q = Quaternion.AngleAxis(angle, axis);
-			position = point + q * (position - point);
-			rotation = q * rotation;
-		}
-
 		public void LookAt(Transform target) {
 			if (target != null) {
 				LookAt(target.position, Vector3.up);
-			}
-		}
-
-		public void LookAt(Transform target, Vector3 worldUp) {
-			if (target != null) {
-				LookAt(target.position, worldUp);
 			}
 		}
 

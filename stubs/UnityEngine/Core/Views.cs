@@ -516,16 +516,6 @@ namespace UnityEngine {
 			}
 		}
 
-		internal static bool IsSerialized(FieldInfo f) {
-			if (f.IsStatic || f.IsLiteral || f.IsInitOnly) {
-				return false;
-			}
-			if (f.IsDefined(typeof(NonSerializedAttribute), false)) {
-				return false;
-			}
-			return f.IsPublic || f.IsDefined(typeof(SerializeField), true);
-		}
-
 		// Gives each unbound serialized GameObject/Component field a new child named after it.
 		static void FillPlaceholders(Component owner, int depth, List<Type> chain) {
 			if (depth > kMaxPlaceholderDepth) {
@@ -533,7 +523,7 @@ namespace UnityEngine {
 			}
 			for (Type t = owner.GetType(); t != null && !EngineCore.IsEngineBase(t); t = t.BaseType) {
 				foreach (FieldInfo f in t.GetFields(kInstanceAll)) {
-					if (!IsSerialized(f)) {
+					if (!EngineCore.IsSerialized(f)) {
 						continue;
 					}
 					Type ft = f.FieldType;

@@ -21,8 +21,6 @@ namespace UnityEngine {
 			m_className = className;
 		}
 
-		internal string ClassName { get { return m_className; } }
-
 		public void Call(string methodName, params object[] args) {
 			LogCall(methodName, args);
 		}
@@ -43,30 +41,9 @@ namespace UnityEngine {
 			return Result<ReturnType>(methodName);
 		}
 
-		public FieldType Get<FieldType>(string fieldName) {
-			Debug.Log("AndroidJava: " + m_className + "." + fieldName);
-			return Result<FieldType>(fieldName);
-		}
-
 		public FieldType GetStatic<FieldType>(string fieldName) {
 			Debug.Log("AndroidJava: " + m_className + "." + fieldName);
 			return Result<FieldType>(fieldName);
-		}
-
-		public void Set<FieldType>(string fieldName, FieldType val) {
-			Debug.Log("AndroidJava: " + m_className + "." + fieldName + " = " + FormatArg(val));
-		}
-
-		public void SetStatic<FieldType>(string fieldName, FieldType val) {
-			Debug.Log("AndroidJava: " + m_className + "." + fieldName + " = " + FormatArg(val));
-		}
-
-		public IntPtr GetRawObject() {
-			return IntPtr.Zero;
-		}
-
-		public IntPtr GetRawClass() {
-			return IntPtr.Zero;
 		}
 
 		public void Dispose() {
@@ -92,7 +69,7 @@ namespace UnityEngine {
 			if (m_className != kPermissionClass || methodName != "PermissionCheck") {
 				return;
 			}
-			EngineCore.NextFrame(() => {
+			EngineServices.Later(() => {
 				GameObject target = FindPermissionManager();
 				if (target == null) {
 					Debug.LogWarning("AndroidJava: no " + kPermissionManager + " to answer PermissionCheck");
@@ -161,14 +138,5 @@ namespace UnityEngine {
 	}
 
 	public sealed class AndroidJavaException : Exception {
-		readonly string m_javaStackTrace;
-
-		public AndroidJavaException(string message, string javaStackTrace) : base(message) {
-			m_javaStackTrace = javaStackTrace;
-		}
-
-		public override string StackTrace {
-			get { return m_javaStackTrace + base.StackTrace; }
-		}
 	}
 }

@@ -6,8 +6,6 @@ namespace UnityEngine {
 	public class Application {
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static bool isEditor { get { return false; } }
-		public static bool isMobilePlatform { get { return true; } }
-		public static bool isPlaying { get { return true; } }
 
 		public static string persistentDataPath {
 			get {
@@ -62,7 +60,7 @@ namespace UnityEngine {
 				return;
 			}
 			EngineHost.s_quitRequested = true;
-			EngineCore.SendToAll("OnApplicationQuit", null);
+			EngineCore.SendToAll("OnApplicationQuit");
 		}
 	}
 

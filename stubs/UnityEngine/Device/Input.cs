@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Input, Touch, TouchPhase and KeyCode (engine stand-in; see README):
+// Stand-in for Unity's UnityEngine.Input, Touch and KeyCode (engine stand-in; see README):
 // no screen to touch; keys come from EngineHost.PressKey (the phone's Back key is Escape).
 using System.Collections.Generic;
 
@@ -6,7 +6,6 @@ namespace UnityEngine {
 	public sealed class Input {
 		static readonly HashSet<KeyCode> s_pending = new HashSet<KeyCode>();
 		static HashSet<KeyCode> s_down = new HashSet<KeyCode>();
-		static HashSet<KeyCode> s_up = new HashSet<KeyCode>();
 		static readonly object s_lock = new object();
 
 		internal static void Press(KeyCode key) {
@@ -15,10 +14,9 @@ namespace UnityEngine {
 			}
 		}
 
-		// A key pressed since the last frame is down during this frame only, up during the next.
+		// A key pressed since the last frame is down during this frame only.
 		internal static void BeginFrame() {
 			lock (s_lock) {
-				s_up = s_down;
 				s_down = new HashSet<KeyCode>(s_pending);
 				s_pending.Clear();
 			}
@@ -28,43 +26,18 @@ namespace UnityEngine {
 			lock (s_lock) {
 				s_pending.Clear();
 				s_down = new HashSet<KeyCode>();
-				s_up = new HashSet<KeyCode>();
 			}
 		}
 
 		public static bool GetKeyDown(KeyCode key) { return s_down.Contains(key); }
-		public static bool GetKey(KeyCode key) { return s_down.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return s_up.Contains(key); }
 
-		public static bool GetMouseButton(int button) { return false; }
-		public static bool GetMouseButtonDown(int button) { return false; }
-		public static bool GetMouseButtonUp(int button) { return false; }
 		public static Vector3 mousePosition { get { return Vector3.zero; } }
 
 		public static Touch[] touches { get { return new Touch[0]; } }
-		public static int touchCount { get { return 0; } }
-
-		public static Touch GetTouch(int index) {
-			throw new System.ArgumentException("Index out of bounds.");
-		}
-	}
-
-	public enum TouchPhase {
-		Began = 0,
-		Moved = 1,
-		Stationary = 2,
-		Ended = 3,
-		Canceled = 4
 	}
 
 	public struct Touch {
-		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 rawPosition { get; set; }
-		public Vector2 deltaPosition { get; set; }
-		public float deltaTime { get; set; }
-		public int tapCount { get; set; }
-		public TouchPhase phase { get; set; }
 	}
 
 	public enum KeyCode {

@@ -10,7 +10,7 @@ namespace UnityEngine {
 	public class PlayerPrefs {
 		const string kFileName = "playerprefs.json";
 
-		// key -> (kind: "int" | "float" | "string", value as invariant text)
+		// key -> (kind: "int" | "string", value as invariant text)
 		static Dictionary<string, KeyValuePair<string, string>> s_values;
 		static readonly object s_lock = new object();
 
@@ -98,26 +98,6 @@ namespace UnityEngine {
 			return defaultValue;
 		}
 
-		public static int GetInt(string key) {
-			return GetInt(key, 0);
-		}
-
-		public static void SetFloat(string key, float value) {
-			Set(key, "float", value.ToString("R", CultureInfo.InvariantCulture));
-		}
-
-		public static float GetFloat(string key, float defaultValue) {
-			string text;
-			if (TryGet(key, "float", out text)) {
-				return float.Parse(text, CultureInfo.InvariantCulture);
-			}
-			return defaultValue;
-		}
-
-		public static float GetFloat(string key) {
-			return GetFloat(key, 0f);
-		}
-
 		public static void SetString(string key, string value) {
 			Set(key, "string", value ?? "");
 		}
@@ -134,24 +114,11 @@ namespace UnityEngine {
 			return GetString(key, "");
 		}
 
-		public static bool HasKey(string key) {
-			lock (s_lock) {
-				return key != null && Values.ContainsKey(key);
-			}
-		}
-
 		public static void DeleteKey(string key) {
 			lock (s_lock) {
 				if (key != null && Values.Remove(key)) {
 					Write();
 				}
-			}
-		}
-
-		public static void DeleteAll() {
-			lock (s_lock) {
-				Values.Clear();
-				Write();
 			}
 		}
 

@@ -25,32 +25,6 @@ namespace UnityEngine {
 			set { this = Euler(value); }
 		}
 
-		public Quaternion normalized { get { return Normalize(this); } }
-
-		public void Set(float newX, float newY, float newZ, float newW) {
-			x = newX;
-			y = newY;
-			z = newZ;
-			w = newW;
-		}
-
-		public void SetLookRotation(Vector3 view) { this = LookRotation(view); }
-		public void SetLookRotation(Vector3 view, Vector3 up) { this = LookRotation(view, up); }
-
-		public void ToAngleAxis(out float angle, out Vector3 axis) {
-			Quaternion q = Normalize(this);
-			if (q.w < 0f) {
-				q = new Quaternion(-q.x, -q.y, -q.z, -q.w);
-			}
-			angle = 2f * Mathf.Acos(Mathf.Clamp(q.w, -1f, 1f)) * Mathf.Rad2Deg;
-			float s = Mathf.Sqrt(1f - q.w * q.w);
-			if (s < 0.0001f) {
-				axis = new Vector3(1f, 0f, 0f);
-			} else {
-				axis = new Vector3(q.x / s, q.y / s, q.z / s);
-			}
-		}
-
 		public static Quaternion Normalize(Quaternion q) {
 			float mag = Mathf.Sqrt(Dot(q, q));
 			if (mag < Mathf.Epsilon) {
@@ -168,29 +142,6 @@ namespace UnityEngine {
 			return Normalize(q);
 		}
 
-		public static Quaternion FromToRotation(Vector3 fromDirection, Vector3 toDirection) {
-			Vector3 a = fromDirection.normalized;
-			Vector3 b = toDirection.normalized;
-			float dot = Vector3.Dot(a, b);
-			if (dot > 0.999999f) {
-				return identity;
-			}
-			if (dot < -0.999999f) {
-				Vector3 axis = Vector3.Cross(Vector3.right, a);
-				if (axis.sqrMagnitude < 1E-06f) {
-					axis = Vector3.Cross(Vector3.up, a);
-				}
-				return AngleAxis(180f, axis);
-			}
-			Vector3 c = Vector3.Cross(a, b);
-			return Normalize(new Quaternion(c.x, c.y, c.z, 1f + dot));
-		}
-
-		public static float Angle(Quaternion a, Quaternion b) {
-			float dot = Mathf.Min(Mathf.Abs(Dot(Normalize(a), Normalize(b))), 1f);
-			return dot > 1f - kEpsilon ? 0f : Mathf.Acos(dot) * 2f * Mathf.Rad2Deg;
-		}
-
 		public static Quaternion Slerp(Quaternion a, Quaternion b, float t) {
 			return SlerpUnclamped(a, b, Mathf.Clamp01(t));
 		}
@@ -213,23 +164,11 @@ namespace UnityEngine {
 			return new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb);
 		}
 
-		public static Quaternion Lerp(Quaternion a, Quaternion b, float t) {
-			return LerpUnclamped(a, b, Mathf.Clamp01(t));
-		}
-
 		public static Quaternion LerpUnclamped(Quaternion a, Quaternion b, float t) {
 			if (Dot(a, b) < 0f) {
 				b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
 			}
 			return Normalize(new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t));
-		}
-
-		public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta) {
-			float angle = Angle(from, to);
-			if (angle == 0f) {
-				return to;
-			}
-			return SlerpUnclamped(from, to, Mathf.Min(1f, maxDegreesDelta / angle));
 		}
 
 		public static Quaternion operator *(Quaternion lhs, Quaternion rhs) {

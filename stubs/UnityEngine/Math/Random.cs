@@ -17,7 +17,7 @@ namespace UnityEngine {
 			return s_random.Next(min, max);
 		}
 
-		// min and max inclusive
+		// min <= result < max (Unity's may also return max)
 		public static float Range(float min, float max) {
 			return min + (float)s_random.NextDouble() * (max - min);
 		}
@@ -43,25 +43,6 @@ namespace UnityEngine {
 					}
 				}
 			}
-		}
-
-		public static Vector2 insideUnitCircle {
-			get {
-				while (true) {
-					Vector2 v = new Vector2(Range(-1f, 1f), Range(-1f, 1f));
-					if (v.sqrMagnitude <= 1f) {
-						return v;
-					}
-				}
-			}
-		}
-
-		public static Quaternion rotation {
-			get { return Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f)); }
-		}
-
-		internal static void ResetState() {
-			s_random = new System.Random();
 		}
 	}
 }

@@ -16,59 +16,16 @@ namespace UnityEngine {
 			this.z = z;
 		}
 
-		public Vector3(float x, float y) {
-			this.x = x;
-			this.y = y;
-			this.z = 0f;
-		}
-
-		public float this[int index] {
-			get {
-				switch (index) {
-				case 0: return x;
-				case 1: return y;
-				case 2: return z;
-				default: throw new IndexOutOfRangeException("Invalid Vector3 index!");
-				}
-			}
-			set {
-				switch (index) {
-				case 0: x = value; break;
-				case 1: y = value; break;
-				case 2: z = value; break;
-				default: throw new IndexOutOfRangeException("Invalid Vector3 index!");
-				}
-			}
-		}
-
 		public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
 		public static Vector3 one { get { return new Vector3(1f, 1f, 1f); } }
 		public static Vector3 forward { get { return new Vector3(0f, 0f, 1f); } }
-		public static Vector3 back { get { return new Vector3(0f, 0f, -1f); } }
 		public static Vector3 up { get { return new Vector3(0f, 1f, 0f); } }
 		public static Vector3 down { get { return new Vector3(0f, -1f, 0f); } }
-		public static Vector3 left { get { return new Vector3(-1f, 0f, 0f); } }
 		public static Vector3 right { get { return new Vector3(1f, 0f, 0f); } }
 
 		public float magnitude { get { return Mathf.Sqrt(x * x + y * y + z * z); } }
 		public float sqrMagnitude { get { return x * x + y * y + z * z; } }
 		public Vector3 normalized { get { return Normalize(this); } }
-
-		public void Set(float newX, float newY, float newZ) {
-			x = newX;
-			y = newY;
-			z = newZ;
-		}
-
-		public void Normalize() {
-			this = Normalize(this);
-		}
-
-		public void Scale(Vector3 scale) {
-			x *= scale.x;
-			y *= scale.y;
-			z *= scale.z;
-		}
 
 		public static Vector3 Normalize(Vector3 value) {
 			float mag = value.magnitude;
@@ -79,15 +36,12 @@ namespace UnityEngine {
 		}
 
 		public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
-		public static float Dot(Vector3 lhs, Vector3 rhs) { return lhs.x * rhs.x + lhs.y * rhs.y + lhs.z * rhs.z; }
 
 		public static Vector3 Cross(Vector3 lhs, Vector3 rhs) {
 			return new Vector3(lhs.y * rhs.z - lhs.z * rhs.y, lhs.z * rhs.x - lhs.x * rhs.z, lhs.x * rhs.y - lhs.y * rhs.x);
 		}
 
 		public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
-		public static float Magnitude(Vector3 vector) { return vector.magnitude; }
-		public static float SqrMagnitude(Vector3 vector) { return vector.sqrMagnitude; }
 
 		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) {
 			t = Mathf.Clamp01(t);
@@ -107,66 +61,6 @@ namespace UnityEngine {
 			return current + delta / dist * maxDistanceDelta;
 		}
 
-		public static Vector3 Slerp(Vector3 a, Vector3 b, float t) {
-			t = Mathf.Clamp01(t);
-			float magA = a.magnitude;
-			float magB = b.magnitude;
-			if (magA < kEpsilon || magB < kEpsilon) {
-				return LerpUnclamped(a, b, t);
-			}
-			Vector3 na = a / magA;
-			Vector3 nb = b / magB;
-			float dot = Mathf.Clamp(Dot(na, nb), -1f, 1f);
-			float theta = Mathf.Acos(dot) * t;
-			Vector3 rel = nb - na * dot;
-			if (rel.sqrMagnitude < kEpsilon * kEpsilon) {
-				return LerpUnclamped(a, b, t);
-			}
-			rel = rel.normalized;
-			Vector3 dir = na * Mathf.Cos(theta) + rel * Mathf.Sin(theta);
-			return dir * Mathf.LerpUnclamped(magA, magB, t);
-		}
-
-		public static Vector3 ClampMagnitude(Vector3 vector, float maxLength) {
-			if (vector.sqrMagnitude > maxLength * maxLength) {
-				return vector.normalized * maxLength;
-			}
-			return vector;
-		}
-
-		public static float Angle(Vector3 from, Vector3 to) {
-			float denom = Mathf.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
-			if (denom < 1E-15f) {
-				return 0f;
-			}
-			float dot = Mathf.Clamp(Dot(from, to) / denom, -1f, 1f);
-			return Mathf.Acos(dot) * Mathf.Rad2Deg;
-		}
-
-		public static Vector3 Project(Vector3 vector, Vector3 onNormal) {
-			float sqr = Dot(onNormal, onNormal);
-			if (sqr < Mathf.Epsilon) {
-				return zero;
-			}
-			return onNormal * Dot(vector, onNormal) / sqr;
-		}
-
-		public static Vector3 ProjectOnPlane(Vector3 vector, Vector3 planeNormal) {
-			return vector - Project(vector, planeNormal);
-		}
-
-		public static Vector3 Reflect(Vector3 inDirection, Vector3 inNormal) {
-			return -2f * Dot(inNormal, inDirection) * inNormal + inDirection;
-		}
-
-		public static Vector3 Min(Vector3 lhs, Vector3 rhs) {
-			return new Vector3(Mathf.Min(lhs.x, rhs.x), Mathf.Min(lhs.y, rhs.y), Mathf.Min(lhs.z, rhs.z));
-		}
-
-		public static Vector3 Max(Vector3 lhs, Vector3 rhs) {
-			return new Vector3(Mathf.Max(lhs.x, rhs.x), Mathf.Max(lhs.y, rhs.y), Mathf.Max(lhs.z, rhs.z));
-		}
-
 		public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
 		public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
 		public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
@@ -182,10 +76,6 @@ namespace UnityEngine {
 
 		public override string ToString() {
 			return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1})", x, y, z);
-		}
-
-		public string ToString(string format) {
-			return "(" + x.ToString(format, CultureInfo.InvariantCulture) + ", " + y.ToString(format, CultureInfo.InvariantCulture) + ", " + z.ToString(format, CultureInfo.InvariantCulture) + ")";
 		}
 	}
 }

@@ -14,14 +14,6 @@ namespace UnityEngine.Networking {
 			get { return m_value; }
 		}
 
-		public static NetworkInstanceId Invalid {
-			get { return new NetworkInstanceId(uint.MaxValue); }
-		}
-
-		public bool IsEmpty() {
-			return m_value == 0;
-		}
-
 		public bool Equals(NetworkInstanceId other) {
 			return m_value == other.m_value;
 		}
@@ -32,14 +24,6 @@ namespace UnityEngine.Networking {
 
 		public override int GetHashCode() {
 			return (int)m_value;
-		}
-
-		public static bool operator ==(NetworkInstanceId a, NetworkInstanceId b) {
-			return a.m_value == b.m_value;
-		}
-
-		public static bool operator !=(NetworkInstanceId a, NetworkInstanceId b) {
-			return a.m_value != b.m_value;
 		}
 
 		public override string ToString() {
@@ -56,11 +40,8 @@ namespace UnityEngine.Networking {
 	public class NetworkBehaviour : MonoBehaviour {
 		private NetworkInstanceId m_netId;
 		private bool m_isServer;
-		private bool m_isClient;
 		private bool m_isLocalPlayer;
-		private short m_playerControllerId = -1;
 		private NetworkConnection m_connectionToServer;
-		private NetworkConnection m_connectionToClient;
 		private uint m_syncVarDirtyBits;
 		private bool m_syncVarHookGuard;
 
@@ -72,26 +53,13 @@ namespace UnityEngine.Networking {
 			get { return m_isServer; }
 		}
 
-		public bool isClient {
-			get { return m_isClient; }
-		}
-
 		public bool isLocalPlayer {
 			get { return m_isLocalPlayer; }
-		}
-
-		public short playerControllerId {
-			get { return m_playerControllerId; }
 		}
 
 		/// <summary>On a client: its connection to the server (null on the server's copy of a remote player).</summary>
 		public NetworkConnection connectionToServer {
 			get { return m_connectionToServer; }
-		}
-
-		/// <summary>On the server: the connection of the client that owns this object.</summary>
-		public NetworkConnection connectionToClient {
-			get { return m_connectionToClient; }
 		}
 
 		/// <summary>Set while a SyncVar hook runs on the host, so the hook's own assignment does not call it again.</summary>
@@ -151,23 +119,19 @@ namespace UnityEngine.Networking {
 		public virtual void OnStartLocalPlayer() {
 		}
 
-		internal void SetServerIdentity(NetworkInstanceId netId, NetworkConnection owner, short playerControllerId) {
+		internal void SetServerIdentity(NetworkInstanceId netId) {
 			m_netId = netId;
 			m_isServer = true;
-			m_connectionToClient = owner;
-			m_playerControllerId = playerControllerId;
 		}
 
 		/// <summary>A remote client's copy of an object the server spawned.</summary>
 		internal void SetClientIdentity(NetworkInstanceId netId, bool isLocalPlayer, NetworkConnection toServer) {
 			m_netId = netId;
-			m_isClient = true;
 			m_isLocalPlayer = isLocalPlayer;
 			m_connectionToServer = toServer;
 		}
 
 		internal void SetLocalPlayer(NetworkConnection toServer) {
-			m_isClient = true;
 			m_isLocalPlayer = true;
 			m_connectionToServer = toServer;
 		}

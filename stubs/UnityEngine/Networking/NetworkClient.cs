@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Networking.NetworkClient and ClientScene (UNet HLAPI stand-in; see README): a client's link to the server (the host's own client in this process, others through a transport, see RemoteTransport), its message handlers, the local players, and on a remote client the copies of the objects the server spawned (made from the player prefab, kept in step by the server's SyncVar changes).
+// Stand-in for Unity's UnityEngine.Networking.NetworkClient and ClientScene (UNet HLAPI stand-in; see README): a client's link to the server (the host's own client in this process, others through a transport, see TcpTransport), its message handlers, the local players, and on a remote client the copies of the objects the server spawned (made from the player prefab, kept in step by the server's SyncVar changes).
 using System.Collections.Generic;
 
 namespace UnityEngine.Networking {
@@ -8,7 +8,6 @@ namespace UnityEngine.Networking {
 			public readonly List<NetworkClient> m_clients = new List<NetworkClient>();
 			public NetworkClient m_localClient;
 			public readonly List<PlayerController> m_localPlayers = new List<PlayerController>();
-			public NetworkConnection m_readyConnection;
 			/// <summary>On a remote client: the server's objects by net id.</summary>
 			public readonly Dictionary<uint, GameObject> m_objects = new Dictionary<uint, GameObject>();
 		}
@@ -35,10 +34,6 @@ namespace UnityEngine.Networking {
 			get { return State.m_clients.Count > 0; }
 		}
 
-		public static List<NetworkClient> allClients {
-			get { return State.m_clients; }
-		}
-
 		/// <summary>The host's own client, if this process hosts.</summary>
 		internal static NetworkClient LocalClient {
 			get { return State.m_localClient; }
@@ -48,17 +43,9 @@ namespace UnityEngine.Networking {
 			get { return m_connection; }
 		}
 
-		public bool isConnected {
-			get { return m_connection != null && m_connection.isConnected; }
-		}
-
 		/// <summary>Replaces any handler already registered for that type.</summary>
 		public void RegisterHandler(short msgType, NetworkMessageDelegate handler) {
 			m_handlers[msgType] = handler;
-		}
-
-		public void UnregisterHandler(short msgType) {
-			m_handlers.Remove(msgType);
 		}
 
 		/// <summary>Sends the message to the server; false when not connected.</summary>
@@ -169,20 +156,11 @@ namespace UnityEngine.Networking {
 			get { return NetworkClient.State.m_localPlayers; }
 		}
 
-		public static bool ready {
-			get { return NetworkClient.State.m_readyConnection != null; }
-		}
-
-		public static NetworkConnection readyConnection {
-			get { return NetworkClient.State.m_readyConnection; }
-		}
-
 		/// <summary>Tells the server this client is ready for the game's objects.</summary>
 		public static bool Ready(NetworkConnection conn) {
 			if (conn == null) {
 				return false;
 			}
-			NetworkClient.State.m_readyConnection = conn;
 			conn.isReady = true;
 			return conn.Send(SystemMsgType.Ready, new EmptyMessage());
 		}
@@ -201,11 +179,10 @@ namespace UnityEngine.Networking {
 			NetworkClient.State.m_localPlayers.Add(controller);
 		}
 
-		/// <summary>Forgets the local players and the ready state, and removes the copies of the server's objects (when the client stops).</summary>
+		/// <summary>Forgets the local players and removes the copies of the server's objects (when the client stops).</summary>
 		internal static void Clear() {
 			NetworkClient.ClientState state = NetworkClient.State;
 			state.m_localPlayers.Clear();
-			state.m_readyConnection = null;
 			foreach (GameObject go in state.m_objects.Values) {
 				if (go != null) {
 					Object.Destroy(go);

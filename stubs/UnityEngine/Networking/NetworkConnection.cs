@@ -23,15 +23,11 @@ namespace UnityEngine.Networking {
 
 		/// <summary>Sends the message to the other end (it is handled there on its next network update).</summary>
 		public virtual bool Send(short msgType, MessageBase msg) {
-			if (!m_connected) {
-				return false;
-			}
-			var writer = new NetworkWriter();
-			writer.Write(msgType);
+			var body = new NetworkWriter();
 			if (msg != null) {
-				msg.Serialize(writer);
+				msg.Serialize(body);
 			}
-			return SendBytes(writer.ToArray());
+			return SendPacket(msgType, body);
 		}
 
 		/// <summary>Sends an engine message whose body is already written.</summary>
@@ -168,9 +164,6 @@ namespace UnityEngine.Networking {
 	public class PlayerController {
 		public short playerControllerId = -1;
 		public GameObject gameObject;
-
-		public PlayerController() {
-		}
 
 		internal PlayerController(GameObject go, short playerControllerId) {
 			gameObject = go;

@@ -2,6 +2,7 @@
 namespace UnityEngine.Networking {
 	internal sealed class NetworkLoop : MonoBehaviour {
 		private static NetworkLoop s_loop;
+		// The transport the loop polled last, closed when the engine is reset.
 		private static TcpTransport s_transport;
 
 		/// <summary>Makes sure the loop runs (from the first server or client on).</summary>
@@ -15,7 +16,7 @@ namespace UnityEngine.Networking {
 		}
 
 		private void Update() {
-			s_transport = RemoteTransport.Current as TcpTransport;
+			s_transport = TcpTransport.Current;
 			if (s_transport != null) {
 				s_transport.Poll();
 			}

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Networking.NetworkManager (UNet HLAPI stand-in; see README): runs a match-made game: host (server plus its own client in this process) or client (of a host in another process, through the transport, see RemoteTransport), with Unity's virtual callbacks. The network update runs on its own (NetworkLoop).
+// Stand-in for Unity's UnityEngine.Networking.NetworkManager (UNet HLAPI stand-in; see README): runs a match-made game: host (server plus its own client in this process) or client (of a host in another process, through the transport, see TcpTransport), with Unity's virtual callbacks. The network update runs on its own (NetworkLoop).
 using System;
 using UnityEngine.Networking.Match;
 
@@ -18,19 +18,9 @@ namespace UnityEngine.Networking {
 		[SerializeField] private bool m_DontDestroyOnLoad = true;
 		[SerializeField] private bool m_AutoCreatePlayer = true;
 
-		public GameObject playerPrefab {
-			get { return m_PlayerPrefab; }
-			set { m_PlayerPrefab = value; }
-		}
-
 		public bool dontDestroyOnLoad {
 			get { return m_DontDestroyOnLoad; }
 			set { m_DontDestroyOnLoad = value; }
-		}
-
-		public bool autoCreatePlayer {
-			get { return m_AutoCreatePlayer; }
-			set { m_AutoCreatePlayer = value; }
 		}
 
 		/// <summary>Players on the server, over all its connections (the host's own included).</summary>
@@ -106,10 +96,6 @@ namespace UnityEngine.Networking {
 			return localClient;
 		}
 
-		public virtual NetworkClient StartHost() {
-			return StartHost(null);
-		}
-
 		public bool StartServer(MatchInfo info) {
 			InitializeSingleton();
 			OnStartServer();
@@ -130,7 +116,7 @@ namespace UnityEngine.Networking {
 			client = new NetworkClient();
 			client.SpawnPrefab = m_PlayerPrefab;
 			RegisterClientMessages(client);
-			NetworkConnection toServer = RemoteTransport.Current != null && info != null ? RemoteTransport.Current.Connect(info) : null;
+			NetworkConnection toServer = TcpTransport.Current != null && info != null ? TcpTransport.Current.Connect(info) : null;
 			if (toServer != null) {
 				client.Connect(toServer, false);
 			} else {

@@ -11,14 +11,6 @@ namespace UnityEngine.Networking {
 			m_buffer = buffer ?? new byte[0];
 		}
 
-		public uint Position {
-			get { return (uint)m_position; }
-		}
-
-		public int Length {
-			get { return m_buffer.Length; }
-		}
-
 		public byte ReadByte() {
 			if (m_position >= m_buffer.Length) {
 				throw new IndexOutOfRangeException("NetworkReader.ReadByte out of range: " + m_position);
@@ -46,10 +38,6 @@ namespace UnityEngine.Networking {
 			uint b2 = ReadByte();
 			uint b3 = ReadByte();
 			return b0 | (b1 << 8) | (b2 << 16) | (b3 << 24);
-		}
-
-		public int ReadInt32() {
-			return (int)ReadUInt32();
 		}
 
 		public float ReadSingle() {

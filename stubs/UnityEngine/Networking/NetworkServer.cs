@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Networking.NetworkServer (UNet HLAPI stand-in; see README): the host's server in this process: its connections (the host's own client through an in-process link; others through a transport, see RemoteTransport), message handlers, and the player objects it spawned, which it shows to its remote clients with their SyncVars.
+// Stand-in for Unity's UnityEngine.Networking.NetworkServer (UNet HLAPI stand-in; see README): the host's server in this process: its connections (the host's own client through an in-process link; others through a transport, see TcpTransport), message handlers, and the player objects it spawned, which it shows to its remote clients with their SyncVars.
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 
@@ -43,8 +43,8 @@ namespace UnityEngine.Networking {
 			}
 			state.m_active = true;
 			NetworkLoop.Ensure();
-			if (matchInfo != null && RemoteTransport.Current != null) {
-				return RemoteTransport.Current.Listen(matchInfo);
+			if (matchInfo != null && TcpTransport.Current != null) {
+				return TcpTransport.Current.Listen(matchInfo);
 			}
 			return true;
 		}
@@ -55,8 +55,8 @@ namespace UnityEngine.Networking {
 			if (!state.m_active) {
 				return;
 			}
-			if (RemoteTransport.Current != null) {
-				RemoteTransport.Current.StopListening();
+			if (TcpTransport.Current != null) {
+				TcpTransport.Current.StopListening();
 			}
 			foreach (NetworkConnection conn in new List<NetworkConnection>(state.m_connections)) {
 				conn.Disconnect();
@@ -76,10 +76,6 @@ namespace UnityEngine.Networking {
 		/// <summary>Replaces any handler already registered for that type.</summary>
 		public static void RegisterHandler(short msgType, NetworkMessageDelegate handler) {
 			State.m_handlers[msgType] = handler;
-		}
-
-		public static void UnregisterHandler(short msgType) {
-			State.m_handlers.Remove(msgType);
 		}
 
 		/// <summary>Sends the message to every connection (the host's own client too).</summary>
@@ -116,7 +112,7 @@ namespace UnityEngine.Networking {
 
 			NetworkBehaviour[] behaviours = player.GetComponents<NetworkBehaviour>();
 			foreach (NetworkBehaviour behaviour in behaviours) {
-				behaviour.SetServerIdentity(new NetworkInstanceId(netId), conn, playerControllerId);
+				behaviour.SetServerIdentity(new NetworkInstanceId(netId));
 			}
 			foreach (NetworkBehaviour behaviour in behaviours) {
 				behaviour.OnStartServer();

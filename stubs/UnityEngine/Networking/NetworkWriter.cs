@@ -10,10 +10,6 @@ namespace UnityEngine.Networking {
 		public NetworkWriter() {
 		}
 
-		public short Position {
-			get { return (short)m_position; }
-		}
-
 		/// <summary>A copy of the bytes written so far.</summary>
 		public byte[] ToArray() {
 			byte[] bytes = new byte[m_position];
@@ -37,10 +33,6 @@ namespace UnityEngine.Networking {
 		public void Write(ushort value) {
 			Write((byte)value);
 			Write((byte)(value >> 8));
-		}
-
-		public void Write(int value) {
-			Write((uint)value);
 		}
 
 		public void Write(uint value) {

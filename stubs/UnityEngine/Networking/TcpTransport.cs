@@ -6,7 +6,7 @@ using System.Net.Sockets;
 using UnityEngine.Networking.Match;
 
 namespace UnityEngine.Networking {
-	internal sealed class TcpTransport : IRemoteTransport {
+	internal sealed class TcpTransport {
 		private TcpListener m_listener;
 		private int m_port;
 		private bool m_listening;
@@ -16,6 +16,11 @@ namespace UnityEngine.Networking {
 		/// <summary>The transport of this run of the engine.</summary>
 		internal static TcpTransport Instance {
 			get { return EngineServices.State<TcpTransport>(); }
+		}
+
+		/// <summary>The transport in use: with a match service at EngineHost.MatchServiceUrl, this run's; without one, none (only the host's own client connects, in this process).</summary>
+		internal static TcpTransport Current {
+			get { return string.IsNullOrEmpty(EngineHost.MatchServiceUrl) ? null : Instance; }
 		}
 
 		/// <summary>Binds the port the host will take clients on (a free one); 0 if none can be had.</summary>
@@ -35,7 +40,8 @@ namespace UnityEngine.Networking {
 			}
 		}
 
-		public bool Listen(MatchInfo matchInfo) {
+		/// <summary>Starts taking remote clients for a match this process hosts; each one it accepts is handed to NetworkServer.AddConnection.</summary>
+		internal bool Listen(MatchInfo matchInfo) {
 			if (Bind() <= 0) {
 				return false;
 			}
@@ -44,7 +50,8 @@ namespace UnityEngine.Networking {
 			return true;
 		}
 
-		public void StopListening() {
+		/// <summary>Stops taking remote clients.</summary>
+		internal void StopListening() {
 			m_listening = false;
 			if (m_listener != null) {
 				m_listener.Stop();
@@ -58,7 +65,8 @@ namespace UnityEngine.Networking {
 			}
 		}
 
-		public NetworkConnection Connect(MatchInfo matchInfo) {
+		/// <summary>A connection to the host of the match, or null if it cannot be reached.</summary>
+		internal NetworkConnection Connect(MatchInfo matchInfo) {
 			if (string.IsNullOrEmpty(matchInfo.address) || matchInfo.port <= 0) {
 				return null;
 			}
@@ -93,7 +101,7 @@ namespace UnityEngine.Networking {
 			foreach (TcpConnection link in m_links.ToArray()) {
 				foreach (byte[] frame in link.ReadFrames()) {
 					if (link.m_admitted) {
-						link.Deliver(frame);
+						link.Receive(frame);
 					} else if (IsHello(frame)) {
 						link.m_admitted = true;
 						NetworkServer.AddConnection(link);
@@ -212,10 +220,6 @@ namespace UnityEngine.Networking {
 				Close();
 			}
 			return frames;
-		}
-
-		internal void Deliver(byte[] packet) {
-			Receive(packet);
 		}
 
 		/// <summary>The other end went away: this end's owner hears of it on its next update.</summary>

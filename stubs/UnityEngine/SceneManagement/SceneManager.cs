@@ -7,24 +7,12 @@ using System.IO;
 namespace UnityEngine.SceneManagement {
 	public struct Scene {
 		readonly string m_name;
-		readonly int m_handle;
 
-		internal Scene(string name, int handle) {
+		internal Scene(string name) {
 			m_name = name;
-			m_handle = handle;
 		}
 
 		public string name { get { return m_name; } }
-		public bool isLoaded { get { return m_handle != 0; } }
-
-		public bool IsValid() {
-			return m_handle != 0;
-		}
-
-		public static bool operator ==(Scene lhs, Scene rhs) { return lhs.m_handle == rhs.m_handle; }
-		public static bool operator !=(Scene lhs, Scene rhs) { return lhs.m_handle != rhs.m_handle; }
-		public override bool Equals(object other) { return other is Scene && ((Scene)other).m_handle == m_handle; }
-		public override int GetHashCode() { return m_handle; }
 	}
 
 	public class SceneManager {
@@ -35,11 +23,9 @@ namespace UnityEngine.SceneManagement {
 
 		static readonly List<Request> s_pending = new List<Request>();
 		static string s_activeName;
-		static int s_activeHandle;
-		static int s_nextHandle;
 
 		public static Scene GetActiveScene() {
-			return new Scene(s_activeName, s_activeHandle);
+			return new Scene(s_activeName);
 		}
 
 		static string SceneFile(string sceneName) {
@@ -77,7 +63,7 @@ namespace UnityEngine.SceneManagement {
 			}
 			Request[] requests = s_pending.ToArray();
 			s_pending.Clear();
-			LoadNow(requests[requests.Length - 1].m_name, null);
+			LoadNow(requests[requests.Length - 1].m_name);
 			foreach (Request r in requests) {
 				if (r.m_operation != null) {
 					r.m_operation.Complete();
@@ -86,7 +72,7 @@ namespace UnityEngine.SceneManagement {
 		}
 
 		// Destroys what is not kept across loads, builds the scene, then wakes its active objects (parents first).
-		internal static void LoadNow(string sceneName, AsyncOperation operation) {
+		internal static void LoadNow(string sceneName) {
 			string file = SceneFile(sceneName);
 			if (!File.Exists(file)) {
 				Debug.LogError("Scene '" + sceneName + "' couldn't be loaded: no file " + file);
@@ -99,8 +85,6 @@ namespace UnityEngine.SceneManagement {
 			}
 			EngineCore.Compact();
 			s_activeName = sceneName;
-			s_activeHandle = ++s_nextHandle;
-			Time.s_timeSinceLevelLoad0 = Time.s_time;
 			List<GameObject> roots = ViewBuilder.BuildScene(file);
 			foreach (GameObject root in roots) {
 				EngineCore.MakeLiveTree(root);
@@ -108,15 +92,11 @@ namespace UnityEngine.SceneManagement {
 			foreach (GameObject root in roots) {
 				EngineCore.Activated(root);
 			}
-			if (operation != null) {
-				operation.Complete();
-			}
 		}
 
 		internal static void ResetScenes() {
 			s_pending.Clear();
 			s_activeName = null;
-			s_activeHandle = 0;
 		}
 	}
 }

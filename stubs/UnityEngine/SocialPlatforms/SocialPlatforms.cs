@@ -1,8 +1,6 @@
 // Stand-in for Unity's UnityEngine.SocialPlatforms (ISocialPlatform, ILocalUser, IUserProfile and the device's own platform Local) (engine stand-in; see README): the sign-in stand-in: signed out at start; Authenticate signs in a stand-in user (id from the device id, remembered on the device) and answers on a later frame.
 using System;
 using System.Collections.Generic;
-using System.Security.Cryptography;
-using System.Text;
 
 namespace UnityEngine.SocialPlatforms {
 	public interface IUserProfile {
@@ -78,7 +76,7 @@ namespace UnityEngine.SocialPlatforms {
 		public void Authenticate(Action<bool> callback) {
 			Debug.Log("Social(" + m_platform + ").localUser.Authenticate()");
 			if (string.IsNullOrEmpty(PlayerPrefs.GetString(PrefsKey, string.Empty))) {
-				PlayerPrefs.SetString(PrefsKey, UserId());
+				PlayerPrefs.SetString(PrefsKey, EngineServices.DeviceHash(m_platform, 16));
 				PlayerPrefs.Save();
 			}
 			EngineServices.Later(() => {
@@ -87,12 +85,6 @@ namespace UnityEngine.SocialPlatforms {
 					callback(true);
 				}
 			});
-		}
-
-		// A stable id for this device: 16 hex digits of SHA-256 over the platform and device id.
-		private string UserId() {
-			byte[] bytes = Encoding.UTF8.GetBytes(m_platform + ":" + SystemInfo.deviceUniqueIdentifier);
-			return Convert.ToHexString(SHA256.HashData(bytes)).ToLowerInvariant().Substring(0, 16);
 		}
 	}
 }

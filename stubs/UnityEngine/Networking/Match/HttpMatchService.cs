@@ -1,4 +1,4 @@
-// Stand-in (no Unity counterpart) for Unity's online match service behind NetworkMatch (UNet stand-in; see README): the matches kept by the game-server stand-in at EngineHost.MatchServiceUrl, so that the Players of this machine find each other. Its calls (unet_create, unet_list, unet_join, unet_attributes, unet_destroy, unet_drop) are the stand-in's own, posted as the game's calls are (form field "data", JSON); a reply is {code: 1000, ...} or {code, error}.
+// Stand-in (no Unity counterpart) for Unity's online match service behind NetworkMatch (UNet stand-in; see README): the matches kept by the game-server stand-in at EngineHost.MatchServiceUrl, so that the Players of this machine find each other. Its calls (unet_create, unet_list, unet_join, unet_attributes, unet_drop) are the stand-in's own, posted as the game's calls are (form field "data", JSON); a reply is {code: 1000, ...} or {code, error}.
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -54,8 +54,7 @@ namespace UnityEngine.Networking.Match {
 			}
 			var found = new List<MatchInfoSnapshot>();
 			foreach (JsonElement match in reply.GetProperty("matches").EnumerateArray()) {
-				found.Add(new MatchInfoSnapshot((NetworkID)match.GetProperty("net_id").GetUInt64(), match.GetProperty("name").GetString(),
-					match.GetProperty("max_size").GetInt32(), match.GetProperty("current_size").GetInt32(), match.GetProperty("private").GetInt32() != 0));
+				found.Add(new MatchInfoSnapshot((NetworkID)match.GetProperty("net_id").GetUInt64(), match.GetProperty("current_size").GetInt32()));
 			}
 			return found;
 		}
@@ -66,13 +65,6 @@ namespace UnityEngine.Networking.Match {
 			packet["listed"] = isListed ? 1L : 0L;
 			JsonElement reply;
 			return Call("unet_attributes", packet, out reply, out error);
-		}
-
-		public bool DestroyMatch(NetworkID netId, out string error) {
-			var packet = new Dictionary<string, object>();
-			packet["net_id"] = (long)(ulong)netId;
-			JsonElement reply;
-			return Call("unet_destroy", packet, out reply, out error);
 		}
 
 		public void DropConnection(MatchInfo matchInfo) {

@@ -45,38 +45,20 @@ namespace UnityEngine.Networking.Match {
 	/// <summary>A listed match, as ListMatches sees it.</summary>
 	public class MatchInfoSnapshot {
 		private readonly NetworkID m_networkId;
-		private readonly string m_name;
-		private readonly int m_maxSize;
 		private readonly int m_currentSize;
-		private readonly bool m_isPrivate;
 
-		internal MatchInfoSnapshot(NetworkID networkId, string name, int maxSize, int currentSize, bool isPrivate) {
+		internal MatchInfoSnapshot(NetworkID networkId, int currentSize) {
 			m_networkId = networkId;
-			m_name = name;
-			m_maxSize = maxSize;
 			m_currentSize = currentSize;
-			m_isPrivate = isPrivate;
 		}
 
 		public NetworkID networkId {
 			get { return m_networkId; }
 		}
 
-		public string name {
-			get { return m_name; }
-		}
-
-		public int maxSize {
-			get { return m_maxSize; }
-		}
-
 		/// <summary>Players in the match now (the host counts).</summary>
 		public int currentSize {
 			get { return m_currentSize; }
-		}
-
-		public bool isPrivate {
-			get { return m_isPrivate; }
 		}
 	}
 }

@@ -8,21 +8,14 @@ namespace UnityEngine.Networking.Match {
 		MatchInfo JoinMatch(NetworkID netId, string matchPassword, out string error);
 		List<MatchInfoSnapshot> ListMatches(int startPageNumber, int resultPageSize, string matchNameFilter, bool filterOutPrivateMatches, out string error);
 		bool SetMatchAttributes(NetworkID netId, bool isListed, out string error);
-		bool DestroyMatch(NetworkID netId, out string error);
 		/// <summary>A member leaves: the host's leaving ends the match, a client's frees its place.</summary>
 		void DropConnection(MatchInfo matchInfo);
 	}
 
 	internal static class MatchServices {
-		/// <summary>A service to use instead of the usual one; null: the usual one.</summary>
-		internal static IMatchService Override;
-
 		/// <summary>The match service at EngineHost.MatchServiceUrl (matches shared with other processes), else the matches of this process.</summary>
 		internal static IMatchService Current {
 			get {
-				if (Override != null) {
-					return Override;
-				}
 				if (!string.IsNullOrEmpty(EngineHost.MatchServiceUrl)) {
 					return EngineServices.State<HttpMatchService>();
 				}
@@ -102,7 +95,7 @@ namespace UnityEngine.Networking.Match {
 				if (found.Count >= resultPageSize) {
 					break;
 				}
-				found.Add(new MatchInfoSnapshot(entry.m_id, entry.m_name, (int)entry.m_size, entry.m_members, isPrivate));
+				found.Add(new MatchInfoSnapshot(entry.m_id, entry.m_members));
 			}
 			error = string.Empty;
 			return found;
@@ -115,17 +108,6 @@ namespace UnityEngine.Networking.Match {
 				return false;
 			}
 			entry.m_listed = isListed;
-			error = string.Empty;
-			return true;
-		}
-
-		public bool DestroyMatch(NetworkID netId, out string error) {
-			Entry entry = Find(netId);
-			if (entry == null) {
-				error = "match not found";
-				return false;
-			}
-			m_matches.Remove(entry);
 			error = string.Empty;
 			return true;
 		}

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Networking.Match.NetworkMatch (UNet HLAPI stand-in; see README): the match-maker client; each request is answered on a later frame by the match service (in-process unless a transport plugs in another, see MatchService.cs).
+// Stand-in for Unity's UnityEngine.Networking.Match.NetworkMatch (UNet HLAPI stand-in; see README): the match-maker client; each request is answered on a later frame by the match service (the game-server stand-in's at EngineHost.MatchServiceUrl, else one of this process; see MatchService.cs).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -43,16 +43,6 @@ namespace UnityEngine.Networking.Match {
 			return StartCoroutine(Answer(() => {
 				string error;
 				bool success = MatchServices.Current.SetMatchAttributes(networkId, isListed, out error);
-				if (callback != null) {
-					callback(success, error);
-				}
-			}));
-		}
-
-		public Coroutine DestroyMatch(NetworkID netId, int requestDomain, BasicResponseDelegate callback) {
-			return StartCoroutine(Answer(() => {
-				string error;
-				bool success = MatchServices.Current.DestroyMatch(netId, out error);
 				if (callback != null) {
 					callback(success, error);
 				}
