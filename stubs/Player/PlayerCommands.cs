@@ -10,8 +10,6 @@ using UnityEngine;
 
 namespace Player {
 	public sealed class PlayerCommands {
-		private const int m_framesPerSecond = 30;
-
 		private readonly TextWriter m_out;
 		private int m_waitFramesLeft;
 
@@ -320,7 +318,7 @@ namespace Player {
 				m_out.WriteLine("error: wait <seconds>");
 				return;
 			}
-			m_waitFramesLeft = (int)Math.Ceiling(seconds * m_framesPerSecond);
+			m_waitFramesLeft = (int)Math.Ceiling(seconds * Program.m_framesPerSecond);
 		}
 
 		// ---- show ----
@@ -361,7 +359,7 @@ namespace Player {
 					PrintSection(go);
 				}
 			}
-			GameObject common = FindTagged("UirootCommon");
+			GameObject common = GameObject.FindGameObjectWithTag("UirootCommon");
 			UICamera commonCamera = common != null ? common.GetComponentInChildren<UICamera>() : null;
 			if (commonCamera != null) {
 				foreach (Transform child in commonCamera.transform) {
@@ -415,12 +413,7 @@ namespace Player {
 
 		// "[name]" and the object's active labels, its textures that are fading in, its buttons and badges; nothing when it has none.
 		private void PrintSection(GameObject root) {
-			var lines = new List<string>();
-			foreach (UILabel label in root.GetComponentsInChildren<UILabel>()) {
-				if (label.enabled) {
-					lines.Add("  " + label.gameObject.name + ": " + (label.text ?? string.Empty).Replace("\r", string.Empty).Replace("\n", "\\n"));
-				}
-			}
+			List<string> lines = LabelLines(root);
 			foreach (UITexture texture in root.GetComponentsInChildren<UITexture>()) {
 				if (texture.enabled && texture.alpha < 1f) {
 					lines.Add("  " + texture.gameObject.name + ": alpha " + texture.alpha.ToString("0.00", CultureInfo.InvariantCulture));
@@ -436,23 +429,21 @@ namespace Player {
 			}
 		}
 
-		private static GameObject FindTagged(string tag) {
-			foreach (GameObject go in LiveObjects()) {
-				if (go.activeInHierarchy && go.CompareTag(tag)) {
-					return go;
-				}
+		private void PrintLabels(GameObject root) {
+			foreach (string line in LabelLines(root)) {
+				m_out.WriteLine(line);
 			}
-			return null;
 		}
 
-		private void PrintLabels(GameObject root) {
+		// The enabled labels' texts, one line each (line breaks shown as \n).
+		private static List<string> LabelLines(GameObject root) {
+			var lines = new List<string>();
 			foreach (UILabel label in root.GetComponentsInChildren<UILabel>()) {
-				if (!label.enabled) {
-					continue;
+				if (label.enabled) {
+					lines.Add("  " + label.gameObject.name + ": " + (label.text ?? string.Empty).Replace("\r", string.Empty).Replace("\n", "\\n"));
 				}
-				string text = (label.text ?? string.Empty).Replace("\r", string.Empty).Replace("\n", "\\n");
-				m_out.WriteLine("  " + label.gameObject.name + ": " + text);
 			}
+			return lines;
 		}
 
 		// The gauges the user reads off a filled sprite or texture (tension, fever, a fish's HP, experience):

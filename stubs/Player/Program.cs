@@ -9,7 +9,7 @@ using UnityEngine.SceneManagement;
 
 namespace Player {
 	public static class Program {
-		private const int m_framesPerSecond = 30;
+		internal const int m_framesPerSecond = 30;
 		private const float m_frameSeconds = 1f / m_framesPerSecond;
 
 		/// <summary>

@@ -3,62 +3,17 @@ using System.Linq;
 using GameServerStandIn;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.Steps;
 
 namespace Game.Tests {
 	/// <summary>The bag (issue 11): browse, extend, equip, boosters, sell, enchant, evolve, repair, tickets.</summary>
 	public class BagTests {
 		// ---- helpers ----
 
-		/// <summary>A new user in the Lobby; seed gives the server's player items before the bag opens.</summary>
-		private static GameRun Lobby(Action<GameState, GameServerStandIn.Player> seed = null) {
-			var game = new GameRun();
-			game.ToLobby();
-			if (seed != null) {
-				game.Server.WithState(s => {
-					seed(s, s.Players.Values.Single());
-					return 0;
-				});
-			}
-			return game;
-		}
-
-		private static GameServerStandIn.Player Me(GameRun game) {
-			return game.Server.WithState(s => s.Players.Values.Single());
-		}
-
 		private static string OpenBag(GameRun game, string tab = null) {
 			game.Do("tap OnInventoryClick");
 			game.Until(() => GameRun.Find<UIMyBagController>() != null && game.Show().Contains("Label(BlankSlot)"), 10f, "the bag");
 			return tab != null ? Step(game, "click " + tab) : game.Show();
-		}
-
-		/// <summary>Does a command, then runs frames until the game has an answer to every call it sent.</summary>
-		private static string Step(GameRun game, string command) {
-			game.Do(command);
-			var quiet = 0;
-			game.Until(() => {
-				var log = game.Log;
-				quiet = Count(log, "gameserver send:") == Count(log, "gameserver recv:") ? quiet + 1 : 0;
-				return quiet > 3;
-			}, 10f, "the answers to " + command);
-			return game.Show();
-		}
-
-		private static int Count(string text, string part) {
-			var count = 0;
-			for (var i = text.IndexOf(part, StringComparison.Ordinal); i >= 0; i = text.IndexOf(part, i + 1, StringComparison.Ordinal)) {
-				count++;
-			}
-			return count;
-		}
-
-		/// <summary>The screen stack line of a show.</summary>
-		private static string Screens(string shown) {
-			return shown.Split('\n').First(x => x.StartsWith("screens:")).Trim();
-		}
-
-		private static AppController App {
-			get { return GameRun.Find<AppController>(); }
 		}
 
 		// ---- one test per job ----
@@ -130,7 +85,7 @@ namespace Game.Tests {
 				Assert.Equal(Rules.StartGold + 2, Me(game).Gold);
 				Assert.DoesNotContain(Me(game).Items, x => x.ItemType == ItemTypes.FishBait && x.ItemIdx == 2);
 				Assert.Equal(Rules.StartGold + 2, App.Gold);
-				Assert.EndsWith("Panel(UIMyBag)(Clone)", Screens(bag));
+				Assert.Equal("Panel(UIMyBag)(Clone)", Top(bag));
 				Assert.DoesNotContain("River Shrimp", bag);
 			}
 		}
@@ -141,7 +96,8 @@ namespace Game.Tests {
 				OpenBag(game);
 				Step(game, "click Sprite(MyBagItem) 1");
 				Assert.Contains("Label(Count): 500", Step(game, "click Sprite(StrengthenButton)"));
-				var shown = Step(game, "tap OnNormalOKClick");
+				// The result is a toast: read it as soon as the answer is in.
+				var shown = Step(game, "tap OnNormalOKClick", 0f);
 
 				var rod = Me(game).GetEquipped(ItemTypes.Rod);
 				Assert.Equal(2, rod.ItemIdx);
@@ -177,7 +133,7 @@ namespace Game.Tests {
 				var links = Step(game, "click Item(Material)(Clone) 1");
 				Assert.Contains("Label(WorldMap): Willow Creek", links);
 				var spot = Step(game, "click Sprite(GoButton) 1");
-				Assert.EndsWith("Panel(UIFishingHoleEnter)(Clone)", Screens(spot));
+				Assert.Equal("Panel(UIFishingHoleEnter)(Clone)", Top(spot));
 				Assert.Contains("Label(FishingHoleName): Willow Creek", spot);
 			}
 		}
@@ -219,7 +175,7 @@ namespace Game.Tests {
 
 				Step(game, "click Sprite(MyBagItem) 1");
 				Step(game, "click Sprite(UseMaterialButton)");
-				var detail = Step(game, "tap OnOkClick");
+				var detail = Step(game, "tap OnOkClick", 0f);
 				Assert.Equal(1, Me(game).Materials[51]);
 				Assert.Contains("You got Creek Shell x1!", detail);
 				Assert.Contains("Label(ItemCount): Owned : 1", detail);
@@ -227,7 +183,7 @@ namespace Game.Tests {
 				Step(game, "tap OnMyBagCloseDetailClick");
 				Step(game, "click Sprite(MyBagItem) 2");
 				Step(game, "click Sprite(TreasureButton)");
-				Assert.EndsWith("Panel(UITreasureBox)(Clone)", Screens(Step(game, "tap OnOkClick")));
+				Assert.Equal("Panel(UITreasureBox)(Clone)", Top(Step(game, "tap OnOkClick")));
 			}
 		}
 
@@ -248,13 +204,14 @@ namespace Game.Tests {
 
 		[Fact]
 		public void AFailedEnchantKeepsTheRodAndShowsTheFailEffectAndAMissingTicketLeadsToTheShop() {
-			using (var game = Lobby()) {
-				game.Server.WithState(s => s.Random = new HighRoll());
-				game.Server.WithState(s => s.Players.Values.Single().GetEquipped(ItemTypes.Rod).ItemIdx = 2);
+			using (var game = Lobby((s, p) => {
+				s.Random = new HighRoll();
+				p.GetEquipped(ItemTypes.Rod).ItemIdx = 2;
+			})) {
 				OpenBag(game);
 				Step(game, "click Sprite(MyBagItem) 1");
 				Step(game, "click Sprite(StrengthenButton)");
-				var shown = Step(game, "tap OnNormalOKClick");
+				var shown = Step(game, "tap OnNormalOKClick", 0f);
 
 				Assert.Equal(2, Me(game).GetEquipped(ItemTypes.Rod).ItemIdx);
 				Assert.Equal(Rules.StartGold - 1000, Me(game).Gold);
@@ -263,7 +220,7 @@ namespace Game.Tests {
 
 				Assert.Contains("Not enough Pro Enchant Ticket.", Step(game, "tap OnProOKClick"));
 				var shop = Step(game, "tap OnOkClick");
-				Assert.EndsWith("Panel(UIShop)(Clone)", Screens(shop));
+				Assert.Equal("Panel(UIShop)(Clone)", Top(shop));
 				Assert.Contains("Label(ItemName): Pro Enchant Ticket", shop);
 			}
 		}
@@ -276,13 +233,6 @@ namespace Game.Tests {
 				Assert.Contains("[FF5F5FFF]0 / 3", Step(game, "click Sprite(EvolutionButton)"));
 				Assert.Contains("You do not have enough materials to evolve this item.", Step(game, "tap OnEvolutonOKClick"));
 				Assert.Equal(1, Me(game).GetEquipped(ItemTypes.Rod).ItemIdx);
-			}
-		}
-
-		/// <summary>Dice that always roll 99 of 0..99: only a 100% chance succeeds.</summary>
-		private sealed class HighRoll : System.Random {
-			public override int Next(int maxValue) {
-				return maxValue - 1;
 			}
 		}
 	}

@@ -3,6 +3,7 @@ using System.Linq;
 using GameServerStandIn;
 using Xunit;
 using States = GameRootViewController.States;
+using static Game.Tests.Steps;
 
 namespace Game.Tests {
 	/// <summary>Issue 14: contests (J19 browse and rankings, J20 enter and fish) and the rules they rest on.</summary>
@@ -15,40 +16,20 @@ namespace Game.Tests {
 
 		// ---- helpers ----
 
-		private static AppController App {
-			get { return GameRun.Find<AppController>(); }
-		}
-
-		private static GameRootViewController Root {
-			get { return GameRun.Find<GameRootViewController>(); }
-		}
-
-		private static States State {
-			get { return (States)Root.GetState(); }
-		}
-
-		private static GameServerStandIn.Player Me(GameRun game) {
-			return game.Server.WithState(s => s.Players.Values.Single());
-		}
-
-		private static string Top(string shown) {
-			return shown.Split('\n').First(x => x.StartsWith("screens:")).Split('>').Last().Trim();
-		}
-
 		/// <summary>A new user in the Lobby with the tutorial skipped; with a ticket, the server's casts roll the open group's target fish.</summary>
 		private static GameRun Lobby(bool ticket, DateTime? clock = null) {
+			// Built here rather than by Steps.Lobby: the seed reads this game's server tables.
 			var game = new GameRun();
 			if (clock != null) {
 				game.Server.Clock = () => clock.Value;
 			}
 			game.Server.WithState(s => s.Random = new SecondPick());
-			game.ToLobby(p => {
+			game.ToLobby((s, p) => {
 				if (ticket) {
-					game.Server.State.AddItem(p, ItemTypes.Ticket, ContestRules.TicketIdx(game.Server.Tables, ContestRules.NormalTicket), 1, false);
+					s.AddItem(p, ItemTypes.Ticket, ContestRules.TicketIdx(game.Server.Tables, ContestRules.NormalTicket), 1, false);
 				}
 			});
-			game.Do("click Button(TutorialSkip)");
-			game.Frames(1f);
+			SkipTutorial(game);
 			return game;
 		}
 
@@ -71,41 +52,14 @@ namespace Game.Tests {
 			return game.Show();
 		}
 
-		private static void ToGame(GameRun game) {
+		private static void EnterContest(GameRun game) {
 			ToEnter(game);
 			game.Do("click Sprite(EnterButton)");
-			game.Until(() => game.Scene == "Game" && Root != null && Root.GetState() != null && State == States.Idle, 20f, "the Game scene");
-		}
-
-		/// <summary>Start, cast, wait for the bite, hook it and fight (reel while the tension is low) until the end.</summary>
-		private static void Fish(GameRun game) {
-			game.Do("click Sprite(StartButton)");
-			game.Do("tap OnTapPressEvent");
-			game.Do("tap OnTapReleaseEvent");
-			game.Until(() => State == States.Hook, 20f, "the bite");
-			game.Do("tap OnTapPressEvent");
-			var reeling = true;
-			game.Until(() => {
-				if (State != States.Fight) {
-					return true;
-				}
-				var tension = Root.GetTensionNormalizedAmount();
-				if (reeling && tension > Root.TensionNormalizedMax - 0.2f) {
-					game.Do("tap OnTapReleaseEvent");
-					reeling = false;
-				} else if (!reeling && tension < Root.TensionNormalizedMax - 0.35f) {
-					game.Do("tap OnTapPressEvent");
-					reeling = true;
-				}
-				return false;
-			}, 90f, "the end of the fight");
-			game.Do("tap OnTapReleaseEvent");
-			Assert.Equal(States.ResultSuccess, State);
-			game.Until(() => Root.m_resultSuccessController.gameObject.activeSelf, 20f, "the catch");
+			UntilReadyScreen(game);
 		}
 
 		private static ContestEntry Entry(GameRun game, long group) {
-			return game.Server.WithState(s => s.Players.Values.Single().Contests[group]);
+			return Me(game).Contests[group];
 		}
 
 		/// <summary>The server's dice: always the second of a choice (the open group's fish 1..4 -> its target fish 2).</summary>
@@ -152,12 +106,12 @@ namespace Game.Tests {
 			using (var game = Lobby(true, LastDay)) {
 				Assert.Contains("Label(TicketValue): x 1", ToEnter(game));
 				game.Do("click Sprite(EnterButton)");
-				game.Until(() => game.Scene == "Game" && Root != null && Root.GetState() != null && State == States.Idle, 20f, "the Game scene");
+				UntilReadyScreen(game);
 				Assert.Equal(GameMode.Contest, App.GameMode);
 				Assert.Equal(OpenGroup, App.ContestGroupIdx);
 				Assert.Equal(0, game.Server.WithState(s => BagHandlers.CountItems(Me(game), ItemTypes.Ticket, ContestRules.TicketIdx(game.Server.Tables, ContestRules.NormalTicket))));
 
-				Fish(game);
+				Land(game);
 				Assert.Equal(1, game.Sent("contest_throw"));
 				var fish = Me(game).Catch;
 				Assert.Equal(TableManager.Instance.GetContestGroup(OpenGroup).TargetFishIdx, fish.FishIdx);
@@ -172,11 +126,7 @@ namespace Game.Tests {
 
 				// The contest is over: back in the Lobby it is among the results, and its ranking has the user first.
 				game.Server.Clock = () => LastDay.AddHours(5);
-				game.Do("key Escape");
-				game.Frames(0.2f);
-				game.Do("tap OnOkClick");
-				game.Until(() => game.Scene == "Lobby" && GameRun.Find<LobbyRootViewController>() != null, 20f, "the Lobby");
-				game.Frames(2f);
+				BackToLobby(game);
 				var contest = ToContest(game);
 				Assert.DoesNotContain("Label(Ing): " + TableManager.Instance.GetString("contest_state_ing"), contest);
 				game.Do("click Tab(Result)");
@@ -212,21 +162,13 @@ namespace Game.Tests {
 		public void ATicketEntersOneRun_EnteringAgainTheSameDayIsFree_TheNextDaysRunTakesANewTicket() {
 			var day = new DateTime(2050, 6, 1, 10, 0, 0);
 			using (var game = Lobby(true, day)) {
-				ToGame(game);
-				game.Do("key Escape");
-				game.Frames(0.2f);
-				game.Do("tap OnOkClick");
-				game.Until(() => game.Scene == "Lobby" && GameRun.Find<LobbyRootViewController>() != null, 20f, "the Lobby");
-				game.Frames(2f);
+				EnterContest(game);
+				BackToLobby(game);
 
 				Assert.Contains("Label(TicketValue): x 0", ToEnter(game));
 				game.Do("click Sprite(EnterButton)");
-				game.Until(() => game.Scene == "Game" && Root != null && Root.GetState() != null && State == States.Idle, 20f, "the Game scene again");
-				game.Do("key Escape");
-				game.Frames(0.2f);
-				game.Do("tap OnOkClick");
-				game.Until(() => game.Scene == "Lobby" && GameRun.Find<LobbyRootViewController>() != null, 20f, "the Lobby");
-				game.Frames(2f);
+				UntilReadyScreen(game, "the Game scene again");
+				BackToLobby(game);
 
 				game.Server.Clock = () => day.AddDays(1);
 				Assert.Contains("Label(TicketValue): x 1", ToEnter(game));
@@ -240,9 +182,9 @@ namespace Game.Tests {
 		[Fact]
 		public void TheTicketsLastCatchClosesTheContestForTheUser_TheNextStartGoesBackToTheLobby() {
 			using (var game = Lobby(true)) {
-				ToGame(game);
+				EnterContest(game);
 				game.Server.WithState(s => Entry(game, OpenGroup).Catches = ContestRules.CatchesPerTicket - 1);
-				Fish(game);
+				Land(game);
 				Assert.Equal(0, Root.m_contestThrowData.m_isOpen);
 				game.Do("click Sprite(Sell)");
 				game.Until(() => State == States.Idle, 10f, "the ready screen");
@@ -259,9 +201,9 @@ namespace Game.Tests {
 		[Fact]
 		public void ACatchBeyondTheTicketsCatchesIsNeitherPaidNorCounted_SellingItShowsTheContestCountMessage() {
 			using (var game = Lobby(true)) {
-				ToGame(game);
+				EnterContest(game);
 				game.Server.WithState(s => Entry(game, OpenGroup).Catches = ContestRules.CatchesPerTicket - 1);
-				Fish(game);
+				Land(game);
 				game.Server.WithState(s => Entry(game, OpenGroup).Catches = ContestRules.CatchesPerTicket);
 				game.Do("click Sprite(Sell)");
 				game.Frames(0.5f);
@@ -275,7 +217,7 @@ namespace Game.Tests {
 		[Fact]
 		public void ACastAfterTheContestIsOver_ShowsThatItEndedAndSpendsNothing() {
 			using (var game = Lobby(true, LastDay)) {
-				ToGame(game);
+				EnterContest(game);
 				game.Server.Clock = () => LastDay.AddHours(5);
 				game.Do("click Sprite(StartButton)");
 				game.Do("tap OnTapPressEvent");

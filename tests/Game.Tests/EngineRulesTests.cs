@@ -2,6 +2,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.Steps;
 
 namespace Game.Tests {
 	/// <summary>
@@ -10,22 +11,6 @@ namespace Game.Tests {
 	/// placeholders, PlayerPrefs), each through the game code that uses it.
 	/// </summary>
 	public class EngineRulesTests {
-		private static ViewControllerManager Screens {
-			get { return SingletonMonoBehaviour<ViewControllerManager>.Instance; }
-		}
-
-		private static string Text(string code) {
-			return SingletonMonoBehaviour<TableManager>.Instance.GetString(code);
-		}
-
-		/// <summary>The Intro scene started directly (its roots and managers), for the screen rules.</summary>
-		private static GameRun Intro() {
-			var game = new GameRun(boot: false);
-			EngineHost.Boot("Intro");
-			game.Frame();
-			return game;
-		}
-
 		[Fact]
 		public void Player_WithNoServer_FadesTheLogo_LoadsIntro_AndWaitsOnTheVersionRequestWithItsRetryBox() {
 			using (var game = new GameRun(startServer: false)) {
@@ -38,8 +23,8 @@ namespace Game.Tests {
 
 				game.Until(() => game.Scene == "Intro", 1f, "the Intro scene after the 1.2 s hold");
 				game.Until(() => Screens.GetTopViewController() is UIMessageBoxController, 10f, "the retry box");
-				Assert.True(string.IsNullOrEmpty(SingletonMonoBehaviour<AppController>.Instance.AdmitCode));
-				Assert.Contains(Text("common_recontect_01"), game.Show());
+				Assert.True(string.IsNullOrEmpty(App.AdmitCode));
+				Assert.Contains(TableManager.Instance.GetString("common_recontect_01"), game.Show());
 			}
 		}
 
@@ -50,7 +35,7 @@ namespace Game.Tests {
 				var schedule = SingletonMonoBehaviour<ScheduleManager>.Instance;
 				Assert.NotNull(schedule.UpdateLobbyWaterFlowCallBack);
 
-				SingletonMonoBehaviour<AppController>.Instance.LoadLevel("Intro");
+				App.LoadLevel("Intro");
 				game.Until(() => game.Scene == "Intro", 5f, "the Intro scene");
 
 				Assert.Null(schedule.UpdateLobbyWaterFlowCallBack);
@@ -86,7 +71,7 @@ namespace Game.Tests {
 				Screens.ShowMessageBox("before", "before the restart", () => { });
 				var before = Screens.GetTopViewController();
 
-				SingletonMonoBehaviour<AppController>.Instance.ApplicationRestart();
+				App.ApplicationRestart();
 				game.Frames(1f);
 				Assert.True(before == null);
 
@@ -134,13 +119,13 @@ namespace Game.Tests {
 			try {
 				string first;
 				using (new GameRun(startServer: false, dataDir: dir, boot: false)) {
-					first = SingletonMonoBehaviour<AppController>.Instance.DeviceId;
+					first = App.DeviceId;
 				}
 				File.Delete(Path.Combine(dir, "device_id.txt"));
 
 				using (new GameRun(startServer: false, dataDir: dir, boot: false)) {
 					Assert.NotEqual(first, SystemInfo.deviceUniqueIdentifier);
-					Assert.Equal(first, SingletonMonoBehaviour<AppController>.Instance.DeviceId);
+					Assert.Equal(first, App.DeviceId);
 				}
 			} finally {
 				Directory.Delete(dir, true);

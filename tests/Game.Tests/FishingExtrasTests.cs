@@ -4,53 +4,29 @@ using GameServerStandIn;
 using UnityEngine;
 using Xunit;
 using States = GameRootViewController.States;
+using static Game.Tests.Steps;
 
 namespace Game.Tests {
 	/// <summary>Issue 9: re-buying broken or empty gear from the game (J16), auto-fishing (J17) and the tutorial (J18).</summary>
 	public class FishingExtrasTests {
 		// ---- helpers ----
 
-		private static AppController App {
-			get { return GameRun.Find<AppController>(); }
-		}
-
-		private static GameRootViewController Root {
-			get { return GameRun.Find<GameRootViewController>(); }
-		}
-
-		private static States State {
-			get { return (States)Root.GetState(); }
-		}
-
-		private static GameServerStandIn.Player Me(GameRun game) {
-			return game.Server.WithState(s => s.Players.Values.Single());
-		}
-
-		private static string Top(string shown) {
-			return shown.Split('\n').First(x => x.StartsWith("screens:")).Substring("screens:".Length).Split('>').Last().Trim();
-		}
-
 		private static long TimePasses(GameRun game) {
 			return game.Server.WithState(s => AutoRules.TimePasses(game.Server.Tables, s.Players.Values.Single()));
 		}
 
 		/// <summary>A new user (seeded first; owning timePasses time passes) with the tutorial skipped, on the first spot's ready screen.</summary>
-		private static GameRun ToGame(Action<GameServerStandIn.Player> seed = null, long timePasses = 0) {
+		private static GameRun Ready(Action<GameServerStandIn.Player> seed = null, long timePasses = 0) {
+			// Built here rather than by Steps.Lobby: the seed reads this game's server tables.
 			var game = new GameRun();
-			game.ToLobby(p => {
+			game.ToLobby((s, p) => {
 				if (timePasses > 0) {
-					game.Server.State.AddItem(p, ItemTypes.Ticket, AutoRules.TimePassIdx(game.Server.Tables), timePasses, false);
+					s.AddItem(p, ItemTypes.Ticket, AutoRules.TimePassIdx(game.Server.Tables), timePasses, false);
 				}
 				seed?.Invoke(p);
 			});
-			game.Do("click Button(TutorialSkip)");
-			game.Frames(1f);
-			game.Do("tap OnStartWorldMapClick");
-			game.Until(() => game.Show().Contains("Label(FishingHoleName)"), 10f, "the world map");
-			game.Do("click WorldMapHoleButton 1");
-			game.Frames(1f);
-			game.Do("click Sprite(StartButton)");
-			game.Until(() => game.Scene == "Game" && Root != null && Root.GetState() != null && State == States.Idle, 20f, "the Game scene");
+			SkipTutorial(game);
+			ToGame(game);
 			return game;
 		}
 
@@ -70,14 +46,7 @@ namespace Game.Tests {
 					} else if ((State == States.CastingUserInput && tutorial.m_tutorialStates == TutorialManager.TutorialStates.FishingThrowTab) || State == States.Hook) {
 						game.Do("tap OnTapPressEvent");
 					} else if (State == States.Fight) {
-						var tension = Root.GetTensionNormalizedAmount();
-						if (reeling && tension > Root.TensionNormalizedMax - 0.2f) {
-							game.Do("tap OnTapReleaseEvent");
-							reeling = false;
-						} else if (!reeling && tension < Root.TensionNormalizedMax - 0.35f) {
-							game.Do("tap OnTapPressEvent");
-							reeling = true;
-						}
+						reeling = Reel(game, reeling);
 					}
 				}
 				return false;
@@ -88,7 +57,7 @@ namespace Game.Tests {
 
 		[Fact]
 		public void J16_ABrokenRodIsRepairedAndAnEmptyLineBoughtAgain_FromTheReadyScreen() {
-			using (var game = ToGame(p => {
+			using (var game = Ready(p => {
 				p.Gold = 5200;
 				p.GetEquipped(ItemTypes.Rod).ItemCount = 0;
 				p.GetEquipped(ItemTypes.FishLine).ItemCount = 0;
@@ -98,6 +67,7 @@ namespace Game.Tests {
 				var prompt = game.Show();
 				Assert.Equal("Panel(RePurchaseInfoPopup)(Clone)", Top(prompt));
 				Assert.Contains("Label(Message01): Rod is broken.", prompt);
+				Assert.Equal(0, game.Sent("fishing_throw"));
 				game.Do("click Sprite(RePurchaseButton)");
 				game.Frames(0.5f);
 				var repair = game.Show();
@@ -133,7 +103,7 @@ namespace Game.Tests {
 
 		[Fact]
 		public void J17_AutoFishingCastsFightsAndKeepsByItself_RebuysAnEmptyLine_AndStopsWhenTheAutoCountRunsOut() {
-			using (var game = ToGame(p => {
+			using (var game = Ready(p => {
 				p.VipLevel = 5;
 				p.AutoCount = 2;
 				p.GetEquipped(ItemTypes.FishLine).ItemCount = 1;
@@ -187,7 +157,7 @@ namespace Game.Tests {
 
 		[Fact]
 		public void ARepairShortOfGold_OffersTheGoldStore_AndSendsNothing() {
-			using (var game = ToGame(p => {
+			using (var game = Ready(p => {
 				p.Gold = 100;
 				p.GetEquipped(ItemTypes.Reel).ItemCount = 0;
 			})) {
@@ -208,14 +178,14 @@ namespace Game.Tests {
 
 		[Fact]
 		public void AutoNeedsAutoCastsAndATimePass_WithoutAPassTheTicketShopIsOffered() {
-			using (var game = ToGame(p => p.AutoCount = 0, 1)) {
+			using (var game = Ready(p => p.AutoCount = 0, 1)) {
 				game.Do("click Sprite(Auto)");
 				game.Frames(0.5f);
 				Assert.Contains(TableManager.Instance.GetString("system_message_emety", TableManager.Instance.GetString("lobby_vip_text_02")), game.Show());
 				game.Do("tap OnOkClick");
 				Assert.False(App.IsAutoPlay);
 			}
-			using (var game = ToGame()) {
+			using (var game = Ready()) {
 				game.Do("click Sprite(Auto)");
 				game.Frames(0.5f);
 				Assert.Contains(TableManager.Instance.GetString("system_message_emety", TableManager.Instance.GetString("name_item_ticket_timepas")), game.Show());
@@ -229,7 +199,7 @@ namespace Game.Tests {
 
 		[Fact]
 		public void AnAutoCastTheServerRefuses_StopsAutoFishing_AndSpendsNoPassOrAutoCast() {
-			using (var game = ToGame(p => {
+			using (var game = Ready(p => {
 				p.Hook = 0;
 				p.HookChargedAt = DateTime.Now;
 			}, 1)) {

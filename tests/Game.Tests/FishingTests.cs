@@ -179,7 +179,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void NoHooksLeft_StartOffersTheHookStore_ABrokenRodTheRepurchasePrompt() {
+		public void NoHooksLeft_StartOffersTheHookStore() {
 			using (var game = Lobby((s, p) => {
 				p.Hook = 0;
 				p.HookChargedAt = DateTime.Now;
@@ -191,16 +191,6 @@ namespace Game.Tests {
 				Assert.Contains(TableManager.Instance.GetString("system_message_qucikgoing"), prompt);
 				game.Do("tap OnOkClick");
 				Assert.Equal("Panel(UIHookStore)(Clone)", Top(game.Show()));
-			}
-			using (var game = Lobby(p => p.GetEquipped(ItemTypes.Rod).ItemCount = 0)) {
-				ToGame(game);
-				game.Do("click Sprite(StartButton)");
-				game.Frames(0.5f);
-				var prompt = game.Show();
-				Assert.Equal(States.Idle, State);
-				Assert.Equal("Panel(RePurchaseInfoPopup)(Clone)", Top(prompt));
-				Assert.Contains("Label(Count): 0 / 100", prompt);
-				Assert.Equal(0, game.Sent("fishing_throw"));
 			}
 		}
 

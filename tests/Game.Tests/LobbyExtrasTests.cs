@@ -3,52 +3,16 @@ using System.Linq;
 using GameServerStandIn;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.Steps;
 
 namespace Game.Tests {
 	/// <summary>Issue 16: daily attendance (J6), level and VIP info (J9), settings (J10), pause and quit (J45).</summary>
 	public class LobbyExtrasTests {
 		// ---- helpers ----
 
-		private static ViewController Top {
-			get { return SingletonMonoBehaviour<ViewControllerManager>.Instance.GetTopViewController(); }
-		}
-
-		private static GameServerStandIn.Player Me(GameRun game) {
-			return game.Server.WithState(s => s.Players.Values.Single());
-		}
-
 		/// <summary>A new user in the Lobby with the tutorial skipped; seed sets the server's player up before the Lobby asks for it.</summary>
-		private static GameRun Lobby(Action<GameServerStandIn.Player> seed = null) {
-			var game = new GameRun();
-			if (seed != null) {
-				game.Until(() => game.Server.WithState(s => s.Players.Count) > 0, 30f, "the login");
-				game.Server.WithState(s => {
-					seed(s.Players.Values.Single());
-					return 0;
-				});
-			}
-			game.ToLobby();
-			game.Do("tap OnTutorialSkipClick");
-			game.Until(() => !SingletonMonoBehaviour<TutorialManager>.Instance.IsCheckTutorial, 5f, "the tutorial's end");
-			return game;
-		}
-
-		/// <summary>The app started again; the server has the tutorial done, as after a finished tutorial.</summary>
-		private static void RestartWithoutTutorial(GameRun game) {
-			game.Server.WithState(s => s.Players.Values.Single().TutorialStep = 2);
-			game.Restart();
-			game.ToLobby();
-		}
-
-		/// <summary>Lobby -> world map -> the first spot -> start: the Game scene's ready screen.</summary>
-		private static void ToGame(GameRun game) {
-			game.Do("tap OnStartWorldMapClick");
-			game.Until(() => game.Show().Contains("WorldMapHoleButton"), 10f, "the world map");
-			game.Do("click WorldMapHoleButton 1");
-			game.Until(() => Top is UIFishingHoleController, 10f, "the fishing spot");
-			game.Do("tap OnFishingStartClick");
-			game.Until(() => game.Scene == "Game" && GameRun.Find<ReadyEquipController>() != null && Top is GameRootViewController, 20f, "the Game scene");
-			game.Frames(1f);
+		private static GameRun Lobby(Action<GameState, GameServerStandIn.Player> seed = null) {
+			return Steps.Lobby(seed, skipTutorial: true);
 		}
 
 		// ---- one test per job ----
@@ -56,8 +20,10 @@ namespace Game.Tests {
 		[Fact]
 		public void J6_TheRollBookOpensByItselfOnceADay_TodaysClaimIsMailedAndStamped() {
 			using (var game = Lobby()) {
-				RestartWithoutTutorial(game);
-				game.Until(() => Top is UIAttendancePopupController && game.Show().Contains("Day 7"), 10f, "the attendance popup");
+				// A later start, the tutorial over: the roll book opens by itself.
+				game.Restart();
+				game.ToLobby();
+				game.Until(() => TopView is UIAttendancePopupController && game.Show().Contains("Day 7"), 10f, "the attendance popup");
 				var roll = game.Show();
 				Assert.Contains("Label(AttendanceTitle): Day 1\n  Label(ItemName): Gold\n  Label(RewardValue): x  500", roll);
 				Assert.DoesNotContain("Claimed", roll);
@@ -76,13 +42,13 @@ namespace Game.Tests {
 				game.Restart();
 				game.ToLobby();
 				game.Frames(1f);
-				Assert.IsType<LobbyRootViewController>(Top);
+				Assert.IsType<LobbyRootViewController>(TopView);
 			}
 		}
 
 		[Fact]
 		public void J9_LevelInfoShowsBothGaugesAndTheNextLevelsRewards_VipInfoPagesTheLevels_LinksOpen() {
-			using (var game = Lobby(me => {
+			using (var game = Lobby((s, me) => {
 				me.Level = 2;
 				me.Exp = 60;
 				me.VipLevel = 1;
@@ -101,7 +67,7 @@ namespace Game.Tests {
 
 				game.Do("click Sprite(VipInfoButton)");
 				game.Frames(0.5f);
-				Assert.IsType<UIVipInfoController>(Top);
+				Assert.IsType<UIVipInfoController>(TopView);
 				Assert.Contains("Label(Title): VIP 0\n  Label(VipInfo): 1. Auto fishing 10/day\n", game.Show());
 				game.Do("click Sprite(RightButton)");
 				var vip1 = game.Show();
@@ -119,7 +85,7 @@ namespace Game.Tests {
 			using (var game = Lobby()) {
 				game.Do("tap OnSettingClick");
 				game.Frames(0.5f);
-				Assert.IsType<UIOptionPopupController>(Top);
+				Assert.IsType<UIOptionPopupController>(TopView);
 				Assert.Contains("Label(Version): Version " + AppSettings.Instance.CurrentBuild.GetServerVersion().m_version, game.Show());
 
 				game.Do("click Sprite(BgmOff)");
@@ -146,7 +112,7 @@ namespace Game.Tests {
 				game.Frames(0.5f);
 				game.Do("key Escape");
 				game.Frames(0.2f);
-				Assert.IsType<UIMessageBoxController>(Top);
+				Assert.IsType<UIMessageBoxController>(TopView);
 				Assert.Contains("Label(Title): Pause\n  Label(Message): Leave fishing and go back to the lobby?", game.Show());
 				Assert.Equal(0f, Time.timeScale);
 
@@ -156,7 +122,7 @@ namespace Game.Tests {
 				game.Frames(2f);
 
 				// Back first closes the popups the Lobby opened by itself (attendance, start package).
-				for (var i = 0; i < 3 && !(Top is LobbyRootViewController); i++) {
+				for (var i = 0; i < 3 && !(TopView is LobbyRootViewController); i++) {
 					game.Do("key Escape");
 					game.Frames(0.5f);
 				}
@@ -195,7 +161,7 @@ namespace Game.Tests {
 				});
 				game.Do("click Sprite(GetButton) 1");
 				game.Frames(0.5f);
-				Assert.IsType<UIMessageBoxController>(Top);
+				Assert.IsType<UIMessageBoxController>(TopView);
 				Assert.Contains("You have already claimed today's reward.", game.Show());
 				Assert.DoesNotContain(Me(game).Gifts, x => x.Title == "attendance_reward");
 			}
@@ -203,11 +169,11 @@ namespace Game.Tests {
 
 		[Fact]
 		public void AutoSetting_AnAutoOptionTurnsOnOnlyFromTheTablesVipLevel() {
-			using (var game = Lobby(me => me.VipLevel = 3)) {
+			using (var game = Lobby((s, me) => me.VipLevel = 3)) {
 				ToGame(game);
 				game.Do("tap OnAutoSettingClick");
 				game.Frames(0.5f);
-				Assert.IsType<UIAutoSettingPopupController>(Top);
+				Assert.IsType<UIAutoSettingPopupController>(TopView);
 				Assert.Contains("Label(AutoInfo): Unlocks at VIP 3", game.Show());
 				Assert.Contains("Label(AutoInfo): Unlocks at VIP 5", game.Show());
 
@@ -227,7 +193,7 @@ namespace Game.Tests {
 				game.Frames(0.2f);
 				game.Do("key Escape");
 				game.Frames(0.2f);
-				Assert.IsType<LobbyRootViewController>(Top);
+				Assert.IsType<LobbyRootViewController>(TopView);
 				Assert.False(EngineHost.QuitRequested);
 
 				ToGame(game);
@@ -236,7 +202,7 @@ namespace Game.Tests {
 				game.Do("tap OnCancelClick");
 				game.Frames(0.5f);
 				Assert.Equal("Game", game.Scene);
-				Assert.IsType<GameRootViewController>(Top);
+				Assert.IsType<GameRootViewController>(TopView);
 				Assert.Equal(1f, Time.timeScale);
 			}
 		}

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Text;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.Steps;
 
 namespace Game.Tests {
 	/// <summary>
@@ -13,14 +14,6 @@ namespace Game.Tests {
 	/// Util, AppSettings), each through the game code that rests on it.
 	/// </summary>
 	public class OwnClassesTests {
-		private static ViewControllerManager Screens {
-			get { return SingletonMonoBehaviour<ViewControllerManager>.Instance; }
-		}
-
-		private static AppController App {
-			get { return SingletonMonoBehaviour<AppController>.Instance; }
-		}
-
 		/// <summary>A hooked fish as the fishing screen makes one: a model with its mouth, on a line end.</summary>
 		private static FishController Fish(ViewController root) {
 			var model = new GameObject("fish");
@@ -138,9 +131,7 @@ namespace Game.Tests {
 			var culture = CultureInfo.CurrentCulture;
 			try {
 				CultureInfo.CurrentCulture = new CultureInfo("de-DE");
-				using (var game = new GameRun(startServer: false, boot: false)) {
-					EngineHost.Boot("Intro");
-					game.Frame();
+				using (var game = Intro(startServer: false)) {
 					Screens.ShowMessageBox("gold", "spend", () => { }, null, Global.MessageBoxType.message_gold, 1234567);
 
 					Assert.Contains("Label(GoldCount): 1,234,567", game.Show());

@@ -2,18 +2,15 @@ using System.Collections;
 using Brateto.Network;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.Steps;
 
 namespace Game.Tests {
 	/// <summary>
 	/// Issue 5: the plug-in rules, through the game code that uses them: MiniJSON on GameServer's
-	/// packet path, the billing stand-in answering unpaid to PurchaseManager, and a typewriter's
-	/// onFinished reaching the tutorial that waits for it.
+	/// packet path and a typewriter's onFinished reaching the tutorial that waits for it (the billing
+	/// stand-in answering unpaid: ShopTests.J24).
 	/// </summary>
 	public class PluginTests {
-		private static AppController App {
-			get { return SingletonMonoBehaviour<AppController>.Instance; }
-		}
-
 		[Fact]
 		public void ASignInNameWithJsonsSpecialCharactersGoesOutAndComesBackWhole() {
 			using (var game = new GameRun()) {
@@ -34,29 +31,8 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void APurchaseAnswersUnpaid_AndThePlayerGetsNothing() {
-			using (var game = new GameRun()) {
-				game.ToLobby();
-				var purchases = SingletonMonoBehaviour<PurchaseManager>.Instance;
-				game.Until(() => purchases.GetPrice(11) != "0", 5f, "the store's product list");
-				var cash = game.Server.WithState(s => s.Get(App.UIdx).Cash);
-				bool? paid = null;
-
-				purchases.BuyProduct(11, ok => paid = ok);
-				game.Until(() => paid != null, 5f, "the purchase's answer");
-				game.Frames(1f);
-
-				Assert.False(paid.Value);
-				Assert.Equal(0, game.Sent("inapp_payment"));
-				Assert.Equal(cash, game.Server.WithState(s => s.Get(App.UIdx).Cash));
-			}
-		}
-
-		[Fact]
 		public void TheTutorialTextsTypewriterTellsTheTutorialWhenItHasTypedTheWholeText() {
-			using (var game = new GameRun(startServer: false, boot: false)) {
-				EngineHost.Boot("Intro");
-				game.Frame();
+			using (var game = Intro(startServer: false)) {
 				var tutorial = SingletonMonoBehaviour<TutorialManager>.Instance;
 				App.TutorialStep = 0;
 
@@ -64,10 +40,10 @@ namespace Game.Tests {
 				Assert.True(tutorial.m_isTypeWriterEffectFinishCheck01);
 				game.Frames(1f);
 				Assert.True(tutorial.m_isTypeWriterEffectFinishCheck01);
-				Assert.NotEqual(SingletonMonoBehaviour<TableManager>.Instance.GetString("tutorial_text_02"), tutorial.m_uiInfoType01.text);
+				Assert.NotEqual(TableManager.Instance.GetString("tutorial_text_02"), tutorial.m_uiInfoType01.text);
 
 				game.Until(() => !tutorial.m_isTypeWriterEffectFinishCheck01, 5f, "the typewriter's onFinished");
-				Assert.Equal(SingletonMonoBehaviour<TableManager>.Instance.GetString("tutorial_text_02"), tutorial.m_uiInfoType01.text);
+				Assert.Equal(TableManager.Instance.GetString("tutorial_text_02"), tutorial.m_uiInfoType01.text);
 			}
 		}
 	}

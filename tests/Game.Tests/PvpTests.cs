@@ -7,6 +7,7 @@ using System.Runtime.Loader;
 using GameServerStandIn;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.Steps;
 
 namespace Game.Tests {
 	/// <summary>
@@ -16,10 +17,6 @@ namespace Game.Tests {
 	/// talk over TCP on 127.0.0.1.
 	/// </summary>
 	public class PvpTests {
-		private static AppController App {
-			get { return SingletonMonoBehaviour<AppController>.Instance; }
-		}
-
 		[Fact]
 		public void J43_TheRoomsScreenShowsTheThreeRoomsAndThePastDuels_AndARivalsGear() {
 			using (var game = new GameRun()) {

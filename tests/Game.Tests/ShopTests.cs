@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using GameServerStandIn;
 using Xunit;
+using static Game.Tests.Steps;
 
 namespace Game.Tests {
 	/// <summary>The shop, the hook, gold and cash stores, the packages and in-app payment (issue 10).</summary>
@@ -12,37 +13,9 @@ namespace Game.Tests {
 
 		// ---- helpers ----
 
-		/// <summary>A new user in the Lobby on a weekday; seed changes the server's player after.</summary>
-		private static GameRun Lobby(Action<GameServerStandIn.Player> seed = null) {
-			var game = new GameRun();
-			game.Server.Clock = () => Weekday;
-			game.ToLobby();
-			if (seed != null) {
-				game.Server.WithState(s => {
-					seed(s.Players.Values.Single());
-					return 0;
-				});
-			}
-			return game;
-		}
-
-		private static GameServerStandIn.Player Me(GameRun game) {
-			return game.Server.WithState(s => s.Players.Values.Single());
-		}
-
-		private static AppController App {
-			get { return GameRun.Find<AppController>(); }
-		}
-
-		/// <summary>Does a command and runs a second and a half of frames (the call goes and its answer comes back).</summary>
-		private static string Step(GameRun game, string command) {
-			game.Do(command);
-			game.Frames(1.5f);
-			return game.Show();
-		}
-
-		private static string Top(string shown) {
-			return shown.Split('\n').First(x => x.StartsWith("screens:")).Split('>').Last().Trim();
+		/// <summary>A new user in the Lobby on a weekday.</summary>
+		private static GameRun Lobby(Action<GameState, GameServerStandIn.Player> seed = null) {
+			return Steps.Lobby(seed, Weekday);
 		}
 
 		private static string OpenShop(GameRun game, string tab = null) {
@@ -120,6 +93,7 @@ namespace Game.Tests {
 				Assert.Contains("Label(GetBuy): cash_pack_06", Step(game, "tap OnCashPlusClick"));
 				var store = Step(game, "click Sprite(Pack01)");
 				Assert.Contains("Purchase not paid: the user cancelled (billing stand-in) for cash_pack_06", game.Log);
+				Assert.Equal(0, game.Sent("inapp_payment"));
 				Assert.Equal("Panel(UICashStore)(Clone)", Top(store));
 				Assert.Equal(Rules.StartCash, Me(game).Cash);
 				Assert.Equal(Rules.StartCash, App.Cash);
@@ -137,7 +111,7 @@ namespace Game.Tests {
 				Assert.Contains("Purchase not paid: the user cancelled (billing stand-in) for start_package", game.Log);
 				Assert.Equal("Panel(UIStartPackage)(Clone)", Top(game.Show()));
 				Assert.Empty(Me(game).Packages);
-				Assert.Empty(Me(game).Gifts.Where(x => x.Title.StartsWith("in_app_package_item")));
+				Assert.DoesNotContain(Me(game).Gifts, x => x.Title.StartsWith("in_app_package_item"));
 			}
 		}
 
@@ -222,7 +196,7 @@ namespace Game.Tests {
 
 		[Fact]
 		public void AFullBagTakesOnlyWhatStacksAndOffersToExtendTheBag() {
-			using (var game = Lobby(p => p.BagSize = p.Items.Count)) {
+			using (var game = Lobby((s, p) => p.BagSize = p.Items.Count)) {
 				OpenShop(game, "Sprite(FishBait)");
 				Buy(game, 1);
 				Step(game, "click Sprite(CloseButton)");
@@ -256,7 +230,7 @@ namespace Game.Tests {
 
 		[Fact]
 		public void AVipPlayersSaleLowersTheShownAndTheChargedPrice() {
-			using (var game = Lobby(p => p.VipLevel = 1)) {
+			using (var game = Lobby((s, p) => p.VipLevel = 1)) {
 				var shop = OpenShop(game, "Sprite(FishBait)");
 				Assert.Contains("Label(ItemPrice): 190", shop);
 				Assert.Contains("Label(Sale): SALE", shop);
@@ -267,7 +241,7 @@ namespace Game.Tests {
 
 		[Fact]
 		public void NoAdIsShownPastTheDaysLimit() {
-			using (var game = Lobby(p => {
+			using (var game = Lobby((s, p) => {
 				p.AdsDay = Weekday.Date;
 				p.AdsHookCount = 5;
 			})) {

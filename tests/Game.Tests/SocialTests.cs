@@ -5,49 +5,21 @@ using System.Linq;
 using GameServerStandIn;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.Steps;
 
 namespace Game.Tests {
 	/// <summary>Issue 13: gifts (J38), friend requests (J39), friends (J40), finding friends (J41), Facebook invites (J42), linking Facebook (J3) and Google Play (J4).</summary>
 	public class SocialTests {
 		// ---- helpers ----
 
-		private static ViewController Top {
-			get { return SingletonMonoBehaviour<ViewControllerManager>.Instance.GetTopViewController(); }
-		}
-
-		private static GameServerStandIn.Player Me(GameRun game) {
-			return game.Server.WithState(s => s.Players.Values.Single());
-		}
-
 		private static GameServerStandIn.Player MadeUp(GameRun game, string name) {
 			return game.Server.WithState(s => s.MadeUpPlayers.Values.Single(x => x.PfName == name));
 		}
 
-		/// <summary>A new user in the Lobby; seed changes the server's player before the first screen opens.</summary>
-		private static GameRun Lobby(Action<GameState, GameServerStandIn.Player> seed = null) {
-			var game = new GameRun();
-			game.ToLobby();
-			if (seed != null) {
-				game.Server.WithState(s => {
-					seed(s, s.Players.Values.Single());
-					return 0;
-				});
-			}
-			return game;
-		}
-
-		/// <summary>Does a command, then runs frames until the screen shows the text; returns the screen.</summary>
-		private static string Step(GameRun game, string command, string expect) {
-			game.Do(command);
-			string shown = null;
-			game.Until(() => (shown = game.Show()).Contains(expect), 10f, "'" + expect + "' after " + command + "\n--- screen ---\n" + shown);
-			return shown;
-		}
-
 		/// <summary>After a link: the game restarts itself, logs in again and the user touches to start.</summary>
 		private static void AfterRestart(GameRun game) {
-			var before = GameRun.Find<AppController>().AdmitCode;
-			game.Until(() => game.Scene == "Intro" && GameRun.Find<AppController>().AdmitCode != before, 30f, "the restart's login");
+			var before = App.AdmitCode;
+			game.Until(() => game.Scene == "Intro" && App.AdmitCode != before, 30f, "the restart's login");
 			game.ToLobby();
 		}
 
@@ -69,7 +41,7 @@ namespace Game.Tests {
 
 				var claimed = Step(game, "click Sprite(GetButton)", "Label(Gold): 6,000");
 				Assert.Equal(6000, Me(game).Gold);
-				Assert.Equal(6000, GameRun.Find<AppController>().Gold);
+				Assert.Equal(6000, App.Gold);
 				Assert.Empty(Me(game).Gifts);
 				Assert.DoesNotContain("Label(GiftTitle)", claimed);
 			}
@@ -103,7 +75,7 @@ namespace Game.Tests {
 				Step(game, "click Item(Friend)(Clone)", "Label(Name): Lucky Trout\n  Label(Level): 3\n  Label(Reject): Remove Friend");
 				Step(game, "click Sprite(RejectButton)", "Label(Message): Remove this angler from your friends?");
 				game.Do("click Sprite(OkButton)");
-				game.Until(() => Top is UIFriendController && !game.Show().Contains("Lucky Trout"), 10f, "the friend list without her");
+				game.Until(() => TopView is UIFriendController && !game.Show().Contains("Lucky Trout"), 10f, "the friend list without her");
 				Assert.Empty(Me(game).Friends);
 				Assert.DoesNotContain(Me(game).Uidx, MadeUp(game, "Lucky Trout").Friends);
 			}
@@ -167,7 +139,7 @@ namespace Game.Tests {
 				game.Restart();
 				game.ToLobby();
 				Assert.Contains("\"link_platform\":\"f\",\"pf_id\":\"" + me.Platforms["f"] + "\"", game.Log);
-				Assert.Equal(uidx, GameRun.Find<AppController>().UIdx);
+				Assert.Equal(uidx, App.UIdx);
 				Assert.Equal(uidx, Me(game).Uidx);
 			}
 		}

@@ -5,14 +5,11 @@ using System.Linq;
 using Brateto.Network;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.Steps;
 
 namespace Game.Tests {
 	/// <summary>Issue 7: start-up to the Lobby (J1, J2, J5) and the rules GameServer and PatchManager rest on.</summary>
 	public class StartUpTests {
-		private static AppController App {
-			get { return SingletonMonoBehaviour<AppController>.Instance; }
-		}
-
 		private static string[] Tables(string dataDir) {
 			return Directory.GetFiles(dataDir, "TB_*").Select(Path.GetFileName).OrderBy(n => n).ToArray();
 		}
@@ -23,7 +20,7 @@ namespace Game.Tests {
 				game.Until(() => game.Scene == "Intro", 10f, "the Intro scene");
 				game.ToLobby();
 
-				var player = game.Server.WithState(s => s.Players.Values.Single());
+				var player = Me(game);
 				Assert.Empty(player.Platforms);
 				Assert.Equal(36, Tables(game.DataDir).Length);
 				var written = Tables(game.DataDir).ToDictionary(n => n, n => File.GetLastWriteTimeUtc(Path.Combine(game.DataDir, n)));
@@ -45,7 +42,7 @@ namespace Game.Tests {
 				game.ToLobby();
 
 				var screen = game.Show();
-				var uidx = game.Server.WithState(s => s.Players.Values.Single().Uidx);
+				var uidx = Me(game).Uidx;
 				Assert.Contains("Label(UserName): Guest" + uidx, screen);
 				Assert.Contains("Label(UserLevel): Lv.1", screen);
 				Assert.Contains("Label(Gold): 5,000", screen);

@@ -30,6 +30,14 @@ namespace Game.Tests {
 			return shown.Split('\n').First(x => x.StartsWith("screens:")).Substring("screens:".Length).Split('>').Last().Trim();
 		}
 
+		/// <summary>The Intro scene started directly (its roots and managers) and a frame run.</summary>
+		public static GameRun Intro(bool startServer = true) {
+			var game = new GameRun(startServer, boot: false);
+			UnityEngine.EngineHost.Boot("Intro");
+			game.Frame();
+			return game;
+		}
+
 		/// <summary>The signed-in player on the server (its only one).</summary>
 		public static GameServerStandIn.Player Me(GameRun game) {
 			return game.Server.WithState(s => s.Players.Values.Single());
@@ -49,10 +57,15 @@ namespace Game.Tests {
 			}
 			game.ToLobby(seed);
 			if (skipTutorial) {
-				game.Do("click Button(TutorialSkip)");
-				game.Frames(1f);
+				SkipTutorial(game);
 			}
 			return game;
+		}
+
+		/// <summary>The new user's tutorial popup in the Lobby answered with Skip.</summary>
+		public static void SkipTutorial(GameRun game) {
+			game.Do("click Button(TutorialSkip)");
+			game.Frames(1f);
 		}
 
 		private static readonly FieldInfo s_requests = typeof(GameServer).GetField("m_requests", BindingFlags.Instance | BindingFlags.NonPublic);

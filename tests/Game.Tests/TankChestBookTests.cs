@@ -1,26 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
-using System.Threading;
 using GameServerStandIn;
 using Xunit;
+using static Game.Tests.Steps;
 
 namespace Game.Tests {
 	/// <summary>Aquariums, the fish kept in them, treasure chests and the fish book (issue 12).</summary>
 	public class TankChestBookTests {
 		// ---- helpers ----
-
-		/// <summary>A new user in the Lobby; seed changes the server's player first (so the Lobby shows it).</summary>
-		private static GameRun Lobby(Action<GameState, GameServerStandIn.Player> seed = null) {
-			var game = new GameRun();
-			game.ToLobby(seed == null ? (Action<GameServerStandIn.Player>)null : p => seed(game.Server.State, p));
-			return game;
-		}
-
-		private static GameServerStandIn.Player Me(GameRun game) {
-			return game.Server.WithState(s => s.Players.Values.Single());
-		}
 
 		/// <summary>Keeps a caught fish as fishing_water_tank does; grownAgo puts its growth that far in the past.</summary>
 		private static UserFish Keep(GameRun game, GameState s, GameServerStandIn.Player p, long fishGradeIdx, TimeSpan grownAgo = default(TimeSpan)) {
@@ -30,34 +18,6 @@ namespace Game.Tests {
 				fish.GrownAt = now - grownAgo;
 			}
 			return fish;
-		}
-
-		/// <summary>Does a command, lets the calls it makes be answered, then runs a second of frames.</summary>
-		private static string Step(GameRun game, string command, float seconds = 1f) {
-			game.Do(command);
-			Settle(game);
-			game.Frames(seconds);
-			return game.Show();
-		}
-
-		private static readonly FieldInfo s_requests = typeof(GameServer).GetField("m_requests", BindingFlags.Instance | BindingFlags.NonPublic);
-
-		/// <summary>Runs frames at about the pace of real time while game-server calls are queued (a busy machine answers slowly).</summary>
-		private static void Settle(GameRun game) {
-			var deadline = DateTime.Now.AddSeconds(30);
-			game.Frame();
-			while (((System.Collections.ICollection)s_requests.GetValue(GameRun.Find<GameServer>())).Count > 0 && DateTime.Now < deadline) {
-				Thread.Sleep(30);
-				game.Frame();
-			}
-		}
-
-		private static string Top(string shown) {
-			return shown.Split('\n').First(x => x.StartsWith("screens:")).Split('>').Last().Trim();
-		}
-
-		private static AppController App {
-			get { return GameRun.Find<AppController>(); }
 		}
 
 		private static string OpenTanks(GameRun game) {

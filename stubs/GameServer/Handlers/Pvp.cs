@@ -8,7 +8,7 @@ namespace GameServerStandIn {
 	/// <summary>
 	/// pvp_start, pvp_finish, pvp_bot_start, pvp_bot_finish (the duels: the admission of TB_PVP is
 	/// taken at the start, the pot less its commission goes to the winner, a draw gives it back); and
-	/// unet_create, unet_list, unet_join, unet_attributes, unet_destroy, unet_drop: the stand-in's own
+	/// unet_create, unet_list, unet_join, unet_attributes, unet_drop: the stand-in's own
 	/// match service, which the engine stand-in's NetworkMatch calls (not game packets, so no
 	/// session): a match records the port its host takes clients on (TCP on 127.0.0.1).
 	/// </summary>
@@ -253,16 +253,6 @@ namespace GameServerStandIn {
 				return Refuse(Codes.NotFound, "match not found");
 			}
 			match.Listed = c.Long("listed") != 0;
-			return Reply.Ok();
-		}
-
-		[Call("unet_destroy", NoSession = true)]
-		public static Reply UnetDestroy(CallContext c) {
-			var match = Find(c);
-			if (match == null) {
-				return Refuse(Codes.NotFound, "match not found");
-			}
-			Of(c.State).Matches.Remove(match);
 			return Reply.Ok();
 		}
 

@@ -1,5 +1,4 @@
 // Stand-in for the AdColony 2.x plug-in (ads stand-in: a configured zone always has a video ready, and a shown video reports that it finished; see README).
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 // Stand-in for the Facebook SDK for Unity's result types and callback delegates (sign-in stand-in; see README).
-using System;
 using System.Collections.Generic;
 
 namespace Facebook.Unity {

@@ -1,5 +1,4 @@
 // Stand-in for the Google Analytics plug-in (analytics stand-in: each hit is logged; see README).
-using System;
 using System.Globalization;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 // Stand-in for the Google Analytics plug-in's settings asset (analytics stand-in; see README).
-using System;
 using UnityEngine;
 
 /// <summary>The plug-in's settings: one instance, set by the game at start.</summary>

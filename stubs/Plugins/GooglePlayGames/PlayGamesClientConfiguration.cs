@@ -1,5 +1,4 @@
 // Stand-in for the Google Play Games plug-in's client configuration (sign-in stand-in; see README).
-using System;
 
 namespace GooglePlayGames.BasicApi {
 	/// <summary>The options of the Play Games client; the game uses the defaults.</summary>

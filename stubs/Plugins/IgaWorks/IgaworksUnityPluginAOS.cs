@@ -1,5 +1,4 @@
 // Stand-in for the IgaWorks Android plug-in (analytics/push stand-in: each call is logged; the coupon dialog answers that no coupon was redeemed; see README).
-using System;
 using UnityEngine;
 
 namespace IgaworksUnityAOS {

@@ -1,5 +1,4 @@
 // Stand-in for Unity Standard Assets' ImageEffects (BlurOptimized, PostEffectsBase): plain MonoBehaviours, nothing is drawn (see README).
-using System;
 using UnityEngine;
 
 namespace UnityStandardAssets.ImageEffects {

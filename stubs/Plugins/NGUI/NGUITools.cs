@@ -1,4 +1,6 @@
 // Stand-in for NGUI's NGUITools helpers (plug-in stand-in; see README).
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 public static class NGUITools {
@@ -7,7 +9,12 @@ public static class NGUITools {
 	public static GameObject AddChild(GameObject parent, GameObject prefab) {
 		GameObject go = Object.Instantiate(prefab) as GameObject;
 		if (go != null && parent != null) {
-			Attach(parent, go);
+			Transform t = go.transform;
+			t.parent = parent.transform;
+			t.localPosition = Vector3.zero;
+			t.localRotation = Quaternion.identity;
+			t.localScale = Vector3.one;
+			go.layer = parent.layer;
 		}
 		return go;
 	}
@@ -19,12 +26,8 @@ public static class NGUITools {
 		}
 	}
 
-	static void Attach(GameObject parent, GameObject go) {
-		Transform t = go.transform;
-		t.parent = parent.transform;
-		t.localPosition = Vector3.zero;
-		t.localRotation = Quaternion.identity;
-		t.localScale = Vector3.one;
-		go.layer = parent.layer;
+	// The transforms in ordinal order of their names, equal names keeping their order (as NGUI's grids sort).
+	internal static List<Transform> SortedByName(List<Transform> list) {
+		return list.OrderBy(t => t.name, System.StringComparer.Ordinal).ToList();
 	}
 }

@@ -51,27 +51,17 @@ public class TypewriterEffect : MonoBehaviour {
 	}
 
 	public void Finish() {
-		if (!m_active) {
-			return;
+		UILabel l = TypingLabel();
+		if (l != null) {
+			Complete(l);
 		}
-		UILabel l = label;
-		if (l == null) {
-			return;
-		}
-		TakeLabelText(l);
-		m_shown = m_fullText.Length;
-		Complete(l);
 	}
 
 	void Update() {
-		if (!m_active) {
-			return;
-		}
-		UILabel l = label;
+		UILabel l = TypingLabel();
 		if (l == null) {
 			return;
 		}
-		TakeLabelText(l);
 		if (charsPerSecond <= 0) {
 			m_shown = m_fullText.Length;
 		} else {
@@ -87,6 +77,15 @@ public class TypewriterEffect : MonoBehaviour {
 		} else {
 			Write(l);
 		}
+	}
+
+	// While typing: the label, its text taken; else null.
+	UILabel TypingLabel() {
+		UILabel l = m_active ? label : null;
+		if (l != null) {
+			TakeLabelText(l);
+		}
+		return l;
 	}
 
 	// The label's text is the text to type unless it is still what this effect last wrote there.

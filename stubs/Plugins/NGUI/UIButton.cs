@@ -1,6 +1,5 @@
 // Stand-in for NGUI's UIButton (plug-in stand-in; see README).
 using System.Collections.Generic;
-using UnityEngine;
 
 // A clickable button. NGUI's UICamera sends the message "OnClick" to the object under the touch; here
 // whoever clicks (the Player's `click` command, a test) sends that message: OnClick sets

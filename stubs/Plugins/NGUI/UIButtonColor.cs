@@ -1,8 +1,7 @@
 // Stand-in for NGUI's UIButtonColor (plug-in stand-in; see README).
-using UnityEngine;
 
-// Keeps the visual state of a button (normal, hover, pressed, disabled). Changing the state does not
-// change whether the button can be clicked (that is UIButton.isEnabled).
+// The visual state of a button (normal, hover, pressed, disabled). Nothing is drawn, so setting it shows
+// nothing, and it does not change whether the button can be clicked (that is UIButton.isEnabled).
 public class UIButtonColor : UIWidgetContainer {
 	public enum State {
 		Normal,
@@ -11,9 +10,6 @@ public class UIButtonColor : UIWidgetContainer {
 		Disabled,
 	}
 
-	protected State m_state = State.Normal;
-
 	public virtual void SetState(State state, bool immediate) {
-		m_state = state;
 	}
 }

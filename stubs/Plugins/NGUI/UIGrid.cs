@@ -1,5 +1,4 @@
 // Stand-in for NGUI's UIGrid (plug-in stand-in; see README).
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -38,13 +37,7 @@ public class UIGrid : UIWidgetContainer {
 			}
 		}
 		if (sorting == Sorting.Alphabetic) {
-			// Stable, ordinal by name, as NGUI compares names.
-			List<Transform> sorted = new List<Transform>(list);
-			sorted.Sort((a, b) => {
-				int c = string.CompareOrdinal(a.name, b.name);
-				return c != 0 ? c : list.IndexOf(a).CompareTo(list.IndexOf(b));
-			});
-			list = sorted;
+			list = NGUITools.SortedByName(list);
 		}
 		return list;
 	}

@@ -2,8 +2,8 @@
 using UnityEngine;
 
 // Scrolls the panel on its object by moving the panel and its clip offset in opposite directions. There
-// is no drag input and no content bounds here: ResetPosition and SetDragAmount put the panel back where
-// it was when the view woke (drag amount 0,0 = top-left) and record the drag amount asked for.
+// is no drag input and no content bounds here: ResetPosition and SetDragAmount (whatever the amount) put
+// the panel back where it was when the view woke (drag amount 0,0 = top-left).
 public class UIScrollView : MonoBehaviour {
 	public enum Movement {
 		Horizontal,
@@ -17,7 +17,6 @@ public class UIScrollView : MonoBehaviour {
 	bool m_hasOrigin;
 	Vector3 m_originPosition;
 	Vector2 m_originClipOffset;
-	Vector2 m_dragAmount;
 
 	void Awake() {
 		RecordOrigin();
@@ -39,7 +38,6 @@ public class UIScrollView : MonoBehaviour {
 
 	public void SetDragAmount(float x, float y, bool updateScrollbars) {
 		RecordOrigin();
-		m_dragAmount = new Vector2(Mathf.Clamp01(x), Mathf.Clamp01(y));
 		transform.localPosition = m_originPosition;
 		UIPanel panel = GetComponent<UIPanel>();
 		if (panel != null) {

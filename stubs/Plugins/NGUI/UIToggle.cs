@@ -1,6 +1,5 @@
 // Stand-in for NGUI's UIToggle (plug-in stand-in; see README).
 using System.Collections.Generic;
-using UnityEngine;
 
 // A check box / tab. value set before the toggle has started only records the starting state (applied
 // at Start); afterwards it switches the toggle, unchecks the others of its group (group != 0) and runs

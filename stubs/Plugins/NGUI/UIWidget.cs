@@ -2,11 +2,10 @@
 using System;
 using UnityEngine;
 
-// A drawable rectangle: colour/alpha, depth, size (centred on the object), a material and the draw
+// A drawable rectangle: colour/alpha, size (centred on the object), a material and the draw
 // call of the panel that draws it (given once the widget has been live for a frame).
 public class UIWidget : UIRect {
 	[SerializeField] protected Color m_color = Color.white;
-	[SerializeField] protected int m_depth = 0;
 	[SerializeField] protected int m_width = 100;
 	[SerializeField] protected int m_height = 100;
 	[NonSerialized] protected Material m_material;

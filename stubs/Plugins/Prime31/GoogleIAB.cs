@@ -26,7 +26,6 @@ namespace Prime31 {
 
 		internal sealed class State {
 			public bool m_logging;
-			public bool m_autoVerifySignatures;
 			public bool m_initialized;
 			public string m_publicKey = string.Empty;
 			public bool m_approvePurchases;
@@ -57,7 +56,6 @@ namespace Prime31 {
 		}
 
 		public static void setAutoVerifySignatures(bool shouldVerify) {
-			Current.m_autoVerifySignatures = shouldVerify;
 			LogCall("setAutoVerifySignatures(" + shouldVerify + ")");
 		}
 

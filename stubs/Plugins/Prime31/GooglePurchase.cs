@@ -1,5 +1,4 @@
 // Stand-in for the Prime31 Google IAB plug-in's purchase record (billing stand-in: purchases answer unpaid; see README).
-using System;
 
 namespace Prime31 {
 	/// <summary>A purchase as the store reports it.</summary>

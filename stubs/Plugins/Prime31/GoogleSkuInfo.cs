@@ -1,5 +1,4 @@
 // Stand-in for the Prime31 Google IAB plug-in's product record (billing stand-in: products are listed with a made-up price; see README).
-using System;
 
 namespace Prime31 {
 	/// <summary>A product as the store lists it.</summary>

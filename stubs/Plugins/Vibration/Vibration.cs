@@ -1,5 +1,4 @@
 // Stand-in for the Vibration helper script (device stand-in: a vibration is written to the log; see README).
-using System;
 using UnityEngine;
 
 /// <summary>Vibrates the phone; here the device has no motor, so the request is logged.</summary>

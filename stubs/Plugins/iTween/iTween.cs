@@ -370,29 +370,18 @@ public class iTween : MonoBehaviour {
 		} else if (given is Vector3) {
 			v = (Vector3)given;
 		}
-		if (m_args["x"] != null) {
-			v.x = GetFloat("x", v.x);
-		}
-		if (m_args["y"] != null) {
-			v.y = GetFloat("y", v.y);
-		}
-		if (m_args["z"] != null) {
-			v.z = GetFloat("z", v.z);
-		}
-		return v;
+		return WithAxes(v);
 	}
 
 	Vector3 Amount() {
-		Vector3 v = m_args["amount"] is Vector3 ? (Vector3)m_args["amount"] : Vector3.zero;
-		if (m_args["x"] != null) {
-			v.x = GetFloat("x", 0f);
-		}
-		if (m_args["y"] != null) {
-			v.y = GetFloat("y", 0f);
-		}
-		if (m_args["z"] != null) {
-			v.z = GetFloat("z", 0f);
-		}
+		return WithAxes(m_args["amount"] is Vector3 ? (Vector3)m_args["amount"] : Vector3.zero);
+	}
+
+	// v with the axes the keys x, y, z give.
+	Vector3 WithAxes(Vector3 v) {
+		v.x = GetFloat("x", v.x);
+		v.y = GetFloat("y", v.y);
+		v.z = GetFloat("z", v.z);
 		return v;
 	}
 

@@ -19,7 +19,6 @@ namespace UnityEngine {
 		private readonly int m_width;
 		private readonly int m_height;
 		private readonly TextureFormat m_format;
-		private readonly bool m_mipmap;
 		// RGBA, bottom row first (Unity's order); blank pixels are transparent black.
 		private readonly byte[] m_pixels;
 
@@ -33,7 +32,6 @@ namespace UnityEngine {
 			m_width = width;
 			m_height = height;
 			m_format = format;
-			m_mipmap = mipmap;
 			m_pixels = new byte[width * height * 4];
 		}
 

@@ -1,6 +1,5 @@
 // Stand-in for Unity's coroutine types: YieldInstruction, Coroutine, WaitForSeconds, WaitForEndOfFrame,
 // CustomYieldInstruction and AsyncOperation (engine stand-in; see README).
-using System;
 using System.Collections;
 using System.Collections.Generic;
 

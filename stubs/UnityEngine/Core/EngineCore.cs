@@ -162,10 +162,6 @@ namespace UnityEngine {
 			return found;
 		}
 
-		internal static bool HasMessage(MonoBehaviour mb, string name) {
-			return FindMethodWithParams(mb.GetType(), name, 0) != null;
-		}
-
 		// Calls a message with no argument; an exception is logged, as Unity does. Returns its result.
 		internal static object Call(MonoBehaviour mb, string name) {
 			MethodInfo m = FindMethodWithParams(mb.GetType(), name, 0);
@@ -300,6 +296,11 @@ namespace UnityEngine {
 			if (newParent != null && newParent.m_live && !go.m_live) {
 				MakeLiveTree(go);
 			}
+			ActiveChanged(go, wasActive);
+		}
+
+		// The object was (or was not) active in the hierarchy before a change: OnDisable, or Awake/OnEnable, as it now is.
+		internal static void ActiveChanged(GameObject go, bool wasActive) {
 			bool nowActive = go.activeInHierarchy;
 			if (wasActive && !nowActive) {
 				Deactivated(go);
@@ -668,10 +669,10 @@ namespace UnityEngine {
 				if (mb.m_destroyed || !mb.m_started || !mb.m_enabled || !mb.m_onEnableCalled) {
 					continue;
 				}
-				if (!HasMessage(mb, name) || !mb.m_gameObject.activeInHierarchy) {
-					continue;
+				MethodInfo m = FindMethodWithParams(mb.GetType(), name, 0);
+				if (m != null && mb.m_gameObject.activeInHierarchy) {
+					Invoke(mb, m, null);
 				}
-				Call(mb, name);
 			}
 		}
 
@@ -724,7 +725,9 @@ namespace UnityEngine {
 
 		// ---- Instantiate ----
 
-		internal static Object Instantiate(Object original, Transform parent, bool worldSpace, Vector3 position, Quaternion rotation, bool hasPosition) {
+		// A copy of the object as a new root, at its source's world place (or at position and rotation when
+		// hasPosition), awoken in the world; an asset that is no GameObject or Component is copied plainly.
+		internal static Object Instantiate(Object original, Vector3 position, Quaternion rotation, bool hasPosition) {
 			if (original == null) {
 				throw new ArgumentException("The Object you want to instantiate is null.");
 			}
@@ -744,27 +747,15 @@ namespace UnityEngine {
 			copy.name = sourceGo.name + "(Clone)";
 			Transform ct = copy.m_transform;
 			Transform st = sourceGo.m_transform;
-			if (parent == null) {
-				if (st.m_parent != null) {
-					ct.m_localPosition = st.position;
-					ct.m_localRotation = st.rotation;
-				}
-			} else {
-				ct.m_parent = parent;
-				parent.m_children.Add(ct);
-				if (worldSpace && !hasPosition) {
-					ct.position = st.position;
-					ct.rotation = st.rotation;
-				}
-			}
 			if (hasPosition) {
 				ct.position = position;
 				ct.rotation = rotation;
+			} else if (st.m_parent != null) {
+				ct.m_localPosition = st.position;
+				ct.m_localRotation = st.rotation;
 			}
-			if (parent == null || parent.m_gameObject.m_live) {
-				MakeLiveTree(copy);
-				Activated(copy);
-			}
+			MakeLiveTree(copy);
+			Activated(copy);
 			if (sourceComponent != null) {
 				return (Object)map[sourceComponent];
 			}

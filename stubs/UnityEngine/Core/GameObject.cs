@@ -80,12 +80,7 @@ namespace UnityEngine {
 			}
 			bool wasActive = activeInHierarchy;
 			m_activeSelf = value;
-			bool nowActive = activeInHierarchy;
-			if (wasActive && !nowActive) {
-				EngineCore.Deactivated(this);
-			} else if (!wasActive && nowActive) {
-				EngineCore.Activated(this);
-			}
+			EngineCore.ActiveChanged(this, wasActive);
 		}
 
 		// ---- components ----
@@ -99,9 +94,9 @@ namespace UnityEngine {
 			return (T)AddComponent(typeof(T));
 		}
 
-		public Component GetComponent(Type type) {
-			CheckAlive();
-			foreach (Component c in m_components) {
+		// The object's first (live) component of the type, or null.
+		static Component FirstOf(GameObject go, Type type) {
+			foreach (Component c in go.m_components) {
 				if (!c.m_destroyed && type.IsInstanceOfType(c)) {
 					return c;
 				}
@@ -109,22 +104,28 @@ namespace UnityEngine {
 			return null;
 		}
 
-		public T GetComponent<T>() {
-			Component c = GetComponent(typeof(T));
-			if (c == null) {
-				return default(T);
+		// Adds the object's (live) components of the type to the list.
+		static void AllOf(GameObject go, Type type, List<Component> list) {
+			foreach (Component c in go.m_components) {
+				if (!c.m_destroyed && type.IsInstanceOfType(c)) {
+					list.Add(c);
+				}
 			}
-			return (T)(object)c;
+		}
+
+		public Component GetComponent(Type type) {
+			CheckAlive();
+			return FirstOf(this, type);
+		}
+
+		public T GetComponent<T>() {
+			return (T)(object)GetComponent(typeof(T));
 		}
 
 		public Component[] GetComponents(Type type) {
 			CheckAlive();
 			var list = new List<Component>();
-			foreach (Component c in m_components) {
-				if (!c.m_destroyed && type.IsInstanceOfType(c)) {
-					list.Add(c);
-				}
-			}
+			AllOf(this, type, list);
 			return list.ToArray();
 		}
 
@@ -141,10 +142,9 @@ namespace UnityEngine {
 			if (!includeInactive && !go.ActiveInTree) {
 				return null;
 			}
-			foreach (Component c in go.m_components) {
-				if (!c.m_destroyed && type.IsInstanceOfType(c)) {
-					return c;
-				}
+			Component own = FirstOf(go, type);
+			if (own != null) {
+				return own;
 			}
 			foreach (Transform child in go.m_transform.m_children.ToArray()) {
 				Component found = FindInChildren(child.m_gameObject, type, includeInactive);
@@ -160,11 +160,7 @@ namespace UnityEngine {
 		}
 
 		public T GetComponentInChildren<T>(bool includeInactive) {
-			Component c = GetComponentInChildren(typeof(T), includeInactive);
-			if (c == null) {
-				return default(T);
-			}
-			return (T)(object)c;
+			return (T)(object)GetComponentInChildren(typeof(T), includeInactive);
 		}
 
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive) {
@@ -177,11 +173,7 @@ namespace UnityEngine {
 		}
 
 		static void CollectInChildren(GameObject go, Type type, bool includeInactive, List<Component> list) {
-			foreach (Component c in go.m_components) {
-				if (!c.m_destroyed && type.IsInstanceOfType(c)) {
-					list.Add(c);
-				}
-			}
+			AllOf(go, type, list);
 			foreach (Transform child in go.m_transform.m_children) {
 				if (includeInactive || child.m_gameObject.m_activeSelf) {
 					CollectInChildren(child.m_gameObject, type, includeInactive, list);
@@ -202,12 +194,9 @@ namespace UnityEngine {
 			Transform t = m_transform;
 			while (t != null) {
 				GameObject go = t.m_gameObject;
-				if (go.ActiveInTree) {
-					foreach (Component c in go.m_components) {
-						if (!c.m_destroyed && type.IsInstanceOfType(c)) {
-							return c;
-						}
-					}
+				Component c = go.ActiveInTree ? FirstOf(go, type) : null;
+				if (c != null) {
+					return c;
 				}
 				t = t.m_parent;
 			}
@@ -215,29 +204,7 @@ namespace UnityEngine {
 		}
 
 		public T GetComponentInParent<T>() {
-			Component c = GetComponentInParent(typeof(T));
-			if (c == null) {
-				return default(T);
-			}
-			return (T)(object)c;
-		}
-
-		public Component[] GetComponentsInParent(Type type, bool includeInactive) {
-			CheckAlive();
-			var list = new List<Component>();
-			Transform t = m_transform;
-			while (t != null) {
-				GameObject go = t.m_gameObject;
-				if (includeInactive || go.ActiveInTree) {
-					foreach (Component c in go.m_components) {
-						if (!c.m_destroyed && type.IsInstanceOfType(c)) {
-							list.Add(c);
-						}
-					}
-				}
-				t = t.m_parent;
-			}
-			return list.ToArray();
+			return (T)(object)GetComponentInParent(typeof(T));
 		}
 
 		internal static T[] Cast<T>(Component[] components) {

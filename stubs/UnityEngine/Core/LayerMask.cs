@@ -1,6 +1,5 @@
 // Stand-in for Unity's UnityEngine.LayerMask (engine stand-in; see README): Unity's built-in layers, and each
 // other name gets the next free user layer (8..31) on first use.
-using System.Collections.Generic;
 
 namespace UnityEngine {
 	public struct LayerMask {

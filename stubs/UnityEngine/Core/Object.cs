@@ -94,11 +94,11 @@ namespace UnityEngine {
 		// ---- Instantiate ----
 
 		public static Object Instantiate(Object original) {
-			return EngineCore.Instantiate(original, null, false, Vector3.zero, Quaternion.identity, false);
+			return EngineCore.Instantiate(original, Vector3.zero, Quaternion.identity, false);
 		}
 
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) {
-			return EngineCore.Instantiate(original, null, false, position, rotation, true);
+			return EngineCore.Instantiate(original, position, rotation, true);
 		}
 
 		public static T Instantiate<T>(T original) where T : Object {

@@ -7,6 +7,7 @@ using System.Reflection;
 
 namespace UnityEngine {
 	public sealed class Resources {
+		static readonly string[] s_prefabExtension = { ".prefab" };
 		static readonly string[] s_textExtensions = { ".txt", ".json", ".bytes", ".csv", ".xml", ".html", ".htm", ".yaml", ".fnt" };
 		static readonly string[] s_textureExtensions = { ".png", ".jpg", ".jpeg", ".tga", ".psd", ".bmp", ".gif", ".exr" };
 		static readonly string[] s_audioExtensions = { ".wav", ".ogg", ".mp3", ".aif", ".aiff" };
@@ -67,10 +68,9 @@ namespace UnityEngine {
 			path = Normalize(path);
 			bool sceneType = type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type);
 			if (sceneType) {
-				string prefabFile = FindFile(path, new[] { ".prefab" });
+				string prefabFile = FindFile(path, s_prefabExtension);
 				if (prefabFile != null) {
-					GameObject prefab = LoadPrefab(path, prefabFile);
-					return AsType(prefab, type);
+					return AsType(LoadPrefab(path, prefabFile), type);
 				}
 			}
 			if (type.IsAssignableFrom(typeof(TextAsset))) {
@@ -97,6 +97,14 @@ namespace UnityEngine {
 			return Placeholder(path, placeholderType);
 		}
 
+		// The prefab asset of the path, or null when there is no such .prefab file.
+		internal static GameObject LoadPrefab(string path) {
+			path = Normalize(path);
+			string file = FindFile(path, s_prefabExtension);
+			return file == null ? null : LoadPrefab(path, file);
+		}
+
+		// The prefab asset built from the file (once; then cached).
 		static GameObject LoadPrefab(string path, string file) {
 			string key = "prefab|" + path;
 			GameObject cached = Cached(key) as GameObject;

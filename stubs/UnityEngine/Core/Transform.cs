@@ -1,5 +1,4 @@
 // Stand-in for Unity's UnityEngine.Transform (engine stand-in; see README).
-using System;
 using System.Collections;
 using System.Collections.Generic;
 

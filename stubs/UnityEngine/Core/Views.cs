@@ -18,7 +18,6 @@ namespace UnityEngine {
 		sealed class Node {
 			public string m_name;
 			public int m_level;
-			public int m_line;
 			public readonly List<Type> m_components = new List<Type>();
 			public string m_tag;
 			public int m_layer;
@@ -108,7 +107,7 @@ namespace UnityEngine {
 
 		Node ParseObjectLine(string text, int level, int line) {
 			List<string> tokens = Tokenize(text);
-			var node = new Node { m_name = Unquote(tokens[0]), m_level = level, m_line = line };
+			var node = new Node { m_name = Unquote(tokens[0]), m_level = level };
 			for (int i = 1; i < tokens.Count; i++) {
 				string token = tokens[i];
 				if (token == "inactive") {
@@ -429,12 +428,10 @@ namespace UnityEngine {
 					value = ObjectAs(inFile, type);
 					return value != null;
 				}
-				if (File.Exists(Path.Combine(EngineHost.ResourcesRoot, text + ".prefab"))) {
-					GameObject prefab = Resources.Load(text, typeof(GameObject)) as GameObject;
-					if (prefab != null) {
-						value = ObjectAs(prefab, type);
-						return value != null;
-					}
+				GameObject prefab = Resources.LoadPrefab(text);
+				if (prefab != null) {
+					value = ObjectAs(prefab, type);
+					return value != null;
 				}
 				if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)) {
 					Debug.LogError(m_file + ":" + line.m_line + ": '" + text + "' (" + line.m_name + ") is no object of this file and no prefab");

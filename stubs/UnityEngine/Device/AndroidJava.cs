@@ -1,7 +1,6 @@
 // Stand-in for Unity's UnityEngine.AndroidJavaObject, AndroidJavaClass and AndroidJavaException (engine stand-in;
 // see README): the device's Java side logs each call; the permission plug-in answers as a phone that grants it.
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
 

@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.PlayerPrefs (engine stand-in; see README): kept in playerprefs.json in the
-// persistent data folder, written on every change (and on Save).
+// persistent data folder, written on every change (so Save has nothing left to write).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -123,9 +123,6 @@ namespace UnityEngine {
 		}
 
 		public static void Save() {
-			lock (s_lock) {
-				Write();
-			}
 		}
 
 		internal static void ClearCache() {

@@ -19,8 +19,6 @@ namespace UnityEngine {
 
 		public float width { get { return m_width; } set { m_width = value; } }
 		public float height { get { return m_height; } set { m_height = value; } }
-		public float xMax { get { return m_x + m_width; } set { m_width = value - m_x; } }
-		public float yMax { get { return m_y + m_height; } set { m_height = value - m_y; } }
 
 		public static bool operator ==(Rect a, Rect b) { return a.m_x == b.m_x && a.m_y == b.m_y && a.m_width == b.m_width && a.m_height == b.m_height; }
 		public static bool operator !=(Rect a, Rect b) { return !(a == b); }

@@ -1,5 +1,4 @@
 // Stand-in for Unity's UnityEngine.Mathf (engine stand-in; see README).
-using System;
 
 namespace UnityEngine {
 	public struct Mathf {
@@ -15,7 +14,6 @@ namespace UnityEngine {
 		public static float Atan2(float y, float x) { return (float)System.Math.Atan2(y, x); }
 		public static float Sqrt(float f) { return (float)System.Math.Sqrt(f); }
 		public static float Abs(float f) { return System.Math.Abs(f); }
-		public static float Min(float a, float b) { return a < b ? a : b; }
 		public static float Max(float a, float b) { return a > b ? a : b; }
 		public static float Pow(float f, float p) { return (float)System.Math.Pow(f, p); }
 		public static float Ceil(float f) { return (float)System.Math.Ceiling(f); }

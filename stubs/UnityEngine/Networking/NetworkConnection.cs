@@ -6,7 +6,6 @@ namespace UnityEngine.Networking {
 		public int hostId = -1;
 		public int connectionId = -1;
 		public bool isReady;
-		public string address;
 
 		private readonly List<PlayerController> m_playerControllers = new List<PlayerController>();
 		private readonly Queue<byte[]> m_incoming = new Queue<byte[]>();
@@ -131,7 +130,6 @@ namespace UnityEngine.Networking {
 			m_serverEnd = serverEnd;
 			connectionId = 0;
 			hostId = -1;
-			address = "localClient";
 		}
 
 		/// <summary>A linked pair: the server's end and the client's end.</summary>

@@ -80,7 +80,6 @@ namespace UnityEngine.Networking {
 				return null;
 			}
 			var link = new TcpConnection(socket, true);
-			link.address = matchInfo.address + ":" + matchInfo.port;
 			var hello = new NetworkWriter();
 			hello.Write((uint)(ulong)matchInfo.networkId);
 			hello.Write((uint)((ulong)matchInfo.networkId >> 32));
@@ -95,7 +94,6 @@ namespace UnityEngine.Networking {
 				Socket socket = m_listener.AcceptSocket();
 				socket.NoDelay = true;
 				var link = new TcpConnection(socket, false);
-				link.address = socket.RemoteEndPoint.ToString();
 				m_links.Add(link);
 			}
 			foreach (TcpConnection link in m_links.ToArray()) {

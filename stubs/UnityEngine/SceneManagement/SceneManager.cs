@@ -1,6 +1,5 @@
 // Stand-in for Unity's UnityEngine.SceneManagement.SceneManager and Scene (engine stand-in; see README):
 // a scene is the scene list EngineHost.ScenesRoot/<name>.scene, loaded at the end of the frame.
-using System;
 using System.Collections.Generic;
 using System.IO;
 
