@@ -3,7 +3,7 @@ using Xunit;
 namespace Game.Tests {
 	public class SettingsTests {
 		[Fact]
-		public void GameTrafficRoundTripsThroughTheGamesAesWithTheShippedKey() {
+		public void TheGamesAesRoundTripsATextWithTheShippedKeyAndIv() {
 			var settings = AppSettings.Instance;
 			var text = "{\"uidx\":7,\"admit_code\":\"abc\",\"lang\":\"en\"}";
 

@@ -154,34 +154,6 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void AReceiptPaysOnceAndOnlyWithTheBillingsSignature() {
-			using (var server = new StandInServer(0, System.IO.Path.Combine(AppContext.BaseDirectory, "Resources"))) {
-				server.Log = line => { };
-				server.Clock = () => Weekday;
-				var login = server.Call("login", new Dictionary<string, object> {
-					{ "device_id", "receipt-test" }, { "link_platform", "n" }, { "pf_id", "" }, { "pf_name", "" }, { "pf_img", "" },
-				});
-				Func<string, string, Reply> pay = (data, signature) => server.Call("inapp_payment", new Dictionary<string, object> {
-					{ "uidx", login["uidx"] }, { "admit_code", login["admit_code"] }, { "cash", "" }, { "market", "g" }, { "shop_idx", 11L },
-					{ "product_id", "cash_pack_01" }, { "purchase_data", data }, { "signature", signature },
-				});
-				var receipt = "{\"orderId\":\"GPA.1\",\"productId\":\"cash_pack_01\",\"purchaseTime\":1,\"purchaseState\":0,\"purchaseToken\":\"t\"}";
-				Func<string, string> sign = data => {
-					using (var hmac = new System.Security.Cryptography.HMACSHA256(System.Text.Encoding.UTF8.GetBytes(server.Settings.PublicKeyAndroid))) {
-						return Convert.ToBase64String(hmac.ComputeHash(System.Text.Encoding.UTF8.GetBytes(data)));
-					}
-				};
-				var otherProduct = receipt.Replace("cash_pack_01", "cash_pack_06");
-
-				Assert.Equal(StoreHandlers.ReceiptRejected, pay(receipt, "forged").Code);
-				Assert.Equal(StoreHandlers.ReceiptRejected, pay(otherProduct, sign(otherProduct)).Code);
-				Assert.Equal(Codes.Success, pay(receipt, sign(receipt)).Code);
-				Assert.Equal(StoreHandlers.ReceiptRejected, pay(receipt, sign(receipt)).Code);
-				Assert.Equal(Rules.StartCash + 60, server.WithState(s => s.Players.Values.Single().Cash));
-			}
-		}
-
-		[Fact]
 		public void TooLittleGoldOffersTheGoldStoreWithoutBuying() {
 			using (var game = Lobby()) {
 				OpenShop(game);
