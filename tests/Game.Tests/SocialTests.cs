@@ -107,7 +107,7 @@ namespace Game.Tests {
 		}
 
 		[Fact]
-		public void J42_AfterLinkingFacebookFromTheInviteTabTheUserInvitesAndSeesTheRewardsLocked() {
+		public void J42_AfterLinkingFacebookTheUserInvites_ClaimsTheSignInReward_AndAClaimTheServerAlreadyHasIsRefused() {
 			using (var game = Lobby()) {
 				Step(game, "tap OnFriendClick", "Label(FriendCount): Friends: 0");
 				Step(game, "click Tab(Invite)", "Label(Confirm): Log in with Facebook");
@@ -119,9 +119,19 @@ namespace Game.Tests {
 				Step(game, "click Tab(Invite)", "Label(FriendCount): Friends playing: 0");
 				Step(game, "click Sprite(FaceBookInviteButton)", "Label(Message): Invitation sent.");
 
-				var rewards = Step(game, "click Sprite(RewardInfoButton)", "Label(FriendCount): 1friends\n  Label(Count): x 5,000");
+				// The first tier needs no Facebook friend playing (the stand-in's friends list is empty); the others stay locked.
+				Step(game, "click Sprite(RewardInfoButton)", "Label(FriendCount): 0friends\n  Label(Count): x 5,000");
 				Assert.Contains("face_book_check", game.Log);
-				Assert.All(GameRun.Find<UIFriendFaceBookRewardPopupController>().m_buttonList, x => Assert.False(x.isEnabled));
+				Assert.Equal(new[] { true, false, false, false, false }, GameRun.Find<UIFriendFaceBookRewardPopupController>().m_buttonList.Select(x => x.isEnabled));
+				// A claim the server already has (made on another device) is refused with 2025.
+				game.Server.WithState(st => { Me(game).FacebookRewards.Add(0); return 0; });
+				Step(game, "click Sprite(RewardButton01)", "Label(Message): You have already claimed this reward.");
+				Step(game, "tap OnOkClick");
+				game.Server.WithState(st => { Me(game).FacebookRewards.Clear(); return 0; });
+
+				Step(game, "click Sprite(RewardButton01)", "Label(Message): Reward received.");
+				Assert.Single(Me(game).Gifts, x => x.Title == "facebook_invitation" && x.ItemCount == 5000);
+				Assert.False(GameRun.Find<UIFriendFaceBookRewardPopupController>().m_buttonList[0].isEnabled);
 			}
 		}
 
