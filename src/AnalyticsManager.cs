@@ -41,7 +41,7 @@ public sealed class AnalyticsManager : SingletonMonoBehaviour<AnalyticsManager>
         // split by both build and server.
         GoogleAnalyticsSettings.Instance.AppVersion = AppSettings.Instance.CurrentBuild.m_name + "_" + AppSettings.Instance.CurrentBuild.GetServerVersion().m_version;
 
-        // Only the Demo environment marks hits as testing, so that data stays separate from live
+        // Only the Test environment marks hits as testing, so that data stays separate from live
         // data.
         if (AppSettings.Instance.GetServerEnvironment() == GameServer.ServerEnvironment.Test) {
             GoogleAnalyticsSettings.Instance.IsTestingModeEnabled = true;

@@ -69,15 +69,14 @@ public class ExcelTabText
 			if (line.Trim().Length == 0) {
 				continue;
 			}
+			// A cell keeps its spaces (a text such as " friends" follows a number); column names are trimmed.
 			string[] cells = line.Split('\t');
-			for (int c = 0; c < cells.Length; c++) {
-				cells[c] = cells[c].Trim();
-			}
 			if (columns == null) {
 				columns = new Dictionary<string, int>();
 				for (int c = 0; c < cells.Length; c++) {
-					if (cells[c].Length > 0 && columns.ContainsKey(cells[c]) == false) {
-						columns.Add(cells[c], c);
+					string name = cells[c].Trim();
+					if (name.Length > 0 && columns.ContainsKey(name) == false) {
+						columns.Add(name, c);
 					}
 				}
 				continue;

@@ -161,7 +161,7 @@ public static class Util
 		else if (itemType == Global.ItemType.boost.ToString()) {
 			TBBooster booster = table.GetBooster(itemIdx);
 			if (booster != null) {
-				name = table.GetString(booster.NameCode);
+				name = table.GetString(booster.NameCode, booster.Value);
 			}
 		}
 		else if (itemType == Global.ItemType.ticket.ToString()) {

@@ -48,11 +48,10 @@ public class ViewController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The object that carries this controller and the screen's root UIPanel.
+	/// What the screen shows, with its root UIPanel (set per view): the controller's own object, or a
+	/// child of it for a root screen that keeps running (and reading Back) while the manager hides it.
 	/// </summary>
-	public GameObject RootView {
-		get { return gameObject; }
-	}
+	public GameObject RootView;
 
 	/// <summary>
 	/// Builds or refreshes the screen: on push and whenever it becomes the top screen again.

@@ -11,7 +11,7 @@ namespace Game.Tests {
 		// ---- helpers ----
 
 		private static string OpenBag(GameRun game, string tab = null) {
-			game.Do("tap OnInventoryClick");
+			game.Do("click Sprite(InventoryButton)");
 			game.Until(() => GameRun.Find<UIMyBagController>() != null && game.Show().Contains("Label(BlankSlot)"), 10f, "the bag");
 			return tab != null ? Step(game, "click " + tab) : game.Show();
 		}

@@ -35,7 +35,7 @@ namespace Game.Tests {
 
 		/// <summary>World map, then the first page's contest (Panel(UIContest)).</summary>
 		private static string ToContest(GameRun game) {
-			game.Do("tap OnStartWorldMapClick");
+			game.Do("click Sprite(StartButton)");
 			game.Until(() => game.Show().Contains("Label(ContestName)"), 10f, "the world map");
 			game.Do("click Sprite(WorldMapContestButton) 1");
 			game.Until(() => Top(game.Show()) == "Panel(UIContest)(Clone)", 10f, "the contest");

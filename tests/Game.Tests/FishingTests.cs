@@ -20,7 +20,7 @@ namespace Game.Tests {
 		[Fact]
 		public void J11_TheWorldMapLocksSpotsAboveTheLevel_AnOpenSpotShowsItsBossRewardsAndCatches_AndStartEntersTheGame() {
 			using (var game = Lobby()) {
-				game.Do("tap OnStartWorldMapClick");
+				game.Do("click Sprite(StartButton)");
 				game.Until(() => game.Show().Contains("Label(FishingHoleName)"), 10f, "the world map");
 				var map = game.Show();
 				Assert.Equal(TableManager.Instance.GetMapCnt(), map.Split('\n').Count(l => l.Contains("Label(FishingHoleName):")));

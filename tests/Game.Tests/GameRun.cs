@@ -153,7 +153,7 @@ namespace Game.Tests {
 					return 0;
 				});
 			}
-			Do("tap OnGoLobbyClick");
+			Do("click TouchBlock");
 			Until(() => Scene == "Lobby" && Find<LobbyRootViewController>() != null && Server.State.Players.Count > 0, 30f, "the Lobby");
 			Frames(2f);
 		}

@@ -54,7 +54,7 @@ namespace Game.Tests {
 				me.VipLevel = 1;
 				me.VipExp = 150;
 			})) {
-				game.Do("tap OnLevelInfoClick");
+				game.Do("click Sprite(LevelInfoButton)");
 				game.Frames(0.5f);
 				var info = game.Show();
 				Assert.Contains("Label(Level): 2\n  Label(ExpPercent): 50%\n  Label(VipLevel): VIP 1\n  Label(VipPercent): 50%", info);
@@ -83,7 +83,7 @@ namespace Game.Tests {
 		[Fact]
 		public void J10_SoundTurnedOffInTheSettingsIsStillOffAfterARestart_PushAndCouponGoToIgaWorks() {
 			using (var game = Lobby()) {
-				game.Do("tap OnSettingClick");
+				game.Do("click Sprite(SettingButton)");
 				game.Frames(0.5f);
 				Assert.IsType<UIOptionPopupController>(TopView);
 				Assert.Contains("Label(Version): Version " + AppSettings.Instance.CurrentBuild.GetServerVersion().m_version, game.Show());
@@ -98,16 +98,27 @@ namespace Game.Tests {
 
 				game.Restart();
 				game.ToLobby();
-				game.Do("tap OnSettingClick");
+				game.Do("click Sprite(SettingButton)");
 				game.Frames(0.5f);
 				Assert.Contains("buttons: Sprite(BgmOn), Sprite(SoundEffectOn), Sprite(VibrateOff), Sprite(AlramOn), ", game.Show());
 			}
 		}
 
 		[Fact]
-		public void J45_BackDuringACastOffersToLeave_OkReturnsToTheLobby_WhereBackQuitsAfterSchedulingThePush() {
+		public void J45_BackClosesTheViewInFront_DuringACastOffersToLeave_OkReturnsToTheLobby_WhereBackQuitsAfterSchedulingThePush() {
 			using (var game = Lobby()) {
+				void BackTo<T>() {
+					game.Do("key Escape");
+					game.Frames(0.5f);
+					Assert.IsType<T>(TopView);
+				}
 				ToGame(game);
+				// The shop opened from the ready screen hides the Game's view, not the controller that reads Back.
+				game.Do("click Sprite(ItemShop)");
+				game.Frames(1f);
+				Assert.IsType<UIItemShopController>(TopView);
+				BackTo<GameRootViewController>();
+
 				game.Do("tap OnStartPressEvent");
 				game.Frames(0.5f);
 				game.Do("key Escape");
@@ -116,7 +127,7 @@ namespace Game.Tests {
 				Assert.Contains("Label(Title): Pause\n  Label(Message): Leave fishing and go back to the lobby?", game.Show());
 				Assert.Equal(0f, Time.timeScale);
 
-				game.Do("tap OnOkClick");
+				game.Do("click Sprite(OkBlueButton)");
 				game.Until(() => game.Scene == "Lobby" && GameRun.Find<LobbyRootViewController>() != null, 10f, "the Lobby");
 				Assert.Equal(1f, Time.timeScale);
 				game.Frames(2f);
@@ -126,10 +137,14 @@ namespace Game.Tests {
 					game.Do("key Escape");
 					game.Frames(0.5f);
 				}
+				// Then the full-screen views, the one in front first.
+				ToSpot(game, 1);
+				BackTo<UIWorldMapController>();
+				BackTo<LobbyRootViewController>();
 				game.Do("key Escape");
 				game.Frames(0.2f);
 				Assert.Contains("Label(Title): Quit\n  Label(Message): Do you want to quit the game?", game.Show());
-				game.Do("tap OnOkClick");
+				game.Do("click Sprite(OkBlueButton)");
 				Assert.True(EngineHost.QuitRequested);
 				Assert.Contains("LiveOps.setNormalClientPushEvent(in 28800 s, \"Your auto fishing count has been refilled.\", id 2000", game.Log);
 			}
@@ -189,7 +204,7 @@ namespace Game.Tests {
 		[Fact]
 		public void Back_ClosesTheTopPopupBeforeOfferingToQuit_AndCancelOnThePauseBoxKeepsFishing() {
 			using (var game = Lobby()) {
-				game.Do("tap OnLevelInfoClick");
+				game.Do("click Sprite(LevelInfoButton)");
 				game.Frames(0.2f);
 				game.Do("key Escape");
 				game.Frames(0.2f);

@@ -24,7 +24,7 @@ namespace Game.Tests {
 				var record = "{\"pvp_battle_record\":[{\"pvp_idx\":1,\"fish_grade_idx\":10001,\"match_user_name\":\"Rival\",\"match_user_level\":7,"
 					+ "\"match_user_rod\":4,\"match_user_reel\":4,\"match_user_fishline\":2,\"pvp_battle_log_idx\":3,\"pvp_state\":\"win\",\"pvp_landing_time\":21,\"pvp_battle_version_code\":1}]}";
 				PlayerPrefs.SetString("pvp_battle_data_record", record);
-				game.Do("tap OnPvpStartClick");
+				game.Do("click Sprite(PvpStartButton)");
 				game.Frames(0.5f);
 
 				var rooms = game.Show();
@@ -53,7 +53,7 @@ namespace Game.Tests {
 		public void EnteringARoomNeedsTheAdmissionAndALongEnoughLine() {
 			using (var game = new GameRun()) {
 				game.ToLobby();
-				game.Do("tap OnPvpStartClick");
+				game.Do("click Sprite(PvpStartButton)");
 				game.Frames(0.5f);
 
 				game.Do("click Sprite(Middle)");
@@ -111,7 +111,7 @@ namespace Game.Tests {
 		public void ALoneHostTurnsToTheBotAfterItsWait_AndTheBotDuelEndsWithItsOwnCall() {
 			using (var game = new GameRun()) {
 				game.ToLobby();
-				game.Do("tap OnPvpStartClick");
+				game.Do("click Sprite(PvpStartButton)");
 				game.Frames(0.5f);
 				game.Do("click Sprite(Low)");
 				game.Until(() => game.Scene == "PvpGame", 10f, "the duel scene");
@@ -148,11 +148,11 @@ namespace Game.Tests {
 					player.GetEquipped("reel").ItemIdx = 44;
 					return player;
 				});
-				game.Do("tap OnPvpStartClick");
+				game.Do("click Sprite(PvpStartButton)");
 				game.Frames(0.5f);
-				game.Do("tap OnLobbyBackClick");
+				game.Do("click Sprite(LobbyBackButton)");
 				game.Until(() => App.GetEquipTool("rod").ItemIdx == 44, 5f, "the Lobby's new gear");
-				game.Do("tap OnPvpStartClick");
+				game.Do("click Sprite(PvpStartButton)");
 				game.Frames(0.5f);
 				game.Do("click Sprite(Low)");
 				game.Until(() => game.Scene == "PvpGame", 10f, "the duel scene");
@@ -174,7 +174,7 @@ namespace Game.Tests {
 		public void AUserWhoCancelsMatchingGoesBackToTheLobby_AndTheMatchIsGone() {
 			using (var game = new GameRun()) {
 				game.ToLobby();
-				game.Do("tap OnPvpStartClick");
+				game.Do("click Sprite(PvpStartButton)");
 				game.Frames(0.5f);
 				game.Do("click Sprite(Low)");
 				game.Until(() => game.Server.WithState(s => PvpHandlers.Of(s).Matches.Count) == 1, 10f, "the match");
@@ -223,10 +223,10 @@ namespace Game.Tests {
 		private static void EnterRoom(GameRun game, SecondDevice rival, bool hostFirst) {
 			// After a duel the Lobby opens the rooms by itself.
 			if (!game.Show().Contains("Panel(UIPVPWorld)")) {
-				game.Do("tap OnPvpStartClick");
+				game.Do("click Sprite(PvpStartButton)");
 			}
 			if (!rival.Show().Contains("Panel(UIPVPWorld)")) {
-				rival.Do("tap OnPvpStartClick");
+				rival.Do("click Sprite(PvpStartButton)");
 			}
 			Both(game, rival, () => true, 0.5f, null);
 			if (hostFirst) {
@@ -383,7 +383,7 @@ namespace Game.Tests {
 					return touch != null && (bool)touch.GetType().GetProperty("activeInHierarchy").GetValue(touch) && Log.Contains("\"admit_code\":");
 				}, 60f, "the rival's touch to start");
 				Both(first, this, () => true, 1f, null);
-				Do("tap OnGoLobbyClick");
+				Do("click TouchBlock");
 				Both(first, this, () => Scene == "Lobby" && Show().Contains("LobbyRootViewController"), 30f, "the rival's Lobby");
 				Both(first, this, () => true, 2f, null);
 			}

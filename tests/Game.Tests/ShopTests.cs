@@ -19,7 +19,7 @@ namespace Game.Tests {
 		}
 
 		private static string OpenShop(GameRun game, string tab = null) {
-			Step(game, "tap OnShopClick");
+			Step(game, "click Sprite(ShopButton)");
 			return tab != null ? Step(game, "click " + tab) : game.Show();
 		}
 
@@ -27,7 +27,7 @@ namespace Game.Tests {
 		private static string Buy(GameRun game, int n) {
 			Step(game, "click Sprite(ShopTool) " + n);
 			Step(game, "click Sprite(PurchaseButton)");
-			return Step(game, "tap OnOkClick");
+			return Step(game, "click Sprite(OkBlueButton)");
 		}
 
 		// ---- one test per job ----
@@ -53,7 +53,7 @@ namespace Game.Tests {
 		[Fact]
 		public void J22_HooksAreBoughtWithGoldAndWonByWatchingAnAd() {
 			using (var game = Lobby()) {
-				var store = Step(game, "tap OnHookPlusClick");
+				var store = Step(game, "click Sprite(HookPlus)");
 				Assert.Contains("Label(GetBuy): 5 pcs", store);
 				Assert.Contains("Label(Reward): 1 ~ 5 pcs", store);
 				Step(game, "click Sprite(Pack07)");
@@ -71,7 +71,7 @@ namespace Game.Tests {
 		[Fact]
 		public void J23_AGoldPackEndsUnpaidAndAnAdGivesGold() {
 			using (var game = Lobby()) {
-				var store = Step(game, "tap OnGoldPlusClick");
+				var store = Step(game, "click Sprite(GoldPlus)");
 				Assert.Contains("Label(GetBuy): gold_pack_06", store);
 				Assert.Contains("Label(GetPlus): + 400,000 Gold", store);
 				Step(game, "click Sprite(Pack01)");
@@ -103,7 +103,7 @@ namespace Game.Tests {
 		[Fact]
 		public void J7_TheStartPackageShowsItsContentsAndItsPurchaseEndsUnpaid() {
 			using (var game = Lobby()) {
-				var popup = Step(game, "tap OnStartPackageClick");
+				var popup = Step(game, "click Sprite(StartPackage)");
 				Assert.Contains("Label(ToolName): +0Reed Runner Rod", popup);
 				Assert.Contains("Label(ItemValue): 300", popup);
 				Assert.Contains("Label(ItemName): Cash", popup);
@@ -135,7 +135,7 @@ namespace Game.Tests {
 		public void APaidPackAddsItsGoldAndVipPointsAndAPaidPackageMailsItsContents() {
 			using (var game = Lobby()) {
 				Prime31.GoogleIAB.TestApprovePurchases(true);
-				Step(game, "tap OnGoldPlusClick");
+				Step(game, "click Sprite(GoldPlus)");
 				game.Do("click Sprite(Pack06)");
 				game.Until(() => Me(game).PaidOrders.Count == 1, 10f, "the paid gold pack");
 				game.Frames(1f);
@@ -145,7 +145,7 @@ namespace Game.Tests {
 				Assert.Contains("Label(Gold): 15,000", game.Show());
 				Step(game, "tap OnCloseGoldStoreClick");
 
-				Step(game, "tap OnStartPackageClick");
+				Step(game, "click Sprite(StartPackage)");
 				game.Do("click Sprite(BuyButton)");
 				game.Until(() => Me(game).PaidOrders.Count == 2, 10f, "the paid start package");
 				Assert.Equal(new List<long> { 1 }, Me(game).Packages);
@@ -217,7 +217,7 @@ namespace Game.Tests {
 				p.AdsDay = Weekday.Date;
 				p.AdsHookCount = 5;
 			})) {
-				Step(game, "tap OnHookPlusClick");
+				Step(game, "click Sprite(HookPlus)");
 				Assert.Contains("Label(Message): You have watched all the ads for today. Come back tomorrow.", Step(game, "click Sprite(AdsButton)"));
 				Assert.DoesNotContain("Advertisement.Show", game.Log);
 				Assert.Equal(Rules.MaxHook, Me(game).Hook);

@@ -35,7 +35,7 @@ namespace Game.Tests {
 		[Fact]
 		public void J38_ANewUserClaimsTheTeamsWelcomeGift() {
 			using (var game = Lobby()) {
-				var mail = Step(game, "tap OnMassageClick", "Label(GiftTitle)");
+				var mail = Step(game, "click Sprite(MessageButton)", "Label(GiftTitle)");
 				Assert.Contains("Label(GiftTitle): A gift from the team\n  Label(ItemName): Gold\n  Label(ItemCount): x  1,000", mail);
 				Assert.Contains("badges: Tab(Gift), Tab(Message)", mail);
 
@@ -50,7 +50,7 @@ namespace Game.Tests {
 		[Fact]
 		public void J39_AFriendRequestFromAMadeUpUserIsAccepted() {
 			using (var game = Lobby()) {
-				Step(game, "tap OnMassageClick", "Label(GiftTitle)");
+				Step(game, "click Sprite(MessageButton)", "Label(GiftTitle)");
 				Step(game, "click Tab(Message)", "Label(NameMessage): [ffff00]Lucky Trout[-]  sent you a friend request.");
 
 				game.Do("click Sprite(OkButton)");
@@ -64,7 +64,7 @@ namespace Game.Tests {
 		[Fact]
 		public void J40_AFriendIsSentAHookGiftThenViewedAndRemoved() {
 			using (var game = Lobby((s, me) => BecomeFriends(s, me, "Lucky Trout"))) {
-				var friends = Step(game, "tap OnFriendClick", "Label(Name): Lucky Trout\n  Label(LastLogin): Last login ");
+				var friends = Step(game, "click Sprite(FriendButton)", "Label(Name): Lucky Trout\n  Label(LastLogin): Last login ");
 				Assert.Contains("Label(Gift): Send Gift", friends);
 
 				var sent = Step(game, "click Sprite(Button)", "Label(Time): 23:59:5");
@@ -84,7 +84,7 @@ namespace Game.Tests {
 		[Fact]
 		public void J41_AUserFoundByNameIsSentARequest_AnEmptyNameOnlyAsksForOne() {
 			using (var game = Lobby()) {
-				Step(game, "tap OnFriendClick", "Label(FriendCount): Friends: 0");
+				Step(game, "click Sprite(FriendButton)", "Label(FriendCount): Friends: 0");
 				var recommended = Step(game, "click Tab(Recommend)", "Label(Name): Captain Cod");
 				Assert.DoesNotContain("Lucky Trout", recommended);
 
@@ -109,18 +109,18 @@ namespace Game.Tests {
 		[Fact]
 		public void J42_AfterLinkingFacebookTheUserInvites_ClaimsTheSignInReward_AndAClaimTheServerAlreadyHasIsRefused() {
 			using (var game = Lobby()) {
-				Step(game, "tap OnFriendClick", "Label(FriendCount): Friends: 0");
+				Step(game, "click Sprite(FriendButton)", "Label(FriendCount): Friends: 0");
 				Step(game, "click Tab(Invite)", "Label(Confirm): Log in with Facebook");
 				game.Do("click Sprite(FaceBookConfirmButton)");
 				AfterRestart(game);
 				Assert.Equal("f", Me(game).Platforms.Keys.Single());
 
-				Step(game, "tap OnFriendClick", "Label(FriendCount): Friends: 0");
+				Step(game, "click Sprite(FriendButton)", "Label(FriendCount): Friends: 0");
 				Step(game, "click Tab(Invite)", "Label(FriendCount): Friends playing: 0");
 				Step(game, "click Sprite(FaceBookInviteButton)", "Label(Message): Invitation sent.");
 
 				// The first tier needs no Facebook friend playing (the stand-in's friends list is empty); the others stay locked.
-				Step(game, "click Sprite(RewardInfoButton)", "Label(FriendCount): 0friends\n  Label(Count): x 5,000");
+				Step(game, "click Sprite(RewardInfoButton)", "Label(FriendCount): 0 friends\n  Label(Count): x 5,000");
 				Assert.Contains("face_book_check", game.Log);
 				Assert.Equal(new[] { true, false, false, false, false }, GameRun.Find<UIFriendFaceBookRewardPopupController>().m_buttonList.Select(x => x.isEnabled));
 				// A claim the server already has (made on another device) is refused with 2025.
@@ -139,7 +139,7 @@ namespace Game.Tests {
 		public void J3_LinkingFacebookFromTheLobbyRestartsSignedIn_AndTheNextStartLogsInThroughFacebook() {
 			using (var game = Lobby()) {
 				var uidx = Me(game).Uidx;
-				game.Do("tap OnFacebookClick");
+				game.Do("click Sprite(FacebookButton)");
 				AfterRestart(game);
 				var me = Me(game);
 				Assert.Equal(uidx, me.Uidx);
@@ -157,14 +157,14 @@ namespace Game.Tests {
 		[Fact]
 		public void J4_LinkingGooglePlayRestartsSignedIn_ThenItsLeaderboardAndAchievementsOpen() {
 			using (var game = Lobby()) {
-				game.Do("tap OnGooglePlayControllerClick");
+				game.Do("click Sprite(GooglePlayButton)");
 				AfterRestart(game);
 				Assert.StartsWith("g_", Me(game).Platforms["g"]);
 				Assert.Contains("\"link_platform\":\"g\"", game.Log);
 
-				game.Do("tap OnGooglePlayControllerClick");
-				game.Do("tap OnGooglePlayLeaderboardClick");
-				game.Do("tap OnGooglPlayAchievementClick");
+				game.Do("click Sprite(GooglePlayButton)");
+				game.Do("click Sprite(LeaderboardButton)");
+				game.Do("click Sprite(AchievementButton)");
 				Assert.True(GameRun.Find<LobbyRootViewController>().m_rootGooglePlay.activeSelf);
 				Assert.Contains("Social.ShowLeaderboardUI()", game.Log);
 				Assert.Contains("Social.ShowAchievementsUI()", game.Log);
@@ -179,7 +179,7 @@ namespace Game.Tests {
 				MailHandlers.SendGift(s, me, "facebook_invitation", string.Empty, ItemTypes.Rod, 1, 1, DateTime.Now);
 				me.BagSize = me.Items.Count;
 			})) {
-				Step(game, "tap OnMassageClick", "Label(GiftTitle): Facebook invite reward");
+				Step(game, "click Sprite(MessageButton)", "Label(GiftTitle): Facebook invite reward");
 				Step(game, "click Sprite(AllGetButton)", "Label(Title): Notice\n  Label(Message): Your bag is full. Make more room in your bag?");
 				Assert.Equal(2, Me(game).Gifts.Count);
 				Assert.Equal(5000, Me(game).Gold);

@@ -61,7 +61,7 @@ namespace Game.Tests {
 				Assert.True(string.IsNullOrEmpty(App.AdmitCode));
 
 				game.Server.Start();
-				game.Do("tap OnOkClick");
+				game.Do("click Sprite(OkBlueButton)");
 				game.ToLobby();
 
 				// In the Lobby, the queue holds every request behind the one that failed.
@@ -120,7 +120,7 @@ namespace Game.Tests {
 			using (var game = new GameRun()) {
 				game.ToLobby();
 				var device = App.DeviceId;
-				game.Do("tap OnFacebookClick");
+				game.Do("click Sprite(FacebookButton)");
 				game.Until(() => game.Server.WithState(s => s.Players.Values.Single().Platforms.ContainsKey("f")), 10f, "the Facebook link");
 				game.Until(() => game.Scene == "Intro", 10f, "the restart");
 				game.ToLobby();

@@ -104,7 +104,7 @@ namespace Game.Tests {
 
 		/// <summary>World map, then the n-th spot button (map n).</summary>
 		public static string ToSpot(GameRun game, int map) {
-			game.Do("tap OnStartWorldMapClick");
+			game.Do("click Sprite(StartButton)");
 			game.Until(() => game.Show().Contains("Label(FishingHoleName)"), 10f, "the world map");
 			game.Do("click WorldMapHoleButton " + map);
 			game.Frames(1f);
@@ -126,7 +126,7 @@ namespace Game.Tests {
 		public static void BackToLobby(GameRun game) {
 			game.Do("key Escape");
 			game.Frames(0.2f);
-			game.Do("tap OnOkClick");
+			game.Do("click Sprite(OkBlueButton)");
 			game.Until(() => game.Scene == "Lobby" && GameRun.Find<LobbyRootViewController>() != null, 20f, "the Lobby");
 			game.Frames(2f);
 		}

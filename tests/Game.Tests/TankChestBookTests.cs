@@ -21,7 +21,7 @@ namespace Game.Tests {
 		}
 
 		private static string OpenTanks(GameRun game) {
-			game.Do("tap OnWaterTankClick");
+			game.Do("click Sprite(WaterTankButton)");
 			Settle(game);
 			game.Until(() => game.Show().Contains("Label(FishMaxCount)"), 10f, "the aquariums");
 			return game.Show();
@@ -111,7 +111,7 @@ namespace Game.Tests {
 				Step(game, "click Sprite(Use) 1");
 				var tank = Step(game, "tap OnOkClick", 2f);
 				Assert.Equal("Panel(UIWaterTankEnter)(Clone)", Top(tank));
-				Assert.Contains("Label(UseItem): 10% faster growth", tank);
+				Assert.Contains("Label(UseItem): 10x faster growth", tank);
 				Assert.Equal(10, fish.Speed);
 				Assert.InRange((fish.GrownAt - game.Server.Clock()).TotalSeconds, 230, 241);
 				Assert.DoesNotContain(Me(game).Items, x => x.ItemType == ItemTypes.Ticket);
@@ -123,7 +123,7 @@ namespace Game.Tests {
 		[Fact]
 		public void J36_ChestsAreOpenedOneAndNineAtATimeAndTheirContentsMailed() {
 			using (var game = Lobby((s, p) => s.AddItem(p, ItemTypes.Ticket, 6, 10, false))) {
-				game.Do("tap OnTresureBoxClick");
+				game.Do("click Sprite(TresureBoxButton)");
 				Settle(game);
 				game.Until(() => game.Show().Contains("Label(NormalKeyCount): x 10"), 10f, "the chests");
 
@@ -154,7 +154,7 @@ namespace Game.Tests {
 		public void J37_AFishBookRewardIsClaimedOnceItsFishAreCaught() {
 			using (var game = Lobby()) {
 				Catch(game, 2, 1, 2, 3);
-				game.Do("tap OnFishDocumentClick");
+				game.Do("click Sprite(FishDocumentButton)");
 				Settle(game);
 				game.Until(() => game.Show().Contains("Label(FishCatchCount)"), 10f, "the fish book");
 				var book = game.Show();
@@ -207,7 +207,7 @@ namespace Game.Tests {
 				Assert.DoesNotContain("badges: Item(WaterTankOpen)(Clone)", OpenTanks(game));
 				var later = game.Server.Clock().AddMinutes(41);
 				game.Server.Clock = () => later;
-				Step(game, "tap OnLobbyBackClick");
+				Step(game, "click Sprite(LobbyBackButton)");
 				Assert.Contains("Sprite(WaterTankButton)", Badges(game.Show()));
 				Assert.Contains("Item(WaterTankOpen)(Clone)", Badges(OpenTanks(game)));
 			}
@@ -216,7 +216,7 @@ namespace Game.Tests {
 		[Fact]
 		public void NineChestsNeedNineKeys() {
 			using (var game = Lobby((s, p) => s.AddItem(p, ItemTypes.Ticket, 6, 8, false))) {
-				game.Do("tap OnTresureBoxClick");
+				game.Do("click Sprite(TresureBoxButton)");
 				Settle(game);
 				game.Until(() => game.Show().Contains("Label(NormalKeyCount): x 8"), 10f, "the chests");
 				Assert.Contains("Not enough Treasure Key", Step(game, "click Sprite(ContinuousNormalButton)"));
@@ -232,8 +232,8 @@ namespace Game.Tests {
 				Catch(game, 1, 6);
 				// The lobby learns of it when it asks the server again.
 				OpenTanks(game);
-				Assert.Contains("Sprite(FishDocumentButton)", Badges(Step(game, "tap OnLobbyBackClick")));
-				game.Do("tap OnFishDocumentClick");
+				Assert.Contains("Sprite(FishDocumentButton)", Badges(Step(game, "click Sprite(LobbyBackButton)")));
+				game.Do("click Sprite(FishDocumentButton)");
 				Settle(game);
 				game.Until(() => game.Show().Contains("Label(FishCatchCount)"), 10f, "the fish book");
 				var book = game.Show();
@@ -241,8 +241,8 @@ namespace Game.Tests {
 				Assert.Contains("Item(FishBook)(Clone)", Badges(book));
 
 				Step(game, "click Sprite(FishBookInfoButton) 1");
-				Step(game, "tap OnLobbyBackClick");
-				Step(game, "tap OnLobbyBackClick");
+				Step(game, "click Sprite(LobbyBackButton)");
+				Step(game, "click Sprite(LobbyBackButton)");
 				Assert.DoesNotContain("Sprite(FishDocumentButton)", Badges(game.Show()));
 			}
 		}
