@@ -34,16 +34,18 @@ namespace Game.Tests {
 
 		[Fact]
 		public void J38_ANewUserClaimsTheTeamsWelcomeGift() {
-			using (var game = Lobby()) {
+			using (var game = Lobby((s, p) => MailHandlers.SendGift(s, p, "operator_gift", null, ItemTypes.Boost, 1, 3, DateTime.Now))) {
 				var mail = Step(game, "click Sprite(MessageButton)", "Label(GiftTitle)");
 				Assert.Contains("Label(GiftTitle): A gift from the team\n  Label(ItemName): Gold\n  Label(ItemCount): x  1,000", mail);
+				// A booster is named with its value.
+				Assert.Contains("Label(ItemName): EXP Booster +20%", mail);
 				Assert.Contains("badges: Tab(Gift), Tab(Message)", mail);
 
 				var claimed = Step(game, "click Sprite(GetButton)", "Label(Gold): 6,000");
 				Assert.Equal(6000, Me(game).Gold);
 				Assert.Equal(6000, App.Gold);
-				Assert.Empty(Me(game).Gifts);
-				Assert.DoesNotContain("Label(GiftTitle)", claimed);
+				Assert.Equal(ItemTypes.Boost, Assert.Single(Me(game).Gifts).ItemType);
+				Assert.DoesNotContain("Label(ItemName): Gold", claimed);
 			}
 		}
 
