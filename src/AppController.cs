@@ -1950,11 +1950,11 @@ public class AppController : SingletonMonoBehaviour<AppController>
     {
         // Slots are reconciled in two passes. First, each booster the server lists goes into the
         // in-use slot that already has the same user item index. If no slot has it, it goes into
-        // the slot at the same position in the list. Every slot that neither pass filled is then
-        // emptied. Example: slots hold [A, B, -, -, -] and the server sends [B, C]. B stays in
-        // slot 1 and C goes into slot 1 by position, so slot 1 ends up holding C, and slots 0, 2,
-        // 3 and 4 are cleared. The reply must contain a "boosters" list, because casting the
-        // missing key throws.
+        // the slot at the same position in the list, or the next slot after it not yet taken in
+        // this reply. Every slot that neither pass filled is then emptied. Example: slots hold
+        // [A, B, -, -, -] and the server sends [B, C]. B stays in slot 1 and C's position slot 1
+        // is taken, so C goes into slot 2, and slots 0, 3 and 4 are cleared. The reply must
+        // contain a "boosters" list, because casting the missing key throws.
         IList boosters = (IList)dic["boosters"];
         if (boosters.Count > 0)
         {
@@ -1999,12 +1999,18 @@ public class AppController : SingletonMonoBehaviour<AppController>
                             }
                         }
 
-                        // The fallback places by the server list position i, not by a free slot. A
-                        // position past the slot count makes GetEquipBooster return null, so that
-                        // booster is dropped, but index i is still added to skip.
+                        // The fallback places by the server list position i, moving to the next
+                        // slot when that one is already taken in this reply. A position past the
+                        // slot count makes GetEquipBooster return null, so that booster is
+                        // dropped, but that index is still added to skip.
                         if (isSync == true)
                         {
-                            EquipItem booster = GetEquipBooster(i);
+                            int slot = i;
+                            while (skip.Contains(slot) == true)
+                            {
+                                slot++;
+                            }
+                            EquipItem booster = GetEquipBooster(slot);
                             if (booster != null)
                             {
                                 booster.Idx = idx;
@@ -2013,7 +2019,7 @@ public class AppController : SingletonMonoBehaviour<AppController>
                                 booster.IsUse = true;
                             }
 
-                            skip.Add(i);
+                            skip.Add(slot);
                         }
                     }
                 }
