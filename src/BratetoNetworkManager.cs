@@ -130,6 +130,12 @@ public class BratetoNetworkManager : NetworkManager
         }
         else
         {
+            if (SingletonMonoBehaviour<BratetoNetworkPacketManager>.Instance.OnMatchPlayer != null)
+            {
+                SingletonMonoBehaviour<BratetoNetworkPacketManager>.Instance.OnMatchPlayer(false);
+            }
+
+            SearchPlayer();
         }
     }
 
