@@ -666,7 +666,7 @@ public class FishController : Brateto.StateMachine.StateBehaviour
 
 	public void ResultFailEvent()
 	{
-		if ((States)GetState() != States.ResultFail || (States)GetState() !=  States.ResultSuccess || (States)GetState() !=  States.Landing)
+		if ((States)GetState() != States.ResultFail && (States)GetState() !=  States.ResultSuccess && (States)GetState() !=  States.Landing)
 		{
 			ChangeState(States.ResultFail);
 		}
@@ -674,7 +674,7 @@ public class FishController : Brateto.StateMachine.StateBehaviour
 
 	public void PvpResultLoseEvent()
 	{
-		if ((States)GetState() != States.PvpResultLose || (States)GetState() !=  States.ResultSuccess || (States)GetState() !=  States.Landing)
+		if ((States)GetState() != States.PvpResultLose && (States)GetState() !=  States.ResultSuccess && (States)GetState() !=  States.Landing)
 		{
 			ChangeState(States.PvpResultLose);
 		}

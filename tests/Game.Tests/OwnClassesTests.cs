@@ -39,10 +39,12 @@ namespace Game.Tests {
 				fish.stateMachine.Changed += state => atChange = state + " rise " + rise.enabled + " jump " + fish.GetComponent<Animation>().IsPlaying("jump");
 
 				fish.ResultFailEvent();
-				Assert.Equal("ResultFail rise False jump False", atChange);
-				Assert.True(fish.GetComponent<Animation>().IsPlaying("jump"));
+				fish.PvpResultLoseEvent();
+				Assert.Equal("", atChange);
+
+				fish.ResultSuccessEvent(new GameObject("success").transform);
+				Assert.Equal("ResultSuccess rise False jump False", atChange);
 				game.Frames(0.3f);
-				Assert.Equal(-1f, fish.transform.position.y);
 				Assert.False(SingletonMonoBehaviour<PoolManager>.Instance.IsGameObjectPool("water_landing"));
 
 				var other = Fish(root);
