@@ -1586,6 +1586,8 @@ public class GameRootViewController : ViewStateController
     private void Fight_Enter()
     {
         m_fishStealHookFail = false;
+        m_fishStealHookType = PowerSkillType.None;
+        m_powerSkillType = PowerSkillType.None;
         // The target controller gets the line length so it can track distance against the failure
         // limit.
         m_fishTargetController.Create(m_fishController, m_tackleController.GetFishLineLength());
