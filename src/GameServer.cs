@@ -91,6 +91,14 @@ public class GameServer : SingletonMonoBehaviour<GameServer> {
 					m_requests[i].m_Packet["admit_code"] = SingletonMonoBehaviour<AppController>.Instance.AdmitCode;
 				}
 			}
+		} else if(m_requests.Count >= 2) {
+			// The request that failed sits right behind the re-login; it gets the re-login reply
+			// and leaves the queue.
+			RequestInfo failed = m_requests[1];
+			if(failed != null && failed.m_CallBack != null) {
+				failed.m_CallBack(json);
+			}
+			m_requests.Remove(failed);
 		}
 	}
 
@@ -173,6 +181,15 @@ public class GameServer : SingletonMonoBehaviour<GameServer> {
 							}
 							
 							IDictionary json = (IDictionary)MiniJSON.Json.Deserialize(jsonString);
+							if(json == null) {
+								if(onRequestWWWFailCallBack != null) {
+									onRequestWWWFailCallBack("invalid response");
+									requestInfo.m_NotifyError = true;
+								} else {
+									m_requests.Remove(requestInfo);
+								}
+								return;
+							}
 							
 							var relogin = false;
 							if(json.Contains("code")) {
@@ -197,6 +214,8 @@ public class GameServer : SingletonMonoBehaviour<GameServer> {
 								// queues new requests places them after this one.
 								m_requests.Remove(requestInfo);
 							}
+						} else {
+							m_requests.Remove(requestInfo);
 						}
 					}
 				}
