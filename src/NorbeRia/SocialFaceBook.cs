@@ -17,8 +17,8 @@ namespace NorbeRia
     {
         #region Variable
         /// <summary>
-        /// Filled by InstalledFriendsCallBack and never cleared here, so a second successful login
-        /// appends the same friends again.
+        /// Filled by InstalledFriendsCallBack, which replaces its contents on each successful
+        /// friends response.
         /// </summary>
         private List<User> m_installedFriends = new List<User>();
 
@@ -239,6 +239,7 @@ namespace NorbeRia
                 // Assumes the response has a "data" list whose entries each carry string "id" and
                 // "name"; a missing key throws instead of being skipped.
                 IList r = (IList)result.ResultDictionary["data"];
+                m_installedFriends.Clear();
 
                 for (int i = 0; i < r.Count; ++i)
                 {
