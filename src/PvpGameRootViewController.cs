@@ -1089,6 +1089,9 @@ public class PvpGameRootViewController : ViewStateController {
     {
         // Cleared on every fight, so a missed steal in an earlier fight cannot end this one.
         m_fishStealHookFail = false;
+        m_fishStealHookType = PowerSkillType.None;
+        m_fishStealHookElapsedTime = 0f;
+        m_powerSkillType = PowerSkillType.None;
 
         m_fishTargetController.Create(m_fishController, m_tackleController.GetFishLineLength());
         m_tackleController.FightStartEvent();
@@ -1650,7 +1653,7 @@ public class PvpGameRootViewController : ViewStateController {
         {
             this.ChangeState(States.PvpResultSuccess);
         }
-        else if (m_pvpWinPrevState != States.HookDelay || m_pvpWinPrevState != States.Hook || m_pvpWinPrevState != States.ResultFail)
+        else if (m_pvpWinPrevState != States.HookDelay && m_pvpWinPrevState != States.Hook && m_pvpWinPrevState != States.ResultFail)
         {
             this.ChangeState(States.pvpResultDisconnectWin);
         }
@@ -1863,7 +1866,7 @@ public class PvpGameRootViewController : ViewStateController {
         // The state the game was in is stored so the lose screen knows which objects to reset.
         m_pvpLosePrevState = (States)GetState();
 
-        if (m_pvpLosePrevState != States.ResultFail || m_pvpLosePrevState != States.HookDelay || m_pvpLosePrevState != States.Hook)
+        if (m_pvpLosePrevState != States.ResultFail && m_pvpLosePrevState != States.HookDelay && m_pvpLosePrevState != States.Hook)
         {
             this.ChangeState(States.PvpResultLose);
         }
