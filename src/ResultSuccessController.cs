@@ -301,7 +301,7 @@ public class ResultSuccessController : ViewSegmentController {
 			}
 
 			// 재료물고기 체크
-			if(fish.FishType == "m") {
+			if(fish != null && fish.FishType == "m") {
 				m_isCheckMaterial = true;
 
 				m_bestRecordTweenPosition.PlayReverse();
