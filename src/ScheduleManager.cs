@@ -260,7 +260,7 @@ public class ScheduleManager : SingletonMonoBehaviour<ScheduleManager>
 			{
 				StartPackageTimer -= (long)m_time;
 				
-				if(StartPackageTimer < 0L)
+				if(StartPackageTimer <= 0L)
 				{
 					isCheckStartPackage = false;
 					StartPackageTimer = -1L;
@@ -336,12 +336,11 @@ public class ScheduleManager : SingletonMonoBehaviour<ScheduleManager>
 			string standardTime = waterScaleRow.StandardTime;
 			System.DateTime sTime = Util.GetDateTimeCheck(standardTime, false);
 
-			System.TimeSpan tempTimeSpan = serverTime - sTime;
 			System.TimeSpan startTimeSpan = new System.TimeSpan(sTime.Hour, sTime.Minute, sTime.Second);
 			System.TimeSpan nowTimeSpan = new System.TimeSpan(serverTime.Hour, serverTime.Minute, serverTime.Second);
 
 			// 서버시간과 기준시간의 차이 일수
-			long TimeDay = (long)System.Math.Abs(System.Math.Round(tempTimeSpan.TotalDays));
+			long TimeDay = (long)System.Math.Abs((serverTime.Date - sTime.Date).TotalDays);
 
 			// 시분초 비교
 			int timeState = System.TimeSpan.Compare(startTimeSpan, nowTimeSpan);
@@ -507,6 +506,11 @@ public class ScheduleManager : SingletonMonoBehaviour<ScheduleManager>
 
 				System.TimeSpan totalSub = startTimeSpan - nowTimeSpan;
 				tempTotalSeconds = (long)totalSub.TotalSeconds;
+			}
+
+			if(tempTotalSeconds > 86400L)
+			{
+				tempTotalSeconds -= 86400L;
 			}
 
 			// tide는 0 ~ 7이므로 7보다 크면 시작 조수를 빼준다

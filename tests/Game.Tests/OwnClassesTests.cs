@@ -144,6 +144,19 @@ namespace Game.Tests {
 		}
 
 		[Fact]
+		public void TheWaterMultiplierStepsOnceADayAtTheStandardTime_AndTheTideCountsDownToItsNextThreeHourStep() {
+			using (var game = Intro(startServer: false)) {
+				var schedule = SingletonMonoBehaviour<ScheduleManager>.Instance;
+				// Map 1 starts at multiplier 5 on 2024-01-01 06:00: by 20:00 two days later two 06:00s have passed, by 02:00 one.
+				App.ServerTime = "2024-01-03 20:00:00";
+				Assert.Equal(6L, schedule.GetStartMul(1));
+				App.ServerTime = "2024-01-03 02:00:00";
+				Assert.Equal(5L, schedule.GetStartMul(1));
+				Assert.Equal(new List<long> { 7, 3600 }, schedule.GetStartTide(1));
+			}
+		}
+
+		[Fact]
 		public void SettingsSavedWithWindowsLineEndsReadTheSame_KeepingTheKeysBase64Padding() {
 			var text = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "AppSettings.txt"));
 			var settings = AppSettings.Instance;
