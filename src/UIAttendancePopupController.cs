@@ -181,6 +181,7 @@ public class UIAttendancePopupController : ViewController
                 
             };
             ViewControllerManager.Instance.ShowMessageBox(tempMessage, tempScript, CallBackOk);
+            ResetAttendance();
         }
         else
         {
