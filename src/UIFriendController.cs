@@ -263,17 +263,21 @@ public class UIFriendController : ViewController
 	}
 
 	/// <summary>
-	/// Rows are rebuilt only when the friend count changed. With the same count, the existing rows
-	/// are updated in place by friend_idx, which keeps the scroll position and downloaded textures.
-	/// A friend swapped for a different one at the same count is not added, because only matching
-	/// indices are updated.
+	/// Rows are rebuilt when the friend count or the set of friends changed. With the same friends,
+	/// the existing rows are updated in place by friend_idx, which keeps the scroll position and
+	/// downloaded textures.
 	/// </summary>
 	void SetMyFriend()
 	{
 		m_friendStates = UIFriendController.FriendStates.myfriend;
 
 		//데이터 갯수 체크
-		if( m_myFriendGameObjectList.Count > 0 && m_myFriendDic.Count == m_myFriendGameObjectList.Count )
+		if( m_myFriendGameObjectList.Count > 0 && m_myFriendDic.Count == m_myFriendGameObjectList.Count
+		    && m_myFriendGameObjectList.All( row =>
+		    {
+		        UIFriendsData rowData = row.GetComponent<UIFriendsData>();
+		        return rowData != null && m_myFriendDic.Any( f => (long)f[ "friend_idx" ] == rowData.m_friendIdx );
+		    } ) )
 		{
 			ResetMyFriend();
 			return;
