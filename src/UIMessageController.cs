@@ -5,7 +5,7 @@ using System;
 
 /// <summary>
 /// Mailbox screen with two tabs: received gifts and incoming friend requests. Each tab loads its
-/// list from the server when it is opened, and keeps its rows across refreshes.
+/// list from the server when it is opened, and rebuilds its rows from the server list on each refresh.
 /// </summary>
 public class UIMessageController : ViewController
 {
@@ -219,6 +219,7 @@ public class UIMessageController : ViewController
             SingletonMonoBehaviour<AppController>.Instance.GiftCount = giftList.Count;
             SetNewIcon();
             this.m_giftDic.Clear();
+            this.m_giftBoxGameObjectList.Clear();
 
             if (giftList.Count > 0)
             {
@@ -250,8 +251,8 @@ public class UIMessageController : ViewController
     }
 
     /// <summary>
-    /// When rows already exist, this only removes the most recently claimed gift instead of
-    /// rebuilding. A full rebuild happens only when the row list is empty.
+    /// GiftsCallBack drops the row references first, so the rows are rebuilt from the server list.
+    /// While rows are still listed, this only removes the most recently claimed gift.
     /// </summary>
     void SetGiftBox()
     {
@@ -660,6 +661,7 @@ public class UIMessageController : ViewController
             SingletonMonoBehaviour<AppController>.Instance.MessageCount = messageList.Count;
             SetNewIcon();
             this.m_messageDic.Clear();
+            this.m_requestBoxGameObjectList.Clear();
 
             if (messageList.Count > 0)
             {
@@ -685,9 +687,9 @@ public class UIMessageController : ViewController
     }
 
     /// <summary>
-    /// Like SetGiftBox: existing rows only lose the last handled request, and otherwise the list is
-    /// rebuilt. Only messages titled "FRIEND_REQUEST" get rows. Other messages still count toward
-    /// the badge.
+    /// Like SetGiftBox: MessagesCallBack drops the row references first, so the list is rebuilt.
+    /// Only messages titled "FRIEND_REQUEST" get rows. Other messages still count toward the
+    /// badge.
     /// </summary>
     void SetMessageBox()
     {

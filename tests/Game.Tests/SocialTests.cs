@@ -41,11 +41,14 @@ namespace Game.Tests {
 				Assert.Contains("Label(ItemName): EXP Booster +20%", mail);
 				Assert.Contains("badges: Tab(Gift), Tab(Message)", mail);
 
+				// A gift that comes while the box is open is listed at the next refresh.
+				game.Server.WithState(s => MailHandlers.SendGift(s, s.Players.Values.Single(), "operator_gift", null, ItemTypes.Boost, 1, 3, DateTime.Now));
 				var claimed = Step(game, "click Sprite(GetButton)", "Label(Gold): 6,000");
 				Assert.Equal(6000, Me(game).Gold);
 				Assert.Equal(6000, App.Gold);
-				Assert.Equal(ItemTypes.Boost, Assert.Single(Me(game).Gifts).ItemType);
-				Assert.DoesNotContain("Label(ItemName): Gold", claimed);
+				Assert.All(Me(game).Gifts, gift => Assert.Equal(ItemTypes.Boost, gift.ItemType));
+				game.Until(() => game.Show().Split("EXP Booster +20%").Length == 3, 10f, "both boosters' rows");
+				Assert.DoesNotContain("Label(ItemName): Gold", game.Show());
 			}
 		}
 
