@@ -476,7 +476,7 @@ public class UIMyBagController : ViewController
             UIMyBagDetailData uiMyBagDetailData = uiMyBagItem.gameObject.GetComponent<UIMyBagDetailData>();
             uiMyBagDetailData.m_userItemIdx = userItemIdx;
             uiMyBagDetailData.m_idx = itemIdx;
-            uiMyBagDetailData.m_level = rodEnchantTBData.Level;
+            if (rodEnchantTBData != null) uiMyBagDetailData.m_level = rodEnchantTBData.Level;
             uiMyBagDetailData.m_count = itemCount;
             uiMyBagDetailData.m_type = itemType;
             uiMyBagDetailData.m_equipped = itemCheck;
@@ -589,7 +589,7 @@ public class UIMyBagController : ViewController
             UIMyBagDetailData uiMyBagDetailData = uiMyBagItem.gameObject.GetComponent<UIMyBagDetailData>();
             uiMyBagDetailData.m_userItemIdx = userItemIdx;
             uiMyBagDetailData.m_idx = itemIdx;
-            uiMyBagDetailData.m_level = reelEnchantTBData.Level;
+            if (reelEnchantTBData != null) uiMyBagDetailData.m_level = reelEnchantTBData.Level;
             uiMyBagDetailData.m_count = itemCount;
             uiMyBagDetailData.m_type = itemType;
             uiMyBagDetailData.m_equipped = itemCheck;
