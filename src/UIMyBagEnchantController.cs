@@ -153,6 +153,13 @@ public class UIMyBagEnchantController : ViewController
 										}
 
 										if (rodEnchantNext.NextIdx <= 0) {
+												if (m_isCheckPro == false && m_isCheckLuxury == false && m_enchantGold > 0) {
+														SingletonMonoBehaviour<AppController>.Instance.Gold -= m_enchantGold;
+														SingletonMonoBehaviour<ViewControllerManager>.Instance.UpdateCash ();
+														m_enchantGold = 0;
+												}
+												m_isCheckPro = false;
+												m_isCheckLuxury = false;
 												SingletonMonoBehaviour<ViewControllerManager>.Instance.RemoveViewController (this); //강화 최대치
 												return;
 										}      
@@ -175,6 +182,13 @@ public class UIMyBagEnchantController : ViewController
 										}
 
 										if (reelEnchantNext.NextIdx <= 0) {
+												if (m_isCheckPro == false && m_isCheckLuxury == false && m_enchantGold > 0) {
+														SingletonMonoBehaviour<AppController>.Instance.Gold -= m_enchantGold;
+														SingletonMonoBehaviour<ViewControllerManager>.Instance.UpdateCash ();
+														m_enchantGold = 0;
+												}
+												m_isCheckPro = false;
+												m_isCheckLuxury = false;
 												SingletonMonoBehaviour<ViewControllerManager>.Instance.RemoveViewController (this); //강화 최대치
 												return;
 										}      

@@ -226,6 +226,30 @@ namespace Game.Tests {
 		}
 
 		[Fact]
+		public void AGoldEnchantToTheTopRowClosesTheEnchantAndStillTakesItsGold() {
+			using (var game = Lobby((s, p) => {
+				s.Random = new LowRoll();
+				p.GetEquipped(ItemTypes.Rod).ItemIdx = 10;
+			})) {
+				OpenBag(game);
+				Step(game, "click Sprite(MyBagItem) 1");
+				Assert.Contains("Label(Count): 5,000", Step(game, "click Sprite(StrengthenButton)"));
+				Step(game, "tap OnNormalOKClick");
+
+				Assert.Equal(11, Me(game).GetEquipped(ItemTypes.Rod).ItemIdx);
+				Assert.Equal(0, App.Gold);
+				Assert.Null(GameRun.Find<UIMyBagEnchantController>());
+			}
+		}
+
+		/// <summary>Server dice that always roll the lowest: every chance succeeds.</summary>
+		private sealed class LowRoll : System.Random {
+			public override int Next(int maxValue) {
+				return 0;
+			}
+		}
+
+		[Fact]
 		public void EvolvingWithoutTheMaterialsIsRefused() {
 			using (var game = Lobby((s, p) => p.Materials.Clear())) {
 				OpenBag(game);
