@@ -760,8 +760,8 @@ public class UIOptionPopupController : ViewController
 			return;
 		}
 		
-		// Button states are read from the managers only here. The click handlers below change the
-		// settings but do not refresh the buttons.
+		// Button states are read from the managers here. The click handlers below also refresh
+		// the buttons after changing the settings.
 		SetOnOffSountButton();
 		SetOnOffConficButton();
 		SetOnOffLabel();
@@ -981,6 +981,7 @@ public class UIOptionPopupController : ViewController
 	public void OnBgmOnClick()
 	{
 		SingletonMonoBehaviour<SoundManager>.Instance.EnableBGM = true;
+		SetOnOffSountButton();
 	}
 
 	/// <summary>
@@ -1003,6 +1004,7 @@ public class UIOptionPopupController : ViewController
 	public void OnBgmOffClick()
 	{
 		SingletonMonoBehaviour<SoundManager>.Instance.EnableBGM = false;
+		SetOnOffSountButton();
 	}
 
 	/// <summary>
@@ -1025,6 +1027,7 @@ public class UIOptionPopupController : ViewController
 	public void OnSoundEffectOnClick()
 	{
 		SingletonMonoBehaviour<SoundManager>.Instance.EnableEffect = true;
+		SetOnOffSountButton();
 	}
 
 	/// <summary>
@@ -1047,6 +1050,7 @@ public class UIOptionPopupController : ViewController
 	public void OnSoundEffectOffClick()
 	{
 		SingletonMonoBehaviour<SoundManager>.Instance.EnableEffect = false;
+		SetOnOffSountButton();
 	}
 
 	/// <summary>
@@ -1069,6 +1073,7 @@ public class UIOptionPopupController : ViewController
 	public void OnVibrateOnClick()
 	{
 		SingletonMonoBehaviour<ConfigManager>.Instance.EnableVibrateEffect = true;
+		SetOnOffConficButton();
 	}
 
 	/// <summary>
@@ -1091,6 +1096,7 @@ public class UIOptionPopupController : ViewController
 	public void OnVibrateOffClick()
 	{
 		SingletonMonoBehaviour<ConfigManager>.Instance.EnableVibrateEffect = false;
+		SetOnOffConficButton();
 	}
 
 	/// <summary>
@@ -1113,6 +1119,7 @@ public class UIOptionPopupController : ViewController
 	public void OnAlramOnClick()
 	{
 		SingletonMonoBehaviour<ConfigManager>.Instance.EnablePushAlram = true;
+		SetOnOffConficButton();
 		// The stored value is read back and passed on, so the push setting given to the SDK
 		// matches the config.
 		SingletonMonoBehaviour<IgaWorksManager>.Instance.SetIgaworksPush(SingletonMonoBehaviour<ConfigManager>.Instance.EnablePushAlram);
@@ -1138,6 +1145,7 @@ public class UIOptionPopupController : ViewController
 	public void OnAlramOffClick()
 	{
 		SingletonMonoBehaviour<ConfigManager>.Instance.EnablePushAlram = false;
+		SetOnOffConficButton();
 		SingletonMonoBehaviour<IgaWorksManager>.Instance.SetIgaworksPush(SingletonMonoBehaviour<ConfigManager>.Instance.EnablePushAlram);
 	}
 

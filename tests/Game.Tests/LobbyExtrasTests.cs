@@ -92,6 +92,7 @@ namespace Game.Tests {
 				game.Do("click Sprite(SoundEffectOff)");
 				game.Do("click Sprite(AlramOff)");
 				Assert.False(SingletonMonoBehaviour<SoundManager>.Instance.EnableBGM);
+				Assert.Contains("buttons: Sprite(BgmOn), Sprite(SoundEffectOn), Sprite(VibrateOff), Sprite(AlramOn), ", game.Show());
 				Assert.Contains("IgaWorks: LiveOps.enableService(False)", game.Log);
 				game.Do("click Sprite(CouponButton)");
 				game.Until(() => game.Show().Contains("This coupon code is not valid."), 5f, "the coupon answer");
