@@ -213,7 +213,7 @@ public class UIToastController : ViewController
 
 			for (int i=0; i<rewards.Count; i++)
 			{
-				m_uiRewardMapBossList[i].gameObject.SetActive(true);
+				m_uiRewardMapBossList[i].gameObject.SetActive(rewards[i].RewardIdx != 0 && rewards[i].RewardCount != 0);
 
 				string rewardType = rewards[i].RewardType;
 				long rewardIdx = rewards[i].RewardIdx;
@@ -259,8 +259,7 @@ public class UIToastController : ViewController
 					texture = SingletonMonoBehaviour<ResourceManager>.Instance.LoadItemIcon(rewardType, rewardIdx);
 				}
 
-				// An empty reward gets a null texture but its slot stays active from the first
-				// loop.
+				// An empty reward gets a null texture and its slot stays hidden.
 				m_uiRewardMapBossList[i].mainTexture = texture;
 			}
 
