@@ -201,14 +201,14 @@ public class UIVipInfoController : ViewController
 			}
 		}
 		
-		// The level's vip row is used here without the null check that guards the blocks above.
-		if(vip.AutoCharge == 1)
+		// The level's vip row is checked for null here, as in the blocks above.
+		if(vip != null && vip.AutoCharge == 1)
 		{
 			vipDescription += "\n\n" + SingletonMonoBehaviour<TableManager>.Instance.GetString("lobby_vip_text_01", vipSeqNum) + " " + SingletonMonoBehaviour<TableManager>.Instance.GetString("vip_auto_setting_01");
 			vipSeqNum++;
 		}
 		
-		if(vip.AutoPut == 1)
+		if(vip != null && vip.AutoPut == 1)
 		{
 			vipDescription += "\n\n" + SingletonMonoBehaviour<TableManager>.Instance.GetString("lobby_vip_text_01", vipSeqNum) + " " + SingletonMonoBehaviour<TableManager>.Instance.GetString("vip_auto_setting_02");
 			vipSeqNum++;
