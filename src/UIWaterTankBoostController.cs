@@ -124,10 +124,10 @@ public class UIWaterTankBoostController : ViewController
 					{
 						System.Collections.IDictionary item = m_itemGrowupDic[j];
 						
-						itemIdx = (long) item["item_idx"];
+						long scanItemIdx = (long) item["item_idx"];
 						
 						//부스트 아이템 값이 일치할 경우
-						if(itemIdx == ticket[i].Idx)
+						if(scanItemIdx == ticket[i].Idx)
 						{
 							userItemIdx = (long) item["user_item_idx"];
 							itemType = (string) item["item_type"];
