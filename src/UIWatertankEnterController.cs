@@ -87,8 +87,8 @@ public class UIWatertankEnterController : ViewController
 
 	public override void DestroyContents()
 	{
-		// Only the 3D fish are unloaded here. The grid rows and m_fish3dList itself are left in
-		// place.
+		// Only the 3D fish are unloaded here and m_fish3dList is emptied. The grid rows are left
+		// in place.
 		if (m_fish3dList.Count > 0)
 		{
 			for (int i = 0; i < m_fish3dList.Count; i++)
@@ -96,6 +96,7 @@ public class UIWatertankEnterController : ViewController
 				SingletonMonoBehaviour<ResourceManager>.Instance.UnLoad(m_fish3dList[i]);
 				
 			}
+			m_fish3dList.Clear();
 		}
 	}
 
@@ -248,12 +249,13 @@ public class UIWatertankEnterController : ViewController
 	/// </summary>
 	void SetWaterTankEnterFishList()
 	{
-		// Once rows exist, this method refreshes them in place rather than recreating them. Later
-		// loads therefore keep both the existing rows and their order.
+		// Once rows exist, this method first refreshes them in place. If any fish is then left
+		// without a row, the whole list is recreated below.
 		if (m_waterTankFishGameObjectList.Count > 0)
 		{
 			ResetWaterTankEnterFishList();
-			return;
+			if (m_waterTankFishGameObjectList.Count >= m_aquaFishDic.Count)
+				return;
 		}
 
 		m_waterTankFishGameObjectList.Clear();
@@ -882,12 +884,13 @@ public class UIWatertankEnterController : ViewController
 			// 수조 물고기가 0일 경우 모두 판매
 			if (m_fish3dList.Count > 0)
 			{
-				// Every fish is unloaded but m_fish3dList is not cleared, so its Count stays above
+				// Every fish is unloaded and m_fish3dList is cleared, so its Count returns to
 				// zero.
 				for (int i = 0; i < m_fish3dList.Count; i++)
 				{
 					SingletonMonoBehaviour<ResourceManager>.Instance.UnLoad(m_fish3dList[i]);
 				}
+				m_fish3dList.Clear();
 			}
 		}
 	}
