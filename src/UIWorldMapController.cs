@@ -515,9 +515,9 @@ public class UIWorldMapController : ViewController
 
 		int nameSize = name.Length;
 
-		// The page index is read from the last character of the name given at creation
+		// The page index is read from the digits after the prefix of the name given at creation
 		// ("WorldMapPage" + i).
-		m_dragMapPageCount = System.Convert.ToInt32(name.Substring(nameSize - 1, 1));
+		m_dragMapPageCount = System.Convert.ToInt32(name.Substring("WorldMapPage".Length, nameSize - "WorldMapPage".Length));
 
 		TBWorld world = SingletonMonoBehaviour<TableManager>.Instance.GetWorld(m_dragMapPageCount + 1);
 
