@@ -457,8 +457,8 @@ public class ViewControllerManager : SingletonMonoBehaviour<ViewControllerManage
 		ViewController lobbyController=null;
 		for (int i = 0 ; i < this.m_activeList.Count; i++)
 		{
-			// Matches on GameObject name here, while SetUiTopController matches on type name.
-			if(m_activeList[i].name==LOBBY_ROOTVIEWCONTROLLER)
+			// Matches on type name, as SetUiTopController does.
+			if(m_activeList[i].GetType().ToString()==LOBBY_ROOTVIEWCONTROLLER)
 			{
 				lobbyController=m_activeList[i];
 				break;
