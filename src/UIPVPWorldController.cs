@@ -744,10 +744,9 @@ public class UIPVPWorldController : ViewController
 
         string centerObjectName=gameObject.name;
         int length=centerObjectName.Length;
-        // Only the last character of the centred page's name is parsed. That character comes from
-        // the "PVPWorldPage"+i name set in SetPVPWorld, so this works only while page indices stay
-        // single digits (0-9).
-        m_dragPageCount=System.Convert.ToInt32(centerObjectName.Substring(length-1,1));
+        // The page index is read from the digits after the prefix of the "PVPWorldPage"+i name set
+        // in SetPVPWorld.
+        m_dragPageCount=System.Convert.ToInt32(centerObjectName.Substring("PVPWorldPage".Length,length-"PVPWorldPage".Length));
         SetDragPVPWorldName(m_dragPageCount);
 
         SetDragingButton();
