@@ -6,7 +6,7 @@ using Xunit;
 using static Game.Tests.Steps;
 
 namespace Game.Tests {
-	/// <summary>The bag (issue 11): browse, extend, equip, boosters, sell, enchant, evolve, repair, tickets.</summary>
+	/// <summary>The bag: browse, extend, equip, boosters, sell, enchant, evolve, repair, tickets.</summary>
 	public class BagTests {
 		// ---- helpers ----
 

@@ -6,7 +6,7 @@ using States = GameRootViewController.States;
 using static Game.Tests.Steps;
 
 namespace Game.Tests {
-	/// <summary>Issue 14: contests (J19 browse and rankings, J20 enter and fish) and the rules they rest on.</summary>
+	/// <summary>Contests (J19 browse and rankings, J20 enter and fish) and the rules they rest on.</summary>
 	public class ContestTests {
 		// The open group of contest 1 (TB_CONTEST_GROUP 1: "max", normal ticket, every day until 2099-12-31 23:59:59)
 		// and its past group (3, over since 2024).

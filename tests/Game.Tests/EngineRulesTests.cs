@@ -6,7 +6,7 @@ using static Game.Tests.Steps;
 
 namespace Game.Tests {
 	/// <summary>
-	/// Issue 3: the Player's start with no game-server, then the engine rules the game rests on
+	/// The Player's start with no game-server, then the engine rules the game rests on
 	/// (message order, coroutine waits, destroyed equals null, Instantiate copies, prefab
 	/// placeholders, PlayerPrefs), each through the game code that uses it.
 	/// </summary>

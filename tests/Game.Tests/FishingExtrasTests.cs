@@ -7,7 +7,7 @@ using States = GameRootViewController.States;
 using static Game.Tests.Steps;
 
 namespace Game.Tests {
-	/// <summary>Issue 9: re-buying broken or empty gear from the game (J16), auto-fishing (J17) and the tutorial (J18).</summary>
+	/// <summary>Re-buying broken or empty gear from the game (J16), auto-fishing (J17) and the tutorial (J18).</summary>
 	public class FishingExtrasTests {
 		// ---- helpers ----
 

@@ -8,7 +8,7 @@ using States = GameRootViewController.States;
 using static Game.Tests.Steps;
 
 namespace Game.Tests {
-	/// <summary>Issue 8: the world map, a fishing spot, a cast, its fight and result (J11-J15) and the checks they rest on.</summary>
+	/// <summary>The world map, a fishing spot, a cast, its fight and result (J11-J15) and the checks they rest on.</summary>
 	public class FishingTests {
 		/// <summary>A new user in the Lobby with the tutorial skipped; the server rolls high (a spot's last normal fish).</summary>
 		private static GameRun Lobby(Action<GameState, GameServerStandIn.Player> seed = null) {

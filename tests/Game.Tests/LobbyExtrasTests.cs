@@ -6,7 +6,7 @@ using Xunit;
 using static Game.Tests.Steps;
 
 namespace Game.Tests {
-	/// <summary>Issue 16: daily attendance (J6), level and VIP info (J9), settings (J10), pause and quit (J45).</summary>
+	/// <summary>Daily attendance (J6), level and VIP info (J9), settings (J10), pause and quit (J45).</summary>
 	public class LobbyExtrasTests {
 		// ---- helpers ----
 

@@ -10,7 +10,7 @@ using static Game.Tests.Steps;
 
 namespace Game.Tests {
 	/// <summary>
-	/// Issue 4: the rules of the project's own classes (state machine, screen stack, table text,
+	/// The rules of the project's own classes (state machine, screen stack, table text,
 	/// Util, AppSettings), each through the game code that rests on it.
 	/// </summary>
 	public class OwnClassesTests {

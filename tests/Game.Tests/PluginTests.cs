@@ -6,7 +6,7 @@ using static Game.Tests.Steps;
 
 namespace Game.Tests {
 	/// <summary>
-	/// Issue 5: the plug-in rules, through the game code that uses them: MiniJSON on GameServer's
+	/// The plug-in rules, through the game code that uses them: MiniJSON on GameServer's
 	/// packet path and a typewriter's onFinished reaching the tutorial that waits for it (the billing
 	/// stand-in answering unpaid: ShopTests.J24).
 	/// </summary>

@@ -11,7 +11,7 @@ using static Game.Tests.Steps;
 
 namespace Game.Tests {
 	/// <summary>
-	/// Issue 15: the PvP rooms (J43), the duel of two players (J44) and the bot duel. The second
+	/// The PvP rooms (J43), the duel of two players (J44) and the bot duel. The second
 	/// player is a second device: another copy of the engine and the game, in a load context of its
 	/// own, against the same server; the two find each other through the server's match service and
 	/// talk over TCP on 127.0.0.1.

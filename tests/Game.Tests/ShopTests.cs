@@ -6,7 +6,7 @@ using Xunit;
 using static Game.Tests.Steps;
 
 namespace Game.Tests {
-	/// <summary>The shop, the hook, gold and cash stores, the packages and in-app payment (issue 10).</summary>
+	/// <summary>The shop, the hook, gold and cash stores, the packages and in-app payment.</summary>
 	public class ShopTests {
 		// A Wednesday: no weekend sale on the packs.
 		private static readonly DateTime Weekday = new DateTime(2026, 12, 16, 12, 0, 0);

@@ -8,7 +8,7 @@ using Xunit;
 using static Game.Tests.Steps;
 
 namespace Game.Tests {
-	/// <summary>Issue 13: gifts (J38), friend requests (J39), friends (J40), finding friends (J41), Facebook invites (J42), linking Facebook (J3) and Google Play (J4).</summary>
+	/// <summary>Gifts (J38), friend requests (J39), friends (J40), finding friends (J41), Facebook invites (J42), linking Facebook (J3) and Google Play (J4).</summary>
 	public class SocialTests {
 		// ---- helpers ----
 

@@ -8,7 +8,7 @@ using Xunit;
 using static Game.Tests.Steps;
 
 namespace Game.Tests {
-	/// <summary>Issue 7: start-up to the Lobby (J1, J2, J5) and the rules GameServer and PatchManager rest on.</summary>
+	/// <summary>Start-up to the Lobby (J1, J2, J5) and the rules GameServer and PatchManager rest on.</summary>
 	public class StartUpTests {
 		private static string[] Tables(string dataDir) {
 			return Directory.GetFiles(dataDir, "TB_*").Select(Path.GetFileName).OrderBy(n => n).ToArray();

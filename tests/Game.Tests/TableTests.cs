@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests {
 	/// <summary>
-	/// Issue 6: the shipped tables load whole and answer every key start-up asks for, and the key
+	/// The shipped tables load whole and answer every key start-up asks for, and the key
 	/// rules TableManager states hold (map idx order, a missing patch file falling back).
 	/// </summary>
 	public class TableTests {

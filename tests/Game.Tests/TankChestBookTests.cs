@@ -6,7 +6,7 @@ using Xunit;
 using static Game.Tests.Steps;
 
 namespace Game.Tests {
-	/// <summary>Aquariums, the fish kept in them, treasure chests and the fish book (issue 12).</summary>
+	/// <summary>Aquariums, the fish kept in them, treasure chests and the fish book.</summary>
 	public class TankChestBookTests {
 		// ---- helpers ----
 
