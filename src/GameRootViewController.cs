@@ -947,7 +947,7 @@ public class GameRootViewController : ViewStateController
                 if(m_isThrowRetry)
                 {
                     m_isThrowRetry = false;
-					SingletonMonoBehaviour<AnalyticsManager>.Instance.RetryTour(m_fishingThrowData.m_fishGradeIdx, (long)SingletonMonoBehaviour<AppController>.Instance.PlayMapIdx);
+					SingletonMonoBehaviour<AnalyticsManager>.Instance.RetryTour(m_fishingThrowData.m_fishGradeIdx, SingletonMonoBehaviour<AppController>.Instance.PlayMapIdx);
                 }
             }
             else if (result == 2013L || result == 2022L || result == 2033L || result == 2034L || result == 2035L || result == 2036L)
@@ -1018,7 +1018,7 @@ public class GameRootViewController : ViewStateController
                 if(m_isThrowRetry)
                 {
                     m_isThrowRetry = false;
-					SingletonMonoBehaviour<AnalyticsManager>.Instance.RetryContest(m_contestThrowData.m_fishGradeIdx, (long)SingletonMonoBehaviour<AppController>.Instance.ContestGroupIdx);
+					SingletonMonoBehaviour<AnalyticsManager>.Instance.RetryContest(m_contestThrowData.m_fishGradeIdx, SingletonMonoBehaviour<AppController>.Instance.ContestGroupIdx);
 				}
             }
             else if (result == 2013L || result == 2022L || result == 2033L || result == 2034L || result == 2035L || result == 2036L)
@@ -2078,11 +2078,11 @@ public class GameRootViewController : ViewStateController
         
         if(SingletonMonoBehaviour<AppController>.Instance.GameMode == GameMode.Tour)
         {
-            SingletonMonoBehaviour<AnalyticsManager>.Instance.Tour("fail", (long)SingletonMonoBehaviour<AppController>.Instance.PlayMapIdx);
+            SingletonMonoBehaviour<AnalyticsManager>.Instance.Tour("fail", SingletonMonoBehaviour<AppController>.Instance.PlayMapIdx);
         }
         else if(SingletonMonoBehaviour<AppController>.Instance.GameMode == GameMode.Contest)
         {
-            SingletonMonoBehaviour<AnalyticsManager>.Instance.Contest("fail", (long)SingletonMonoBehaviour<AppController>.Instance.ContestGroupIdx);
+            SingletonMonoBehaviour<AnalyticsManager>.Instance.Contest("fail", SingletonMonoBehaviour<AppController>.Instance.ContestGroupIdx);
         }
         
         yield return null;

@@ -395,7 +395,7 @@ public class LobbyRootViewController : ViewController
 			int iSpriteEvent = 0;
 			for (int i = 0; i < m_eventPackageDic.Count; i++)
 			{
-				System.Collections.IDictionary info = (System.Collections.IDictionary)m_eventPackageDic[i];
+				System.Collections.IDictionary info = m_eventPackageDic[i];
 				long storeTableIdx = (long)info["idx"];
 				long packageIdx = (long)info["package_idx"];
 				long diffTime = (long)info["diff_time"];

@@ -162,7 +162,7 @@ public class PvpRePurchaseInfoPopupController : ViewController
         }
         else
         {
-            SingletonMonoBehaviour<AppController>.Instance.DefaultErrorHandler((IDictionary)json);
+            SingletonMonoBehaviour<AppController>.Instance.DefaultErrorHandler(json);
         }
     }
 

@@ -113,7 +113,7 @@ public class PvpRePurchasePopupController : ViewController
             this.m_isCheckRePurchase = true;
 
             // The local state and the shown currency are updated before the popup closes.
-            SingletonMonoBehaviour<AppController>.Instance.RecvToolRepair((IDictionary)json);
+            SingletonMonoBehaviour<AppController>.Instance.RecvToolRepair(json);
             SingletonMonoBehaviour<ViewControllerManager>.Instance.UpdateCash();
 
             string message = SingletonMonoBehaviour<TableManager>.Instance.GetString("ingame_item_repair_01");
@@ -123,7 +123,7 @@ public class PvpRePurchasePopupController : ViewController
         }
         else
         {
-            SingletonMonoBehaviour<AppController>.Instance.DefaultErrorHandler((IDictionary)json);
+            SingletonMonoBehaviour<AppController>.Instance.DefaultErrorHandler(json);
         }
     }
 
@@ -162,7 +162,7 @@ public class PvpRePurchasePopupController : ViewController
             this.m_isCheckSever = false;
             this.m_isCheckRePurchase = true;
 
-            SingletonMonoBehaviour<AppController>.Instance.RecvItemBuy((IDictionary)json);
+            SingletonMonoBehaviour<AppController>.Instance.RecvItemBuy(json);
             SingletonMonoBehaviour<ViewControllerManager>.Instance.UpdateCash();
 
             string message = SingletonMonoBehaviour<TableManager>.Instance.GetString("ingame_item_repair_02");
@@ -172,7 +172,7 @@ public class PvpRePurchasePopupController : ViewController
         }
         else
         {
-            SingletonMonoBehaviour<AppController>.Instance.DefaultErrorHandler((IDictionary)json);
+            SingletonMonoBehaviour<AppController>.Instance.DefaultErrorHandler(json);
         }
     }
 

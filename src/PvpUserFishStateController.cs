@@ -314,7 +314,7 @@ public class PvpUserFishStateController : ViewSegmentController
 			{
 				isCheckLimitTime = false;
 				m_pvpFlowTime = 0;
-				m_uiPvpTopLimitTime.text = Util.GetFormatTimeMin((int)0);
+				m_uiPvpTopLimitTime.text = Util.GetFormatTimeMin(0);
 			}
 			else
 			{
@@ -429,7 +429,7 @@ public class PvpUserFishStateController : ViewSegmentController
 
 	private IEnumerator coWaitDraw()
 	{
-		m_uiPvpTopLimitTime.text = Util.GetFormatTimeMin((int)0);
+		m_uiPvpTopLimitTime.text = Util.GetFormatTimeMin(0);
 
 		yield return new WaitForSeconds(0.5f);
 

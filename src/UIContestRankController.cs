@@ -248,7 +248,7 @@ public class UIContestRankController : ViewController {
                 UIFriendsData resultData = rankObj.GetComponent<UIFriendsData>();
                 resultData.m_friendIdx = userIdx;
 
-                long pfRank = (long)(i + 1);
+                long pfRank = i + 1;
 
                 // 순위 스프라이트 변경
                 uiSpriteRank.spriteName = m_rankSpriteName + pfRank.ToString();

@@ -137,7 +137,7 @@ public class UIMyBagEvolutionController : ViewController
 		}
 		else 
 		{
-			SingletonMonoBehaviour<AppController>.Instance.DefaultErrorHandler ((IDictionary)json);
+			SingletonMonoBehaviour<AppController>.Instance.DefaultErrorHandler (json);
 		}
 	}
 
@@ -401,7 +401,7 @@ public class UIMyBagEvolutionController : ViewController
 		}
 		else 
 		{
-			SingletonMonoBehaviour<AppController>.Instance.DefaultErrorHandler ((IDictionary)json);
+			SingletonMonoBehaviour<AppController>.Instance.DefaultErrorHandler (json);
 		}
 	}
 
@@ -457,12 +457,12 @@ public class UIMyBagEvolutionController : ViewController
 			if (tbRod != null && tbNextRod != null && tbRodEnchant != null && tbNextRodEnchant != null) 
 			{
 				cur_lbl.text = "+" + tbRodEnchant.Level.ToString () + " " + SingletonMonoBehaviour<TableManager>.Instance.GetString (tbRod.NameCode);
-				cur_texture.mainTexture = SingletonMonoBehaviour<ResourceManager>.Instance.LoadItemIcon (m_bagDetailData.m_type, m_bagDetailData.m_idx) as Texture2D;
+				cur_texture.mainTexture = SingletonMonoBehaviour<ResourceManager>.Instance.LoadItemIcon (m_bagDetailData.m_type, m_bagDetailData.m_idx);
 				rare_lbl.text = Util.GetRare ((int)tbRod.Rare);
 				// Unlike the current-tier label, this one has no space between the level and the
 				// name.
 				next_lbl.text = "+" + tbNextRodEnchant.Level.ToString () + SingletonMonoBehaviour<TableManager>.Instance.GetString (tbNextRod.NameCode);
-				next_texture.mainTexture = SingletonMonoBehaviour<ResourceManager>.Instance.LoadItemIcon (m_bagDetailData.m_type, tbNextRodEnchant.Idx) as Texture2D;
+				next_texture.mainTexture = SingletonMonoBehaviour<ResourceManager>.Instance.LoadItemIcon (m_bagDetailData.m_type, tbNextRodEnchant.Idx);
 				next_rare_lbl.text = Util.GetRare ((int)tbNextRod.Rare);
 
 				if (m_uiRootStats [0] != null) 
@@ -539,10 +539,10 @@ public class UIMyBagEvolutionController : ViewController
 			if (tbReel != null && tbNextReel != null && tbReelEnchant != null && tbNextReelEnchant != null) 
 			{
 				cur_lbl.text = "+" + tbReelEnchant.Level.ToString () + " " + SingletonMonoBehaviour<TableManager>.Instance.GetString (tbReel.NameCode);
-				cur_texture.mainTexture = SingletonMonoBehaviour<ResourceManager>.Instance.LoadItemIcon (m_bagDetailData.m_type, m_bagDetailData.m_idx) as Texture2D;
+				cur_texture.mainTexture = SingletonMonoBehaviour<ResourceManager>.Instance.LoadItemIcon (m_bagDetailData.m_type, m_bagDetailData.m_idx);
 				rare_lbl.text = Util.GetRare ((int)tbReel.Rare);
 				next_lbl.text = "+" + tbNextReelEnchant.Level.ToString () + SingletonMonoBehaviour<TableManager>.Instance.GetString (tbNextReel.NameCode);
-				next_texture.mainTexture = SingletonMonoBehaviour<ResourceManager>.Instance.LoadItemIcon (m_bagDetailData.m_type, tbNextReelEnchant.Idx) as Texture2D;
+				next_texture.mainTexture = SingletonMonoBehaviour<ResourceManager>.Instance.LoadItemIcon (m_bagDetailData.m_type, tbNextReelEnchant.Idx);
 				next_rare_lbl.text = Util.GetRare ((int)tbNextReel.Rare);
 				
 				if (m_uiRootStats [0] != null) 
@@ -628,7 +628,7 @@ public class UIMyBagEvolutionController : ViewController
 			if (tbRod != null && tbRodEnchant != null ) 
 			{
 				cur_lbl.text = "+" + tbRodEnchant.Level.ToString () + " " + SingletonMonoBehaviour<TableManager>.Instance.GetString (tbRod.NameCode);
-				cur_texture.mainTexture = SingletonMonoBehaviour<ResourceManager>.Instance.LoadItemIcon (m_bagDetailData.m_type, m_bagDetailData.m_idx) as Texture2D;
+				cur_texture.mainTexture = SingletonMonoBehaviour<ResourceManager>.Instance.LoadItemIcon (m_bagDetailData.m_type, m_bagDetailData.m_idx);
 				rare_lbl.text = Util.GetRare ((int)tbRod.Rare);
 				
 				if (m_uiRootStats [0] != null) 
@@ -679,7 +679,7 @@ public class UIMyBagEvolutionController : ViewController
 			if (tbReel != null && tbReelEnchant != null) 
 			{
 				cur_lbl.text = "+" + tbReelEnchant.Level.ToString () + " " + SingletonMonoBehaviour<TableManager>.Instance.GetString (tbReel.NameCode);
-				cur_texture.mainTexture = SingletonMonoBehaviour<ResourceManager>.Instance.LoadItemIcon (m_bagDetailData.m_type, m_bagDetailData.m_idx) as Texture2D;
+				cur_texture.mainTexture = SingletonMonoBehaviour<ResourceManager>.Instance.LoadItemIcon (m_bagDetailData.m_type, m_bagDetailData.m_idx);
 				rare_lbl.text = Util.GetRare ((int)tbReel.Rare);
 				
 				if (m_uiRootStats [0] != null) 
@@ -749,8 +749,7 @@ public class UIMyBagEvolutionController : ViewController
 					// skips duplicate delegates, so repeated refreshes do not stack handlers.
 					EventDelegate.Add (_mapButton.onClick, new EventDelegate.Callback (OnMaterialMapLinkDirectClick)); 
 					TBFish tbMaterial = SingletonMonoBehaviour<TableManager>.Instance.GetFish (_materialIdx);
-					Texture2D tex2d = SingletonMonoBehaviour<ResourceManager>.Instance.LoadFishUIIcon(_materialIdx);				
-					_texture.mainTexture = tex2d as Texture2D;
+					_texture.mainTexture = SingletonMonoBehaviour<ResourceManager>.Instance.LoadFishUIIcon(_materialIdx);
 					if(tbMaterial != null)
 					{
 						_nameLbl.text = SingletonMonoBehaviour<TableManager>.Instance.GetString(tbMaterial.NameCode);
@@ -831,8 +830,7 @@ public class UIMyBagEvolutionController : ViewController
 				_ticketButton.isEnabled = true;
 				_ticketData.m_materialType = _strType;
 				EventDelegate.Add (_ticketButton.onClick, new EventDelegate.Callback (OnMaterialTicketDirectClick)); 
-				Texture2D tex2d = SingletonMonoBehaviour<ResourceManager>.Instance.LoadItemIcon(_strType, _itemIdx);				
-				_texture.mainTexture = tex2d as Texture2D;
+				_texture.mainTexture = SingletonMonoBehaviour<ResourceManager>.Instance.LoadItemIcon(_strType, _itemIdx);
 				_nameLbl.text = Util.GetItemName(_strType, _itemIdx);
 
 				// An empty "item" dictionary means the player owns none of the ticket, which is

@@ -742,7 +742,7 @@ public class UITreasureBoxController : ViewController
 		Texture2D rewardIcon = null;
 
 		// 아이템리스트에서 불러옴
-		rewardIcon = (Texture2D)SingletonMonoBehaviour<ResourceManager>.Instance.LoadItemIcon(itemType, itemIdx);
+		rewardIcon = SingletonMonoBehaviour<ResourceManager>.Instance.LoadItemIcon(itemType, itemIdx);
 		
 		// 아이템 타입 따른 정보 표시
 		if(itemType == Global.ItemType.rod.ToString())
