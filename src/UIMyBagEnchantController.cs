@@ -153,13 +153,7 @@ public class UIMyBagEnchantController : ViewController
 										}
 
 										if (rodEnchantNext.NextIdx <= 0) {
-												if (m_isCheckPro == false && m_isCheckLuxury == false && m_enchantGold > 0) {
-														SingletonMonoBehaviour<AppController>.Instance.Gold -= m_enchantGold;
-														SingletonMonoBehaviour<ViewControllerManager>.Instance.UpdateCash ();
-														m_enchantGold = 0;
-												}
-												m_isCheckPro = false;
-												m_isCheckLuxury = false;
+												PayEnchantGold ();
 												SingletonMonoBehaviour<ViewControllerManager>.Instance.RemoveViewController (this); //강화 최대치
 												return;
 										}      
@@ -182,13 +176,7 @@ public class UIMyBagEnchantController : ViewController
 										}
 
 										if (reelEnchantNext.NextIdx <= 0) {
-												if (m_isCheckPro == false && m_isCheckLuxury == false && m_enchantGold > 0) {
-														SingletonMonoBehaviour<AppController>.Instance.Gold -= m_enchantGold;
-														SingletonMonoBehaviour<ViewControllerManager>.Instance.UpdateCash ();
-														m_enchantGold = 0;
-												}
-												m_isCheckPro = false;
-												m_isCheckLuxury = false;
+												PayEnchantGold ();
 												SingletonMonoBehaviour<ViewControllerManager>.Instance.RemoveViewController (this); //강화 최대치
 												return;
 										}      
@@ -213,16 +201,7 @@ public class UIMyBagEnchantController : ViewController
 								SingletonMonoBehaviour<SoundManager>.Instance.PlayOneShot ("enchant_fail");
 						}     
 			
-						if (m_isCheckPro == false && m_isCheckLuxury == false) {
-								if (m_enchantGold > 0) {//강화에 필요한 골드
-										SingletonMonoBehaviour<AppController>.Instance.Gold -= m_enchantGold;
-										SingletonMonoBehaviour<ViewControllerManager>.Instance.UpdateCash ();//상점창으로 이동 할 시 바로 적용
-										m_enchantGold = 0;
-								}
-						} else {//장인 강화, 달인 강화 확률 높일 시 기본 강화 값(골드) 0으로 전달되어 초기화
-								m_isCheckPro = false;
-								m_isCheckLuxury = false;
-						}
+						PayEnchantGold ();
             
 				}
 
@@ -500,6 +479,23 @@ public class UIMyBagEnchantController : ViewController
 						break;
 				}
 		}
+
+		// A gold enchant takes its gold here, once the server has answered; a ticket enchant only
+		// clears its flags.
+		private void PayEnchantGold ()
+		{
+				if (m_isCheckPro == false && m_isCheckLuxury == false) {
+						if (m_enchantGold > 0) {//강화에 필요한 골드
+								SingletonMonoBehaviour<AppController>.Instance.Gold -= m_enchantGold;
+								SingletonMonoBehaviour<ViewControllerManager>.Instance.UpdateCash ();//상점창으로 이동 할 시 바로 적용
+								m_enchantGold = 0;
+						}
+				} else {//장인 강화, 달인 강화 확률 높일 시 기본 강화 값(골드) 0으로 전달되어 초기화
+						m_isCheckPro = false;
+						m_isCheckLuxury = false;
+				}
+		}
+
 		//티켓 보유수 체크
 		private void SetUserEnChantTicketPacket ()
 		{
