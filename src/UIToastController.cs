@@ -213,16 +213,15 @@ public class UIToastController : ViewController
 
 			for (int i=0; i<rewards.Count; i++)
 			{
-				m_uiRewardMapBossList[i].gameObject.SetActive(rewards[i].RewardIdx != 0 && rewards[i].RewardCount != 0);
-
 				string rewardType = rewards[i].RewardType;
 				long rewardIdx = rewards[i].RewardIdx;
 				long rewardCount = rewards[i].RewardCount;
 
-				// Only rewards with both a non-zero index and a non-zero count are counted for
-				// layout.
+				// Only rewards with both a non-zero index and a non-zero count are shown and counted
+				// for layout.
 				if (rewardIdx != 0 && rewardCount != 0)
 				{
+					m_uiRewardMapBossList[i].gameObject.SetActive(true);
 					count++;
 				}
 			}
