@@ -743,10 +743,9 @@ public class UIPVPWorldController : ViewController
         }
 
         string centerObjectName=gameObject.name;
-        int length=centerObjectName.Length;
         // The page index is read from the digits after the prefix of the "PVPWorldPage"+i name set
         // in SetPVPWorld.
-        m_dragPageCount=System.Convert.ToInt32(centerObjectName.Substring("PVPWorldPage".Length,length-"PVPWorldPage".Length));
+        m_dragPageCount=System.Convert.ToInt32(centerObjectName.Substring("PVPWorldPage".Length));
         SetDragPVPWorldName(m_dragPageCount);
 
         SetDragingButton();

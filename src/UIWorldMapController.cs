@@ -513,11 +513,9 @@ public class UIWorldMapController : ViewController
 
 		string name = gameObject.name;
 
-		int nameSize = name.Length;
-
 		// The page index is read from the digits after the prefix of the name given at creation
 		// ("WorldMapPage" + i).
-		m_dragMapPageCount = System.Convert.ToInt32(name.Substring("WorldMapPage".Length, nameSize - "WorldMapPage".Length));
+		m_dragMapPageCount = System.Convert.ToInt32(name.Substring("WorldMapPage".Length));
 
 		TBWorld world = SingletonMonoBehaviour<TableManager>.Instance.GetWorld(m_dragMapPageCount + 1);
 
