@@ -42,8 +42,9 @@ namespace Game.Tests {
 				Assert.Contains("badges: Tab(Gift), Tab(Message)", mail);
 
 				// A gift that comes while the box is open is listed at the next refresh.
-				game.Server.WithState(s => MailHandlers.SendGift(s, s.Players.Values.Single(), "operator_gift", null, ItemTypes.Boost, 1, 3, DateTime.Now));
-				var claimed = Step(game, "click Sprite(GetButton)", "Label(Gold): 6,000");
+				var me = Me(game);
+				game.Server.WithState(s => MailHandlers.SendGift(s, me, "operator_gift", null, ItemTypes.Boost, 1, 3, DateTime.Now));
+				Step(game, "click Sprite(GetButton)", "Label(Gold): 6,000");
 				Assert.Equal(6000, Me(game).Gold);
 				Assert.Equal(6000, App.Gold);
 				Assert.All(Me(game).Gifts, gift => Assert.Equal(ItemTypes.Boost, gift.ItemType));
