@@ -235,6 +235,7 @@ public class UIContestRankController : ViewController {
                 GameObject rankObj = NGUITools.AddChild(m_uiContestRankGrid.gameObject, m_contestRankPrefab);
                 
                 UISprite uiSpriteRank = Util.GetComponentInChildren<UISprite>(rankObj, "Sprite(Rank)");
+                UILabel uiLabelRank = Util.GetComponentInChildren<UILabel>(rankObj, "Label(Rank)");
                 UITexture uiTextureUserImage = Util.GetComponentInChildren<UITexture>(rankObj, "Texture(UserImage)");
                 UISprite uiSpriteDefaultUserImage = Util.GetComponentInChildren<UISprite>(rankObj, "Sprite(DefaultImage)");
                 UILabel uiLabelUserName = Util.GetComponentInChildren<UILabel>(rankObj, "Label(UserName)");
@@ -251,7 +252,19 @@ public class UIContestRankController : ViewController {
                 long pfRank = i + 1;
 
                 // 순위 스프라이트 변경
-                uiSpriteRank.spriteName = m_rankSpriteName + pfRank.ToString();
+                if (pfRank <= 3)
+                {
+                    uiSpriteRank.gameObject.SetActive(true);
+                    uiLabelRank.gameObject.SetActive(false);
+                    uiSpriteRank.spriteName = m_rankSpriteName + pfRank.ToString();
+                }
+                else
+                {
+                    // 4등 ~
+                    uiSpriteRank.gameObject.SetActive(false);
+                    uiLabelRank.gameObject.SetActive(true);
+                    uiLabelRank.text = pfRank.ToString();
+                }
 
                 // 사용자 이미지가 서버로 부터 안왔을시 기본 이미지로 변경
                 if (string.IsNullOrEmpty(pfImage))

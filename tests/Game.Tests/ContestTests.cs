@@ -90,6 +90,8 @@ namespace Game.Tests {
 				var sizes = rank.Split('\n').Where(l => l.Contains("Label(ValueCount):") && l.Contains("cm")).Select(l => float.Parse(l.Split(':')[1].Replace("cm", "").Trim(), System.Globalization.CultureInfo.InvariantCulture)).ToList();
 				Assert.True(sizes.Count >= 2);
 				Assert.Equal(sizes.OrderByDescending(x => x), sizes);
+				// A medal for the first three rankers, the place in figures from the fourth on.
+				Assert.Equal(new[] { "-", "4" }, rank.Split('\n').Where(l => l.Contains("Label(Rank):")).Select(l => l.Split(':')[1].Trim()));
 
 				var first = game.Server.WithState(s => ContestRules.Ranking(s, game.Server.Tables.ByIdx("TB_CONTEST_GROUP", PastGroup)).First().Item1);
 				game.Do("click Sprite(FriendRequest) 1");
